@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class SimpleDrag : MonoBehaviour 
+{
+	// Use this for initialization
+	void Start () 
+    {
+	    
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        // Moves at most 2 world units per second toward the first touch.
+        float speed = 2;
+
+        if (Input.touchCount > 0)
+        {
+            Touch touch = Input.GetTouch(0);
+            // ScreenToWorldPoint with z 0 puts the target at the camera plane's z, and this
+            // object's z moves toward it too.
+            Vector3 touchPos = Camera.main.ScreenToWorldPoint(touch.position);
+            transform.position = Vector3.MoveTowards(transform.position, touchPos, Time.deltaTime * speed);
+        }
+	}
+}
