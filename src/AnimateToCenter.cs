@@ -34,9 +34,8 @@ public class AnimateToCenter : MonoBehaviour {
 			var scale = Vector3.one;
 			
 			if(backwards == true) {
-				// The target mirrors the current position and is recomputed every step. A 25% lerp
-				// therefore halves the distance to the origin: x = 4 gives 2, then 1.
-				pos = -transform.position;
+				// The target is the position recorded in StartMovement.
+				pos = originaPos;
 				scale = originalScale;
 			}
 			else {

@@ -10,9 +10,7 @@ public class BonfireWthLight : FlameBonfireScript {
 	}
 	protected override void LightOn()
     {
-        // Light and shouldBeLit are set before the guards, so they change even when lighting is
-        // refused.
-        ownLight.enabled = true;
+        // shouldBeLit is set before the guards, so it changes even when lighting is refused.
 		shouldBeLit = true;
 		
 		if (isLit) 
@@ -20,6 +18,7 @@ public class BonfireWthLight : FlameBonfireScript {
 		if (!canBeLit)
 			return;
 		isLit = true;
+		ownLight.enabled = true;
 		
 		flamePsys.Play ();
 		

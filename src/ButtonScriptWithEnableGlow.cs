@@ -1,5 +1,4 @@
 using UnityEngine;
-using GamepadInput;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 

@@ -48,10 +48,8 @@ public class CastleHatchScript : MonoBehaviour {
 		anima = GetComponent<Animation>();
 	    aud = GetComponents<AudioSource>();
         startTime = Time.time;
-        // This call's value is discarded, and an iterator method's body only runs once the
-        // iterator is started, so the hatch does not animate here.
-        OpenAndClose();
 		col = GetComponent<Collider2D>();
+        StartCoroutine(OpenAndClose());
 		
 		
 	}

@@ -32,13 +32,13 @@ public class ConveyorScript2 : MonoBehaviour {
 			moveForceMultiplier = -moveForceMultiplier;
 			beltScript.Flip();
 		}
+		// Stored after the reverse sign flip but before Halt, which would zero it; so Run restores
+		// the signed force.
+		origForce = moveForceMultiplier;
 		if (isHaltedByDefault) {
 			Halt();	
 			beltScript.Halt();
 		}
-		// Stored after the reverse sign flip, unlike Halt, which would zero it; so Run restores
-		// the signed force.
-		origForce = moveForceMultiplier;
 	}
 	
 	// Update is called once per frame

@@ -12,6 +12,7 @@ public class CutsceneScript : MonoBehaviour {
     public AnimationClip[] clipsInOrder;
     private int animationIndex;
     private int clickCount;
+    private Coroutine waitForClick;
 
     public AudioClip arrowSound;
     private AudioSource cameraAud;
@@ -40,12 +41,12 @@ public class CutsceneScript : MonoBehaviour {
 
     public void AnimationEndOnClick()
     {
-        StartCoroutine(WaitForClick());
+        waitForClick = StartCoroutine(WaitForClick());
     }
 
     public void AnimationEndOnClickDelay(float seconds)
     {
-        StartCoroutine(WaitForClick(seconds));
+        waitForClick = StartCoroutine(WaitForClick(seconds));
     }
 
     //waits for anywhere on the screen to be clicked/tapped to call AnimationEnd
@@ -83,7 +84,7 @@ public class CutsceneScript : MonoBehaviour {
     /// </summary>
     public void AnimationEnd()
     {
-        StopCoroutine("WaitForClick");
+        if (waitForClick != null) StopCoroutine(waitForClick);
         if (animationIndex < clipsInOrder.Length - 1)
         {
             animationIndex += 1;

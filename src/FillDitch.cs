@@ -35,7 +35,7 @@ public class FillDitch : MonoBehaviour
             // Turning off the collider first stops further collisions from setting off a second
             // fill.
             myCollider.enabled = false;
-            coll.gameObject.GetComponent<Rigidbody2D>().AddForce((coll.transform.localPosition + transform.localPosition).normalized * pushPower, ForceMode2D.Impulse);
+            coll.gameObject.GetComponent<Rigidbody2D>().AddForce((coll.transform.localPosition - transform.localPosition).normalized * pushPower, ForceMode2D.Impulse);
 
             puffEffect.Play();
 

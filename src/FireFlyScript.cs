@@ -86,9 +86,7 @@ public class FireFlyScript : MonoBehaviour
         }
         else
         {
-            // Index 11 assumes at least twelve waypoints; a shorter path throws
-            // IndexOutOfRangeException here.
-            startWaypoint = 11; //Начинаем сначало в конечной точки
+            startWaypoint = wayPoints.Length - 1; //Начинаем сначало в конечной точки
             fireFly.transform.position = wayPoints[startWaypoint].transform.position;
             currentWayPointIndex = startWaypoint;
             currentWayPoint = wayPoints[currentWayPointIndex];

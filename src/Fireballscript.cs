@@ -32,10 +32,8 @@ public class Fireballscript : MonoBehaviour {
 	public float forceMultiplayer;
 
 	void Start () {
-		// A fireball lit by default starts with isLit false, so LightOff returns at once until
-		// something sets isLit.
 		if (isLitByDefault) {
-			isLit = false;
+			isLit = true;
 		}
 		else {
 			isLit = true;

@@ -46,12 +46,15 @@ public class FlameRootsRevolvingDoor : FlameBushScript
 
         // A button pressed while the roots were present only jammed the door; the jam is stopped
         // here and its targets are activated now.
+        if (System.Array.Exists(buttons, element => element.IsActive))
+        {
+            revolvingDoor.StopCoroutine();
+        }
         foreach (var element in buttons)
         {
            
             if (element.IsActive)
             {
-                revolvingDoor.StopCoroutine();  
                 element.ActiveItems();
 
             }

@@ -75,10 +75,9 @@ public class GoalScript : MonoBehaviour {
 
                 
 
-                // With a target, hasBeenTriggered is never set, so another Goo entering can run
-                // this whole block again, including saving and analytics.
                 if (colliderCount >= triggerLimit)
                 {
+                    hasBeenTriggered = true;
                     ActivateObjects();
 
                     finishTime = Time.time;
@@ -124,9 +123,7 @@ public class GoalScript : MonoBehaviour {
                     }
                     else
                     {
-                        // Without a target, further trigger events are ignored from here on, and
-                        // the menu appears immediately instead of after the wait.
-                        hasBeenTriggered = true;
+                        // Without a target, the menu appears immediately instead of after the wait.
                         //For entering stage via sign, show the menu at the end of the stage.
                         Camera.main.gameObject.SendMessage("ShowMenu");
                     }

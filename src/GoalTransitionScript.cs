@@ -81,7 +81,7 @@ public class GoalTransitionScript : MonoBehaviour {
 			return;
 		}
 		//collider needs to be a goo
-		if (other.tag == "Goo" && other.tag != "FifthGoo") {
+		if (other.tag == "Goo" && other.name != "FifthGoo") {
 			//if it's a goo, add to a colliders count and a collider list so that the collider that activates the script can be stored to make sure the same goo don't accidentally
 			//add to the count. Only unique goo are counted
 			if(!colliders.Contains(other)) {

@@ -306,11 +306,11 @@ public class GooScript : MonoBehaviour
 		target = (Vector2.Distance(borderTransforms[0].transform.position, center.position) * size + gooForm[mod(m, n)]);
 
 		jnt = borderTransforms[0].GetComponents<Joint2D>();
-		SetJoint2D(jnt[0], center.GetComponent<Rigidbody2D>(), Vector2.Distance(next.transform.position, center.position));
+		SetJoint2D(jnt[0], center.GetComponent<Rigidbody2D>(), Vector2.Distance(borderTransforms[0].transform.position, center.position));
 		SetJoint2D(jnt[1], lastWall.GetComponent<Rigidbody2D>(), Vector2.Distance(borderTransforms[0].transform.position, lastWall.transform.position));
 
 		if (jnt.Length > 2)
-			SetJoint2D(jnt[2], lastWall.GetComponent<Rigidbody2D>(), Vector2.Distance(next.transform.position, lastWall.transform.position)*2);
+			SetJoint2D(jnt[2], lastWall.GetComponent<Rigidbody2D>(), Vector2.Distance(borderTransforms[0].transform.position, lastWall.transform.position)*2);
 
 		if (jnt.Length>3)
 			SetJoint2D(jnt[3], borderTransforms[m - 1].GetComponent<Rigidbody2D>(), Vector2.Distance(borderTransforms[0].transform.position, lastWall.transform.position));

@@ -54,7 +54,7 @@ public class JumpBoyncy : MonoBehaviour
         if (coll.name == "BouncyGoo")
         {
             coll.transform.localScale = originalScale;
-            jumpPoof.transform.position = coll.transform.localPosition;
+            jumpPoof.transform.position = coll.transform.position;
             jumpPoof.Play();
             // Clearing the flag lets the pad fire again on the next entry.
             _hasCollided = false;

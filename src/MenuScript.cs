@@ -30,6 +30,12 @@ public class MenuScript : MonoBehaviour {
 	{
 	}
 
+	void OnMouseDown()
+	{
+		OnLevelLoad();
+		StartCoroutine(LoadLevel());
+	}
+
 	//Used for delayed loading (after an animation or so)
 	System.Collections.IEnumerator LoadLevel()
 	{

@@ -109,10 +109,8 @@ public class MoveStartScript : MonoBehaviour {
 		
 		if (glow) {
 			glow.SetActive (true);
-			if (haloAnim)
+			if (glowAnim)
 			{
-				// Guarded by haloAnim rather than glowAnim, so the glow trigger is skipped when
-				// moveHalo was inactive at Start.
 				glowAnim.SetTrigger ("Activate");
 			}
 		}

@@ -93,7 +93,6 @@ public class MushroomScript : MonoBehaviour {
 	}
 	
 	void DisableGrab () {
-		grabTrigger.gameObject.SetActive (false);
 		foreach (SpringJoint2D joint in GetComponentsInChildren <SpringJoint2D> ()) {
 			joint.enabled = false;
 		}

@@ -308,7 +308,7 @@ public class MusicControl : MonoBehaviour
             {
                 secondaryAud.Play();
             }
-            float targetVolume = primaryfullVolume;
+            float targetVolume = secondaryfullVolume;
             secondaryAud.volume = 0f;
             while (secondaryAud.volume < targetVolume - 0.05f)
             {

@@ -4,6 +4,16 @@ public class OptionsMenuScript : MonoBehaviour {
 	public GameObject optionsMenu;
 	public GameObject gameClosingDialog;
 	
+	public void ShowOptionsMenu()
+	{
+		optionsMenu.SetActive(true);
+	}
+
+	public void ShowGallery()
+	{
+		CreateGallery();
+	}
+	
 	public void CreateGallery()
 	{
 		// GameObject.Find only returns active objects, so this must run first.

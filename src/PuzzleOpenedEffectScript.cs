@@ -12,6 +12,9 @@ public class PuzzleOpenedEffectScript : MonoBehaviour
 	AudioSource aud;
 
 	public void CheckLevel() {
+		if (System.Array.IndexOf(levelNames, Application.loadedLevelName) >= 0) {
+			StartCoroutine(AnimationDirtyer(GetComponent<Animation>()));
+		}
 	}
 
 	/// <summary>

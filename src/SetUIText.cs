@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SmartLocalization;
-using UtilsCollection;
 
 /// <summary>
 /// Sets the text to a UI Text Component with a key from your translations dictionary.

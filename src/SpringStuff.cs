@@ -20,9 +20,8 @@ public class SpringStuff : MonoBehaviour
             if(closed)
             {
                 aud.Play();
-                // Adds the two local positions before normalizing, so the push direction depends
-                // on both placements.
-                coll.GetComponent<Rigidbody2D>().AddForce((coll.transform.localPosition + transform.localPosition).normalized * springPower, ForceMode2D.Impulse);
+                // Pushes along the difference of the two local positions, away from the spring.
+                coll.GetComponent<Rigidbody2D>().AddForce((coll.transform.localPosition - transform.localPosition).normalized * springPower, ForceMode2D.Impulse);
             }
         }
     }

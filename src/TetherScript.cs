@@ -12,8 +12,6 @@ public class TetherScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Forces canGrasp false whatever the inspector holds.
-		canGrasp = false;
 		spring = GetComponent<SpringJoint2D>();
 	}
 	

@@ -92,7 +92,7 @@ public class WallBreakerScript2 : MonoBehaviour {
 		if(useTwoStages && !isDented) {
 			
 			//x Play particles. Should cause dirt-like particles to jump up from wall
-			if(breakParticleObject!=null) {
+			if(hitParticleObject!=null) {
 				hitParticleObject.SetActive(true);
 			}
 			
@@ -165,6 +165,7 @@ public class WallBreakerScript2 : MonoBehaviour {
 					WebRestoreScript wr = obj.AddComponent<WebRestoreScript>();
 					wr.creationSound = webRestoreSound;
 					wr.targetWeb = target;
+					wr.effectObject = webRestoreEffect;
 				}
 				
 				if(breakableWallStage3!=null && breakableWallStage2!=null) {

@@ -31,6 +31,10 @@ public class WormholeScript : MonoBehaviour {
 	
 	}
 
+	void OnTriggerEnter2D (Collider2D other) {
+		Teleport (other.gameObject);
+	}
+
 	void Teleport (GameObject obj) {
 		if (!canTeleport) {
 			return;

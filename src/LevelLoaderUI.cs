@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelLoaderUI : MonoBehaviour {
+
+	public static bool startedLoading;
+}

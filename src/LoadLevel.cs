@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LoadLevel : MonoBehaviour {
+
+	public static bool isLoading;
+}
