@@ -105,6 +105,7 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             fixedAccumulator += Time.deltaTime;
+            foreach (MonoBehaviour b in Behaviours()) RunStart(b);
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
@@ -286,8 +287,9 @@ namespace UnityEngine
                 else if (arg != null && ps[0].ParameterType.IsPrimitive && arg.GetType().IsPrimitive) args = new[] { Convert.ChangeType(arg, ps[0].ParameterType) };
                 else continue;
                 object result;
+                // As in Unity, an exception in a script is logged and the frame goes on.
                 try { result = mi.Invoke(b, args); }
-                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+                catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + b.GetType().Name + "." + name); return true; }
                 if (startCoroutine && result is IEnumerator routine && mi.ReturnType == typeof(IEnumerator)) StartRoutine(b, routine, null);
                 return result ?? true;
             }
@@ -470,6 +472,26 @@ namespace UnityEngine
                         : f.IsPublic || f.IsDefined(typeof(SerializeField), false);
                     if (!serialized || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
+                }
+        }
+
+        // As Unity's serializer does, a script's serialized strings, arrays, lists and serializable
+        // classes are never null: empty unless set.
+        internal static void FillSerialized(object target)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && ft != target.GetType())
+                    {
+                        object inner = Activator.CreateInstance(ft);
+                        f.SetValue(target, inner);
+                    }
                 }
         }
 

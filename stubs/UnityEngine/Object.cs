@@ -175,6 +175,7 @@ namespace UnityEngine
                 return trans;
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) Engine.FillSerialized(c);
             c.Attach(this);
             components.Add(c);
             if (activeInHierarchy) Engine.Awaken(c);

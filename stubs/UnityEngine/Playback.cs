@@ -76,7 +76,7 @@ namespace UnityEngine
         internal AnimationClip clip;
         internal float startedAt = -1;
         public string name { get; internal set; }
-        public float length { get { return clip.length; } }
+        public float length { get { return clip != null ? clip.length : 0; } }
         public float speed { get; set; } = 1;
         public float time { get; set; }
     }
