@@ -56,6 +56,8 @@ namespace UnityEngine
         /// <summary>Empties the world: objects, coroutines, time, input, prefs, scenes.</summary>
         public static void Reset()
         {
+            // Objects of the last run read as destroyed (== null), as at the end of play in Unity.
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects.Clear(); routines.Clear(); destroys.Clear(); invokes.Clear(); builders.Clear(); scenes.Clear();
             fixedAccumulator = 0; activeScene = ""; pendingScene = null; pendingOperation = null; log.Clear();
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Screen.width = 1024; Screen.height = 768;
@@ -202,7 +204,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (was == now) return;
-            if (now) EnableTree(go); else DisableTree(go);
+            if (now) EnableTree(go); else DisableTree(go, true);
         }
 
         static void EnableTree(GameObject go)
@@ -213,9 +215,10 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray()) EnableTree(child.gameObject);
         }
 
-        static void DisableTree(GameObject go)
+        static void DisableTree(GameObject go, bool root = false)
         {
-            if (!go.active) return;
+            // The object just switched off (active already false) still sends OnDisable.
+            if (!go.active && !root) return;
             foreach (Component c in go.components.ToArray())
             {
                 if (c is Behaviour b && b.enabled) Disable(b);
