@@ -23,7 +23,9 @@ namespace Game.Tests
             SetUIText.defaultFont = null; ListIterator.defaultFont = null;
             var menu = Make("OptionsMenu", MainCamera().transform);
             var font = new Font();
-            Make("DefaultFont", menu.transform, typeof(Text)).GetComponent<Text>().font = font;
+            var def = Make("DefaultFont", menu.transform, typeof(Text)).GetComponent<Text>();
+            def.font = font;
+            def.material = new Material((Shader)null);
             if (lang != null) PlayerPrefs.SetString("language", lang);
             LanguageManager.Instance.ChangeLanguage(lang ?? "en");
             return font;
@@ -161,7 +163,9 @@ namespace Game.Tests
             var text = title.GetComponent<Text>();
             Image image = logo.GetComponent<Image>();
             Assert.Equal("Story", text.text);
-            Assert.Same(font, text.font);
+            Assert.Same(font, text.font);                      // not zh: the menu's default font and material
+            Assert.Same(SetUIText.defaultMaterial, text.material);
+            Assert.NotNull(text.material);
             Assert.Equal(Color.white, text.color);
             Assert.Equal(1f, title.transform.localScale.x);
             Assert.Equal("story", sign.GetComponent<TextMesh>().text);
@@ -249,6 +253,13 @@ namespace Game.Tests
             Assert.Same(layer, second.clip);
             Assert.True(second.isPlaying);
             Assert.Equal(0.4f, second.volume);   // the layer's own full volume, not the primary's
+            Engine.Send(music.gameObject, "FadeOutMeeneyMusic");
+            Engine.Run(2f);
+            Assert.Equal(0f, second.volume);
+            Assert.Equal(0.8f, primary.volume);
+            Engine.Send(music.gameObject, "FadeInMeeneyMusic");   // as GoalTransitionScript sends it
+            Engine.Run(2f);
+            Assert.Equal(0.4f, second.volume);
 
             SceneManager.LoadScene("castle_05");
             Frames(2);
@@ -309,6 +320,11 @@ namespace Game.Tests
             int plays = primary.playCount;
             play.Play();
             Assert.Equal(plays, primary.playCount);
+            PlayerPrefs.SetInt("musicMuted", 1);
+            music.UpdateMusic();                  // muted from the menu: faded to silence, left playing
+            Engine.Run(3f);
+            Assert.Equal(0f, primary.volume);
+            Assert.True(primary.isPlaying);
 
             // Scene table: reward scenes keep the music; other prefixes pick their clip.
             foreach (var (scene, clip) in new (string, AudioClip)[] { ("forest_reward", forest), ("map_forest", ui), ("puzzle_castle", castle), ("puzzle_forest", forest), ("credits", null) })
@@ -384,6 +400,7 @@ namespace Game.Tests
             var adhoc = Add<AdhocAnimationSoundScript>(cutscene, s => s.bouncyObject = bouncy);
             cutscene.AddComponent<AnimationEventScript>();
             var hum = Make("Hum", null, typeof(AudioSource), typeof(MuteScript));
+            var speaker = Add<AudioClipPlayerScript>(Make("Speaker"), p => { p.clips = new[] { b }; p.playSequence = false; p.audioSourceObject = hum; });
             Frames();
             AudioSource aud = bouncy.GetComponent<AudioSource>();
 
@@ -399,6 +416,9 @@ namespace Game.Tests
                 adhoc.PlayBouncySound();
                 Assert.Same(next, aud.lastPlayed);
             }
+
+            speaker.PlaySound();                     // random pick, played on the assigned object's source
+            Assert.Same(b, hum.GetComponent<AudioSource>().lastPlayed);
 
             Engine.Send(cutscene, "PlaySound", c);   // an animation event with a clip
             Assert.Same(c, cutscene.GetComponent<AudioSource>().lastPlayed);
@@ -470,13 +490,12 @@ namespace Game.Tests
             Frames();
             Enter(crystal.GetComponent<CollectableScript>(), goos[0].transform);
             Engine.Run(2f);
-            float start = Time.time;
             foreach (GameObject goo in goos) Enter(goal.transform, goo.transform);
 
             Assert.Equal(new[] { "Levels:CrystalCollected:Forest:forest_03", "Levels:LevelClear:Forest:forest_03" },
                 GA.GA_Wrapper.Events.Select(e => e.EventId));
             Assert.Null(Event("Levels:CrystalCollected:Forest:forest_03").Value);
-            Assert.Equal(start, Event("Levels:LevelClear:Forest:forest_03").Value.Value, 1);
+            Assert.InRange(Event("Levels:LevelClear:Forest:forest_03").Value.Value, 1.95f, 2.05f);   // seconds since the level started
             Assert.True(DataStorage.IsLevelPassed("forest_03") && DataStorage.IsCollectableCollected("forest_03"));
             Assert.Contains(Engine.Log, l => l.Contains("Levels:LevelClear:Forest:forest_03"));
         }
