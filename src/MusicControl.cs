@@ -62,6 +62,7 @@ public class MusicControl : MonoBehaviour
 	{
 		// Reset musicgain when load level
 		targetVolumeFactor = 1f;
+		PlayLevelMusic();
 	}
 
 	void FadeOutUtil(AudioSource aud)

@@ -245,7 +245,6 @@ namespace Game.Tests
             Frames(2);
             Assert.Same(music, UnityEngine.Object.FindObjectOfType<MusicControl>());
             Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicPlayer>());
-            music.PlayLevelMusic();
             Engine.Run(4f);
             Assert.Same(forest, primary.clip);
             Assert.True(primary.isPlaying);
@@ -265,7 +264,6 @@ namespace Game.Tests
             Frames(2);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicPlayer>());
             Assert.Same(music, UnityEngine.Object.FindObjectOfType<MusicControl>());
-            music.PlayLevelMusic();
             Engine.Run(1f);
             Assert.Same(castle, primary.clip);
             Assert.Same(reverb, AudioMixerSnapshot.current);
