@@ -114,6 +114,7 @@ namespace Game.Tests
             UI("Shadow", piece.transform, typeof(Image));
             Make("Halo", piece.transform, typeof(SpriteRenderer), typeof(Animator), typeof(AddHaloOnTouch));
             Make("FlashEffect", piece.transform, typeof(ParticleSystem), typeof(Animator), typeof(FlashEffectOnLock));
+            Make("Smoke", piece.transform, typeof(ParticleSystem), typeof(AddSmokeEffectOnLock));
             var lockScript = piece.AddComponent<LockPieceToSlot>();
             lockScript.destroyDelay = 1f; lockScript.lockSound = lockSound;
             piece.AddComponent<MovePuzzlePieceWithTouch>();
@@ -361,6 +362,8 @@ namespace Game.Tests
             Assert.Equal(lockSound, pieceAudio.lastPlayed);
             Assert.True(piece.Find("FlashEffect").GetComponent<ParticleSystem>().isPlaying);
             Assert.True(Trigger(piece.Find("FlashEffect"), "flash"));
+            Engine.Send(piece.Find("Smoke").gameObject, "PlaySmokeEffect");
+            Assert.True(piece.Find("Smoke").GetComponent<ParticleSystem>().isPlaying);
             Assert.True(slot.Find("MaskImage").GetComponent<Mask>().enabled);
             Assert.True(slot.Find("MaskImage/PuzzleImage").GetComponent<Image>().enabled);
             Assert.Equal(Color.white, slot.Find("MaskImage/PuzzleImage").GetComponent<Image>().color);
