@@ -45,7 +45,8 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        // A component made with new, outside any game object, has no engine side and reads as null.
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed || (o is Component c && c.gameObject is null); }
 
         public static bool operator ==(Object a, Object b)
         {

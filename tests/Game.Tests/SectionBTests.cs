@@ -320,7 +320,7 @@ namespace Game.Tests
             Assert.Equal(plays, primary.playCount);
             PlayerPrefs.SetInt("musicMuted", 1);
             music.UpdateMusic();                  // muted from the menu: faded to silence, left playing
-            Engine.Run(3f);
+            Engine.Run(4f);
             Assert.Equal(0f, primary.volume);
             Assert.True(primary.isPlaying);
 

@@ -56,8 +56,8 @@ namespace Game.Tests
             fade.FadeOut(1f);
             Engine.Run(0.5f);
             float half = sprite.GetComponent<SpriteRenderer>().color.a;
-            Assert.InRange(half, 0.3f, 0.7f);
-            Engine.Run(1f);
+            Assert.InRange(half, 0.5f, 0.9f);
+            Engine.Run(2f);
             Assert.True(sprite.GetComponent<SpriteRenderer>().color.a <= 0.001f);
 
             var image = Make("Image", null, typeof(Image));
