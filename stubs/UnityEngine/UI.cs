@@ -101,11 +101,13 @@ namespace UnityEngine.UI
         public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white };
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, EventSystems.IPointerClickHandler
     {
         public class ButtonClickedEvent : Events.UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public void OnPointerClick(EventSystems.PointerEventData eventData) { if (interactable) onClick.Invoke(); }
     }
 
     public class ScrollRect : MonoBehaviour
