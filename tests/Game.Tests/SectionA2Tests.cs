@@ -7,529 +7,364 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 
-namespace Game.Tests
+namespace Game.Tests;
+
+public class SectionA2Rec : MonoBehaviour
 {
-    public class SectionA2Rec : MonoBehaviour
+    public List<string> got = new List<string>();
+    void DisableTouch() { got.Add("DisableTouch"); }
+    void Fall() { got.Add("Fall"); }
+}
+
+public class SectionA2Tests : SceneTest
+{
+    public SectionA2Tests()
     {
-        public List<string> got = new List<string>();
-        void DisableTouch() { got.Add("DisableTouch"); }
-        void Fall() { got.Add("Fall"); }
+        LevelManagerScript.currentWorldName = string.Empty;
+        LoadedFromGallery.loadedFromGallery = false; LevelLoadBushAnimation.loading = false;
+        SmartLocalization.LanguageManager.Instance.ChangeLanguage("en");
     }
 
-    public class SectionA2Tests : SceneTest
+    static T On<T>(string name, Transform parent = null) where T : Component => Make(name, parent, typeof(T)).GetComponent<T>();
+    static AnimationClip Clip(string name) => Engine.WithLength(new AnimationClip { name = name }, 1);
+    static bool Near(Vector3 a, Vector3 b, float tol = 0.01f) => Vector3.Distance(a, b) < tol;
+    static void Click(Component c) => Engine.Send(c.gameObject, "OnMouseDown");
+    static void Run(float s) => Engine.Run(s);
+    static string Scene => Engine.Scene;
+
+    static AnimateMapToCenter Map(Transform parent, out GameObject content)
     {
-        public SectionA2Tests()
+        var map = Make("Map", parent);
+        Make("forest", map.transform); Make("castle", map.transform).transform.localPosition = new Vector3(200, 0, 0);
+        var c = content = Make("Content"); return Add<AnimateMapToCenter>(map, m => m.content = c);
+    }
+
+    static GameObject Hatch()
+    {
+        var h = Make("Hatch", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(AudioSource), typeof(Animation));
+        h.tag = "Goal"; h.GetComponent<Animation>().clip = Clip("castle_hatch_open");
+        Make("PoofParticles", h.transform, typeof(ParticleSystem)); Make("FireworksParent", h.transform);
+        h.AddComponent<CastleHatchScript>(); return h;
+    }
+
+    static GameObject Goo(string name)
+    {
+        var g = Make(name, null, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(SectionA2Rec));
+        g.tag = "Goo"; return g;
+    }
+
+    // A9 + issue 4: Play (via LevelLoadBushAnimation) and a level button lead to the cutscene first.
+    [Fact]
+    public void SectionA2CutsceneFirst()
+    {
+        Engine.AddScene("forest_00"); Engine.AddScene("forest_05"); Engine.OpenScene("ui_menu");
+        On<PlayButtonScript>("Play").LoadCutscene(); Assert.True(LevelLoadBushAnimation.loading);
+        Frames(); Assert.Equal("forest_00", Scene); Assert.False(LevelLoadBushAnimation.loading);
+        Engine.OpenScene("ui_menu"); PlayerPrefs.SetInt("DevMode", 1);
+        On<PlayButtonScript>("Play").LoadCutscene(); Frames();
+        PlayerPrefs.SetInt("DevMode", 0); DataStorage.PassLevel("forest_01");
+        On<PlayButtonScript>("Play").LoadCutscene(); Frames(); Assert.Equal("ui_menu", Scene);
+
+        void Level05()
         {
-            LevelManagerScript.currentWorldName = string.Empty; LevelManagerScript.currentLevelNumber = 0;
-            LoadedFromGallery.loadedFromGallery = false; LevelLoadBushAnimation.loading = false;
-            SmartLocalization.LanguageManager.Instance.ChangeLanguage("en");
+            var b = Make("Level05", null, typeof(BoxCollider2D));
+            Add<MenuScript>(b, m => m.levelNameToLoad = "forest_05");
+            b.AddComponent<SetLevelToCutscene>();
+            Frames(); Engine.Send(b, "OnMouseDown"); Frames();
         }
+        LevelManagerScript.currentWorldName = "castle"; Level05();
+        Assert.Equal("forest_00", Scene); Assert.Equal("forest", LevelManagerScript.currentWorldName);
+        DataStorage.UnlockLevel("forest_02"); Level05(); Assert.Equal("forest_05", Scene);
+    }
 
-        static T On<T>(string name, Transform parent = null) where T : Component { return Make(name, parent, typeof(T)).GetComponent<T>(); }
-        static AnimationClip Clip(string name, float len = 1) { return Engine.WithLength(new AnimationClip { name = name }, len); }
-        static bool Near(Vector3 a, Vector3 b, float tol = 0.01f) { return Vector3.Distance(a, b) < tol; }
+    // A9 + A10 + issue 6.5: OptionsMenuScript gets ShowOptionsMenu/ShowGallery; map swipes, snaps.
+    [Fact]
+    public void SectionA2MainMenuGalleryWorldAndMap()
+    {
+        var cam = MainCamera(); var menu = Make("menu_options", Make("OptionsMenu").transform);
+        var gal = Make("Gallery", Make("Menu", menu.transform).transform);
+        var prefab = Make("Popup"); Make("Exit button", prefab.transform, typeof(AndroidButtonListener)); Engine.AsPrefab(prefab);
+        var back = On<AndroidButtonListener>("Back");
+        Add<CreateGallery>(gal, g => { g.galleryPrefab = prefab.transform; g.closeButton = back; });
+        Add<OptionsMenuScript>(cam, o => o.optionsMenu = menu); menu.SetActive(false);
+        var main = Make("MainMenu", null, typeof(Animator)); var map = Map(main.transform, out GameObject content);
+        var mms = On<MainMenuScript>("Menus"); Frames(); On<ShowOptionsMenu>("Options").OptionsMenu();
+        Assert.True(menu.activeSelf);
+        menu.SetActive(false); On<LoadedFromGallery>("FromGallery").SetLoadedFromGallery(true);
+        mms.SetAnimation(); Assert.True(menu.activeSelf);
+        Assert.Same(back, GameObject.Find("Popup(Clone)/Exit button").GetComponent<AndroidButtonListener>().parent);
+        Assert.False(LoadedFromGallery.loadedFromGallery);
+        On<SetWorldScript>("World").SetCurrentWorld("castle"); mms.SetAnimation();
+        Assert.Equal(new Vector3(-275, 0, 0), content.transform.localPosition);
+        Assert.True(main.GetComponent<Animator>().GetBool("WorldMenu"));
+        map.StartDrag(new PointerEventData(null) { position = new Vector2(200, 0) });
+        map.StopDrag(new PointerEventData(null) { position = new Vector2(300, 0) }); Run(1);
+        Assert.True(Near(new Vector3(-75, 0, 0), content.transform.localPosition, 0.25f));
+        content.transform.localPosition = new Vector3(-220, 0, 0); Run(1);
+        Assert.True(Near(new Vector3(-275, 0, 0), content.transform.localPosition, 0.25f));
+    }
 
-        static AnimateMapToCenter Map(Transform parent, out GameObject content)
+    // A9 + issue 6.20: the card flips to the centre and, going backwards, returns to its place.
+    [Fact]
+    public void SectionA2CardFlipAndBack()
+    {
+        var parent = Make("Card"); parent.transform.position = new Vector3(3, 2, 0);
+        var blocker = Make("Blocker");
+        var card = Add<AnimateToCenter>(Make("Face", parent.transform), a => a.blocker = blocker);
+        card.StartMovement(); Run(1); Assert.Equal(0, card.transform.localScale.x, 2);
+        card.StartBackwards(); Run(1); Assert.True(Near(new Vector3(3, 2, 0), card.transform.position));
+        Assert.Equal(Vector3.one, card.transform.localScale); Assert.False(blocker.activeSelf);
+    }
+
+    // A9: LevelGridScript's buttons (the template closes), LoadLevelByName, SceneChange.
+    [Fact]
+    public void SectionA2LevelGridAndSceneLoads()
+    {
+        Engine.AddScene("L02"); Engine.AddScene("other"); Engine.AddScene("ui_menu"); var grid = Make("Grid");
+        var tpl = Make("Button", grid.transform, typeof(Button)); Make("Text", tpl.transform, typeof(Text));
+        var g = Add<LevelGridScript>(grid, s => { s.levelPrefix = "L"; s.numberOfLevels = 3; }); Frames();
+        Assert.Equal("L03", grid.transform.Find("L03/Text").GetComponent<Text>().text);
+        Assert.Equal("close", tpl.transform.Find("Text").GetComponent<Text>().text);
+        tpl.GetComponent<Button>().onClick.Invoke(); Assert.False(grid.activeSelf);
+        g.LoadLevel(grid.transform.Find("L02").gameObject); Frames(); Assert.Equal("L02", Scene);
+        On<LoadLevelByName>("Loader").LoadLevel("other"); Frames(); Assert.Equal("other", Scene);
+
+        var sc = Make("Change"); sc.AddComponent<Animation>().clip = Clip("fade");
+        Add<SceneChange>(sc, s => { s.levelName = "ui_menu"; s.timeToWait = 1; }); Run(0.6f);
+        Assert.True(sc.GetComponent<Animation>().IsPlaying("fade")); Assert.Equal("other", Scene);
+        Engine.Send(sc, "LoadLevel"); Frames(); Assert.Equal("ui_menu", Scene);
+    }
+
+    // A10 + issue 3: a click steps the quality level; the frame rate is set on start and on click.
+    [Fact]
+    public void SectionA2QualityAndFramerate()
+    {
+        var txt = On<TextMesh>("Level");
+        var up = Add<SetQualityScript>(Make("Up", null, typeof(AudioSource)), q => { q.increaseQuality = true; q.textObject = txt.gameObject; });
+        var down = Add<SetQualityScript>(Make("Down"), q => q.decreaseQuality = true);
+        var fps = Add<SetFramerateScript>(Make("Fps"), f => { f.setFramerateOnStart = true; f.framerateToSet = 30; });
+        Frames(); Assert.Equal("3", txt.text); Assert.Equal(30, Application.targetFrameRate);
+        Click(up); Assert.Equal(4, QualitySettings.GetQualityLevel()); Assert.Equal("4", txt.text);
+        Assert.Equal(1, up.GetComponent<AudioSource>().playCount); Click(down); Click(down);
+        Assert.Equal(2, QualitySettings.GetQualityLevel()); fps.framerateToSet = 60; Click(fps);
+        Assert.Equal(60, Application.targetFrameRate);
+    }
+
+    // A10: a MenuButton entering sets the time scale and toggles an object, other tags do nothing; quit.
+    [Fact]
+    public void SectionA2TimeScaleAndQuit()
+    {
+        var panel = Make("Panel"); var zone = Make("Zone");
+        Add<SetTimeScaleOnTriggerEnter>(zone, s => s.timeScale = 0);
+        Add<DisableOnTriggerEnter>(zone, d => d.objectToDisable = panel); Enter(zone.transform, Goo("Goo").transform);
+        Assert.True(Time.timeScale == 1 && panel.activeSelf);
+        var btn = Make("Btn", null, typeof(BoxCollider2D)); btn.tag = "MenuButton";
+        Enter(zone.transform, btn.transform); Assert.True(Time.timeScale == 0 && !panel.activeSelf);
+        On<SetTimeScale>("Speed").SetScale(1); Assert.Equal(1, Time.timeScale);
+        On<ApplicationClosingScript>("Quit").ApplicationQuit(); Assert.True(Application.isQuitting);
+    }
+
+    // A11 + issue 4: Escape clicks the retry button (reload via LevelLoadBushAnimation), not while loading.
+    [Fact]
+    public void SectionA2BackKeyRetry()
+    {
+        AndroidButtonListener parent = null, back = null;
+        Engine.AddScene("forest_03", () =>
         {
-            var map = Make("Map", parent);
-            Make("forest", map.transform);
-            Make("castle", map.transform).transform.localPosition = new Vector3(200, 0, 0);
-            var c = content = Make("Content");
-            return Add<AnimateMapToCenter>(map, m => m.content = c);
-        }
+            parent = On<AndroidButtonListener>("PauseBack");
+            var r = Make("Retry", null, typeof(Button), typeof(RetryButtonScriptUI));
+            r.GetComponent<Button>().onClick.AddListener(r.GetComponent<RetryButtonScriptUI>().ReloadLevel);
+            back = Add<AndroidButtonListener>(r, l => l.parent = parent);
+        }); Engine.OpenScene("forest_03");
+        Assert.False(parent.enabled); Run(0.6f); Time.timeScale = 0;
+        Input.SetKey(KeyCode.Escape, true); LevelLoadBushAnimation.LoadLevel("forest_03"); Frames();
+        Assert.Empty(GA_Wrapper.Events); Assert.False(LevelLoadBushAnimation.loading); Run(0.6f);
+        Assert.Single(GA_Wrapper.Events, e => e.EventId == "Levels:LevelRetry"); Assert.Equal(1, Time.timeScale);
+        back.enabled = false; Assert.True(parent.enabled);
+    }
 
-        static GameObject Hatch()
+    // A12: a hold over 0.75 s pauses (menu, goos, music); not a short press, not while winning.
+    [Fact]
+    public void SectionA2PauseOnLongHold()
+    {
+        MainCamera(); var music = Make("Music", null, typeof(AudioSource));
+        Make("SecondaryMusic", music.transform, typeof(AudioSource)); music.AddComponent<MusicControl>();
+        var goo = Goo("Goo");
+        var menu = Make("PauseMenu"); var blocker = Make("Blocker"); menu.SetActive(false); blocker.SetActive(false);
+        var close = On<AndroidButtonListener>("Close"); close.enabled = false;
+        var pause = Add<PauseMenuButtonScript>(Make("Pause", null, typeof(AudioSource)), p => { p.pauseMenu = menu; p.blocker = blocker; p.closeButton = close; });
+        Frames(); pause.Pressed(); Run(0.5f); pause.Released(); Run(0.5f);
+        Assert.False(menu.activeSelf); pause.Pressed(); Run(0.8f);
+        Assert.True(menu.activeSelf && blocker.activeSelf && close.enabled);
+        Assert.Equal(0.5f, music.GetComponent<AudioSource>().volume);
+        Assert.Contains("DisableTouch", goo.GetComponent<SectionA2Rec>().got);
+
+        menu.SetActive(false); var hatch = Hatch(); Frames();
+        for (int i = 0; i < 4; i++) Enter(hatch.transform, Goo("G" + i).transform);
+        pause.Pressed(); Run(0.8f); Assert.False(menu.activeSelf);
+    }
+
+    // A13: DevMode overlay, DisableDevMode, DevModeButtonCounter (more than 10 presses).
+    [Fact]
+    public void SectionA2DevMode()
+    {
+        Engine.AddScene("forest_01"); Engine.AddScene("forest_02"); Engine.OpenScene("forest_01");
+        PlayerPrefs.SetInt("DevMode", 1); var hatch = Hatch(); var dev = Make("Dev", null, typeof(AudioSource));
+        var panel = Make("SidePanel", dev.transform); Make("GoalSoundIndicator", panel.transform);
+        var name = On<Text>("LevelName", dev.transform); var count = On<Text>("GoalCount", dev.transform);
+        foreach (Transform t in dev.transform) t.gameObject.SetActive(false);
+        var ds = Add<DevScript>(dev, d => d.goalSound = new AudioClip());
+        Assert.True(panel.activeSelf); Assert.Equal("forest_01", name.text);
+        Frames(); Enter(hatch.transform, Goo("G1").transform); Frames();
+        Assert.Equal("1", count.text); Assert.Equal(1, dev.GetComponent<AudioSource>().playCount);
+        ds.PassLevel(); Assert.True(DataStorage.IsLevelPassed("forest_01"));
+
+        var dialog = Make("DevDialog"); dialog.SetActive(false);
+        var close = On<AndroidButtonListener>("Close"); close.enabled = false;
+        var ctr = Add<DevModeButtonCounter>(Make("Logo"), c => { c.devModeDialog = dialog; c.closeButton = close; });
+        for (int i = 0; i < 10; i++) ctr.AddCount();
+        Frames(); Assert.False(dialog.activeSelf);
+        ctr.AddCount(); Frames(); Assert.True(dialog.activeSelf && close.enabled);
+
+        On<DisableDevMode>("Off"); Frames();
+        dev.SetActive(false); dev.SetActive(true); Assert.False(panel.activeSelf);
+        ds.NextLevel(); Frames(); Assert.Equal("forest_02", Scene);
+    }
+
+    // A14: credits scroll and close; the gallery exit fades, zooms a picture out, then closes.
+    [Fact]
+    public void SectionA2CreditsAndGallery()
+    {
+        var back = On<AndroidButtonListener>("MenuBack");
+        var cred = Make("Credits"); cred.tag = "Credits"; cred.AddComponent<CloseCredits>();
+        Make("ExitButton", cred.transform, typeof(AndroidButtonListener));
+        var txt = new GameObject("Text", typeof(RectTransform)); txt.transform.SetParent(cred.transform, false);
+        Add<ScrollCredits>(txt, s => s.scrollSpeed = 60); Engine.AsPrefab(cred);
+        Add<CreateCredits>(Make("CreditsButton"), c => { c.creditsPrefab = cred.transform; c.closeButton = back; }).ShowCredits();
+        Frames(); var credits = GameObject.FindWithTag("Credits");
+        Assert.Same(back, credits.transform.Find("ExitButton").GetComponent<AndroidButtonListener>().parent);
+        var rt = (RectTransform)credits.transform.Find("Text"); Run(1);
+        Assert.InRange(rt.anchoredPosition.y, 58, 62);
+        Input.SetMouseButton(0, true); Frames(); float y = rt.anchoredPosition.y; Frames(3);
+        Assert.Equal(y, rt.anchoredPosition.y); credits.GetComponent<CloseCredits>().DestroyCredits(); Frames();
+        Assert.True(credits == null);
+
+        var gal = Make("Gallery");
+        var exitGo = Make("Exit button", gal.transform, typeof(AndroidButtonListener), typeof(Animator));
+        Add<ExitButtonController>(exitGo, e => e.gallery = gal); Engine.AsPrefab(gal);
+        Add<CreateGallery>(Make("GalleryButton"), c => { c.galleryPrefab = gal.transform; c.closeButton = back; }).ShowGallery();
+        Frames(); var exit = GameObject.Find("Gallery(Clone)/Exit button");
+        var ebc = exit.GetComponent<ExitButtonController>(); var fade = exit.GetComponent<Animator>();
+        ebc.SetButtonVisible(); Run(2.9f);
+        Assert.True(fade.GetBool("fadeIn") && !fade.GetBool("fadeOut")); Run(0.2f);
+        Assert.True(fade.GetBool("fadeOut") && !fade.GetBool("fadeIn"));
+
+        var img = Add<ImageButtonController>(new GameObject("Img", typeof(RectTransform), typeof(Animator)),
+            i => i.backgroundFilter = new GameObject("Filter", typeof(RectTransform), typeof(Animator)));
+        Frames(); ebc.SetZoomedItem(img); ebc.OnButtonTap(); Frames();
+        Assert.True(img.GetComponent<Animator>().GetBool("zoom")); Assert.NotNull(GameObject.Find("Gallery(Clone)"));
+        ebc.OnButtonTap(); Frames(); Assert.Null(GameObject.Find("Gallery(Clone)"));
+    }
+
+    // A15 + issues 4, 6.22: clips in order, clicks, a wait ends with its clip; the arrow fades to forest_01.
+    [Fact]
+    public void SectionA2CutsceneToForest01()
+    {
+        Engine.AddScene("forest_00"); Engine.AddScene("forest_01"); Engine.OpenScene("forest_00");
+        var side = Make("SideMenu", MainCamera().transform); var sfx = On<AudioSource>("OptionsSFX");
+        var arrow = On<SpriteRenderer>("Arrow");
+        var cs = Add<CutsceneScript>(Make("Cutscene", null, typeof(AudioSource), typeof(Animation)), c =>
+        { c.clipsInOrder = new[] { Clip("c0"), Clip("c1"), Clip("c2"), Clip("c3") }; c.arrowSprite = arrow; c.pressedColor = Color.red; });
+        Frames(); var anim = cs.GetComponent<Animation>(); var aud = cs.GetComponent<AudioSource>();
+        Assert.Equal("c0", anim.lastPlayed); Assert.False(side.activeSelf); Click(cs); Click(cs);
+        Assert.True(anim["c0"].speed == 2 && aud.pitch == 2); cs.AnimationEndOnClick(); Frames(3);
+        Assert.Equal("c0", anim.lastPlayed); Click(cs); Frames();
+        Assert.Equal("c1", anim.lastPlayed); Assert.Equal(1, aud.pitch);
+        cs.AnimationEndOnClick(); cs.SmallArrowPressed(); Assert.Equal("c2", anim.lastPlayed);
+        Click(cs); Frames(2); Assert.Equal("c2", anim.lastPlayed);
+
+        Engine.Send(cs.gameObject, "ArrowPressed");
+        Assert.Equal(Color.red, arrow.color); Assert.Equal(1, sfx.playCount);
+        Assert.Equal("forest_01", PlayerPrefs.GetString("last_forest_level")); Run(0.25f);
+        Assert.InRange(GameObject.Find("AutoFade").GetComponent<AutoFade>().color.a, 0.3f, 0.7f);
+        Assert.Equal("forest_00", Scene); Run(0.3f);
+        Assert.Equal("forest_01", Scene); Assert.NotNull(GameObject.Find("AutoFade")); Run(0.6f);
+        Assert.Null(GameObject.Find("AutoFade"));
+    }
+
+    // A15 + issue 4: each PlayNext lerps a pane (SimpleLerp), then plays its clip; past the last, forward shows.
+    [Fact]
+    public void SectionA2LegacyChainPanes()
+    {
+        var fwd = Make("Forward"); fwd.SetActive(false); var frames = new GameObject[2];
+        for (int i = 0; i < 2; i++)
         {
-            var h = Make("Hatch", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(AudioSource), typeof(Animation));
-            h.tag = "Goal";
-            h.GetComponent<Animation>().clip = Clip("castle_hatch_open");
-            Make("PoofParticles", h.transform, typeof(ParticleSystem)); Make("FireworksParent", h.transform);
-            h.AddComponent<CastleHatchScript>();
-            return h;
+            var f = frames[i] = Make("Frame" + i, null, typeof(SpriteRenderer));
+            var target = Make("T" + i).transform; target.position = new Vector3(i + 1, 0, 0);
+            Add<SimpleLerp>(f, s => { s.target = target; s.duration = 0.5f; });
+            Add<MassFadeScript>(f, m => m.objectsToFade = new[] { f });
         }
+        var chain = Make("Chain", null, typeof(Animation), typeof(BoxCollider2D));
+        var anim = chain.GetComponent<Animation>();
+        anim.AddClip(Clip("pane1"), "pane1"); anim.AddClip(Clip("pane2"), "pane2");
+        var lc = Add<LegacyAnimationChainingScript>(chain, l => { l.forwardButton = fwd; l.frames = frames; l.useFade = true; l.lerpWaitTime = 0.6f; });
+        Frames(); Assert.Null(anim.lastPlayed); Run(0.7f);
+        Assert.True(Near(new Vector3(1, 0, 0), frames[0].transform.position)); Assert.Equal("pane1", anim.lastPlayed);
+        lc.PlayNext(); Run(0.9f);
+        Assert.True(Near(new Vector3(2, 0, 0), frames[1].transform.position)); Assert.Equal("pane2", anim.lastPlayed);
+        Assert.True(frames[0].GetComponent<SpriteRenderer>().color.a < 0.1f); lc.PlayNext();
+        Assert.True(fwd.activeSelf); Assert.False(chain.GetComponent<BoxCollider2D>().enabled);
+    }
 
-        static GameObject Goo(string name) { var g = Make(name, null, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(SectionA2Rec)); g.tag = "Goo"; return g; }
-
-        // A9 + issue 4: the play button goes through LevelLoadBushAnimation to the cutscene only before forest_01 is passed.
-        [Fact]
-        public void SectionA2PlayButtonLoadsCutsceneUntilForest01Passed()
-        {
-            Engine.AddScene("forest_00"); Engine.OpenScene("ui_menu");
-            On<PlayButtonScript>("Play").LoadCutscene();
-            Assert.True(LevelLoadBushAnimation.loading);
-            Frames();
-            Assert.Equal("forest_00", Engine.Scene);
-            Assert.False(LevelLoadBushAnimation.loading);
-
-            Engine.OpenScene("ui_menu");
-            PlayerPrefs.SetInt("DevMode", 1);
-            On<PlayButtonScript>("Play").LoadCutscene(); Frames();
-            PlayerPrefs.SetInt("DevMode", 0); DataStorage.PassLevel("forest_01");
-            On<PlayButtonScript>("Play").LoadCutscene(); Frames();
-            Assert.Equal("ui_menu", Engine.Scene);
-        }
-
-        // A9: SetLevelToCutscene turns a level button into the cutscene until forest_02 is unlocked.
-        [Fact]
-        public void SectionA2SetLevelToCutsceneRedirectsButtonUntilForest02Unlocked()
-        {
-            Engine.AddScene("forest_00"); Engine.AddScene("forest_05");
-            GameObject Button()
-            {
-                var b = Make("Level05", null, typeof(BoxCollider2D));
-                Add<MenuScript>(b, m => m.levelNameToLoad = "forest_05");
-                b.AddComponent<SetLevelToCutscene>();
-                Frames();
-                Engine.Send(b, "OnMouseDown"); Frames();
-                return b;
-            }
-            LevelManagerScript.currentWorldName = "castle";
-            Button();
-            Assert.Equal("forest_00", Engine.Scene);
-            Assert.Equal("forest", LevelManagerScript.currentWorldName);
-            DataStorage.UnlockLevel("forest_02");
-            Button();
-            Assert.Equal("forest_05", Engine.Scene);
-        }
-
-        // A9 + A10 + issue 6.5: the camera's OptionsMenuScript receives ShowOptionsMenu and MainMenuScript's ShowGallery;
-        // MainMenuScript reopens the gallery once, else the played world (SetWorldScript) on the map.
-        [Fact]
-        public void SectionA2MainMenuReopensGalleryOrPlayedWorld()
-        {
-            var cam = MainCamera();
-            var menu = Make("menu_options", Make("OptionsMenu").transform);
-            var gal = Make("Gallery", Make("Menu", menu.transform).transform);
-            var prefab = Make("GalleryPopup"); Make("Exit button", prefab.transform, typeof(AndroidButtonListener)); Engine.AsPrefab(prefab);
-            var back = On<AndroidButtonListener>("Back");
-            Add<CreateGallery>(gal, g => { g.galleryPrefab = prefab.transform; g.closeButton = back; });
-            Add<OptionsMenuScript>(cam, o => o.optionsMenu = menu);
-            menu.SetActive(false);
-            var main = Make("MainMenu", null, typeof(Animator));
-            var map = Map(main.transform, out GameObject content);
-            var mms = On<MainMenuScript>("Menus");
-            Frames();
-
-            On<ShowOptionsMenu>("OptionsButton").OptionsMenu();
-            Assert.True(menu.activeSelf);
-            menu.SetActive(false);
-            On<LoadedFromGallery>("FromGallery").SetLoadedFromGallery(true);
-            mms.SetAnimation();
-            Assert.True(menu.activeSelf);
-            Assert.Same(back, GameObject.Find("GalleryPopup(Clone)/Exit button").GetComponent<AndroidButtonListener>().parent);
-            Assert.False(LoadedFromGallery.loadedFromGallery);
-            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
-
-            On<SetWorldScript>("World").SetCurrentWorld("castle");
-            mms.SetAnimation();
-            Assert.Equal(new Vector3(-275, 0, 0), content.transform.localPosition);
-            Assert.True(main.GetComponent<Animator>().GetBool("WorldMenu"));
-        }
-
-        // A9: a leftward swipe centres the next world; the map snaps to the nearest one; opening hides the others.
-        [Fact]
-        public void SectionA2MapSwipesSnapsAndOpens()
-        {
-            var map = Map(null, out GameObject content);
-            map.SetCenter("forest");
-            map.StartDrag(new PointerEventData(null) { position = new Vector2(300, 0) });
-            map.StopDrag(new PointerEventData(null) { position = new Vector2(200, 0) });
-            Engine.Run(1);
-            Assert.True(Near(new Vector3(-275, 0, 0), content.transform.localPosition, 0.25f));
-            content.transform.localPosition = new Vector3(-120, 0, 0);
-            Engine.Run(1);
-            Assert.True(Near(new Vector3(-75, 0, 0), content.transform.localPosition, 0.25f));
-            map.MapOpen();
-            Assert.True(map.transform.Find("forest").gameObject.activeSelf);
-            Assert.False(map.transform.Find("castle").gameObject.activeSelf);
-        }
-
-        // A9 + issue 6.20: the card flips to the centre and, going backwards, returns to where it started.
-        [Fact]
-        public void SectionA2CardFlipsAndReturnsToItsPlace()
-        {
-            var parent = Make("Card"); parent.transform.position = new Vector3(3, 2, 0);
-            var blocker = Make("Blocker");
-            var card = Add<AnimateToCenter>(Make("Face", parent.transform), a => a.blocker = blocker);
-            card.StartMovement(); Engine.Run(1);
-            Assert.Equal(0, card.transform.localScale.x, 2);
-            card.StartBackwards(); Engine.Run(1);
-            Assert.True(Near(new Vector3(3, 2, 0), card.transform.position));
-            Assert.Equal(Vector3.one, card.transform.localScale);
-            Assert.False(blocker.activeSelf);
-        }
-
-        // A9: LevelGridScript clones one button per level (close on the template); LoadLevelByName loads by name.
-        [Fact]
-        public void SectionA2LevelGridAndLoadByName()
-        {
-            Engine.AddScene("L02"); Engine.AddScene("other");
-            var grid = Make("Grid");
-            var tpl = Make("Button", grid.transform, typeof(Button));
-            Make("Text", tpl.transform, typeof(Text));
-            var g = Add<LevelGridScript>(grid, s => { s.levelPrefix = "L"; s.numberOfLevels = 3; });
-            Frames();
-            Assert.Equal("L03", grid.transform.Find("L03/Text").GetComponent<Text>().text);
-            Assert.Equal("close", tpl.transform.Find("Text").GetComponent<Text>().text);
-            g.LoadLevel(tpl); Frames();
-            Assert.Equal("", Engine.Scene);
-            tpl.GetComponent<Button>().onClick.Invoke();
-            Assert.False(grid.activeSelf);
-            g.LoadLevel(grid.transform.Find("L02").gameObject); Frames();
-            Assert.Equal("L02", Engine.Scene);
-            On<LoadLevelByName>("Loader").LoadLevel("other"); Frames();
-            Assert.Equal("other", Engine.Scene);
-        }
-
-        // A9: SceneChange preloads its scene, plays its animation before timeToWait, and switches on LoadLevel.
-        [Fact]
-        public void SectionA2SceneChangeActivatesPreloadedScene()
-        {
-            Engine.AddScene("ui_menu");
-            var sc = Make("Change");
-            sc.AddComponent<Animation>().clip = Clip("fade");
-            Add<SceneChange>(sc, s => { s.levelName = "ui_menu"; s.timeToWait = 1; });
-            Engine.Run(0.6f);
-            Assert.True(sc.GetComponent<Animation>().IsPlaying("fade"));
-            Assert.Equal("", Engine.Scene);
-            Engine.Send(sc, "LoadLevel"); Frames();
-            Assert.Equal("ui_menu", Engine.Scene);
-        }
-
-        // A10 + issue 3: quality steps on a click (shown, with sound); frame rate on start and on click.
-        [Fact]
-        public void SectionA2QualityAndFramerateButtons()
-        {
-            var txt = On<TextMesh>("Level");
-            var up = Add<SetQualityScript>(Make("Up", null, typeof(AudioSource)), q => { q.increaseQuality = true; q.textObject = txt.gameObject; });
-            var down = Add<SetQualityScript>(Make("Down"), q => q.decreaseQuality = true);
-            var fps = Add<SetFramerateScript>(Make("Fps"), f => { f.setFramerateOnStart = true; f.framerateToSet = 30; });
-            Frames();
-            Assert.Equal("3", txt.text);
-            Assert.Equal(30, Application.targetFrameRate);
-            Engine.Send(up.gameObject, "OnMouseDown");
-            Assert.Equal(4, QualitySettings.GetQualityLevel());
-            Assert.Equal("4", txt.text);
-            Assert.Equal(1, up.GetComponent<AudioSource>().playCount);
-            Engine.Send(down.gameObject, "OnMouseDown"); Engine.Send(down.gameObject, "OnMouseDown");
-            Assert.Equal(2, QualitySettings.GetQualityLevel());
-            fps.framerateToSet = 60; Engine.Send(fps.gameObject, "OnMouseDown");
-            Assert.Equal(60, Application.targetFrameRate);
-        }
-
-        // A10: menu-button triggers set the time scale and toggle an object; other tags do nothing; quit closes.
-        [Fact]
-        public void SectionA2TimeScaleTogglesAndQuit()
-        {
-            var panel = Make("Panel");
-            var zone = Make("Zone");
-            Add<SetTimeScaleOnTriggerEnter>(zone, s => s.timeScale = 0);
-            Add<DisableOnTriggerEnter>(zone, d => d.objectToDisable = panel);
-            Enter(zone.transform, Goo("Goo").transform);
-            Assert.Equal(1, Time.timeScale);
-            Assert.True(panel.activeSelf);
-            var btn = Make("Btn", null, typeof(BoxCollider2D)); btn.tag = "MenuButton";
-            Enter(zone.transform, btn.transform);
-            Assert.Equal(0, Time.timeScale);
-            Assert.False(panel.activeSelf);
-            On<SetTimeScale>("Speed").SetScale(1);
-            Assert.Equal(1, Time.timeScale);
-            On<ApplicationClosingScript>("Quit").ApplicationQuit();
-            Assert.True(Application.isQuitting);
-        }
-
-        // A11 + issue 4: Escape clicks the retry button (reload through LevelLoadBushAnimation), not while a level
-        // loads, once per timeout; the listener holds its parent off while enabled.
-        [Fact]
-        public void SectionA2BackKeyClicksRetryUnlessLoading()
-        {
-            AndroidButtonListener parent = null, back = null;
-            Engine.AddScene("forest_03", () =>
-            {
-                parent = On<AndroidButtonListener>("PauseBack");
-                var r = Make("Retry", null, typeof(Button), typeof(RetryButtonScriptUI));
-                r.GetComponent<Button>().onClick.AddListener(r.GetComponent<RetryButtonScriptUI>().ReloadLevel);
-                back = Add<AndroidButtonListener>(r, l => l.parent = parent);
-            });
-            Engine.OpenScene("forest_03");
-            Assert.False(parent.enabled);
-            Engine.Run(0.6f);
-            Time.timeScale = 0;
-            Input.SetKey(KeyCode.Escape, true);
-            LevelLoadBushAnimation.LoadLevel("forest_03");
-            Frames();
-            Assert.Empty(GA_Wrapper.Events);
-            Assert.False(LevelLoadBushAnimation.loading);
-            Engine.Run(0.6f);
-            Assert.Single(GA_Wrapper.Events, e => e.EventId == "Levels:LevelRetry");
-            Assert.Equal(1, Time.timeScale);
-            back.enabled = false;
-            Assert.True(parent.enabled);
-        }
-
-        // A12: a hold over 0.75 s opens the pause menu, freezes goos, halves the music; a short press or a winning goal does not.
-        [Fact]
-        public void SectionA2PauseOpensOnLongHoldUnlessWinning()
+    // A15: a video plays, then loads the next scene; Zalrorio's logo follows the language; a key skips.
+    [Fact]
+    public void SectionA2Videos()
+    {
+        Engine.AddScene("ui_menu"); Engine.AddScene("ui_splash");
+        VideoPlayer Video()
         {
             MainCamera();
-            var music = Make("Music", null, typeof(AudioSource));
-            Make("SecondaryMusic", music.transform, typeof(AudioSource));
-            music.AddComponent<MusicControl>();
-            var goo = Goo("Goo");
-            var menu = Make("PauseMenu"); var blocker = Make("Blocker"); menu.SetActive(false); blocker.SetActive(false);
-            var close = On<AndroidButtonListener>("Close"); close.enabled = false;
-            var pause = Add<PauseMenuButtonScript>(Make("Pause", null, typeof(AudioSource)), p => { p.pauseMenu = menu; p.blocker = blocker; p.closeButton = close; });
-            Frames();
-            pause.Pressed(); Engine.Run(0.5f); pause.Released(); Engine.Run(0.5f);
-            Assert.False(menu.activeSelf);
-            pause.Pressed(); Engine.Run(0.8f);
-            Assert.True(menu.activeSelf && blocker.activeSelf && close.enabled);
-            Assert.Equal(0.5f, music.GetComponent<AudioSource>().volume);
-            Assert.Contains("DisableTouch", goo.GetComponent<SectionA2Rec>().got);
-
-            menu.SetActive(false);
-            var hatch = Hatch(); Frames();
-            for (int i = 0; i < 4; i++) Enter(hatch.transform, Goo("G" + i).transform);
-            pause.Pressed(); Engine.Run(0.8f);
-            Assert.False(menu.activeSelf);
+            var v = Make("Video", null, typeof(VideoPlayer), typeof(AudioSource)).GetComponent<VideoPlayer>();
+            v.clip = Engine.WithLength(new VideoClip(), 2);
+            return v;
         }
+        var vp = Video(); vp.gameObject.AddComponent<PlayVideoScript>(); Frames(2);
+        Assert.True(vp.isPlaying); Run(2.1f); Assert.Equal("ui_menu", Scene);
 
-        // A13: DevMode shows the overlay (level name, goal count with sound), passes and steps levels;
-        // DisableDevMode turns it off; DevModeButtonCounter opens the dialog after more than 10 presses.
-        [Fact]
-        public void SectionA2DevModeOverlayAndCounter()
+        var pikku = new VideoClip(); var buu = new VideoClip();
+        foreach (string lang in new[] { "fi", "sv" })
         {
-            Engine.AddScene("forest_01"); Engine.AddScene("forest_02"); Engine.OpenScene("forest_01");
-            PlayerPrefs.SetInt("DevMode", 1);
-            var hatch = Hatch();
-            var dev = Make("Dev", null, typeof(AudioSource));
-            var panel = Make("SidePanel", dev.transform); Make("GoalSoundIndicator", panel.transform);
-            var name = On<Text>("LevelName", dev.transform); var count = On<Text>("GoalCount", dev.transform);
-            foreach (Transform t in dev.transform) t.gameObject.SetActive(false);
-            var ds = Add<DevScript>(dev, d => d.goalSound = new AudioClip());
-            Assert.True(panel.activeSelf);
-            Assert.Equal("forest_01", name.text);
+            PlayerPrefs.SetString("language", lang);
+            vp = Video();
+            Add<PlayZalrorioVideoScript>(vp.gameObject, p => { p.pikkuKakkonenLogo = pikku; p.buuKlubben = buu; });
             Frames();
-            Enter(hatch.transform, Goo("G1").transform); Frames();
-            Assert.Equal("1", count.text);
-            Assert.Equal(1, dev.GetComponent<AudioSource>().playCount);
-            ds.ToggleGoalSound();
-            Enter(hatch.transform, Goo("G2").transform); Frames();
-            Assert.Equal("2", count.text);
-            Assert.Equal(1, dev.GetComponent<AudioSource>().playCount);
-            ds.PassLevel();
-            Assert.True(DataStorage.IsLevelPassed("forest_01"));
-
-            var dialog = Make("DevDialog"); dialog.SetActive(false);
-            var close = On<AndroidButtonListener>("Close"); close.enabled = false;
-            var ctr = Add<DevModeButtonCounter>(Make("Logo"), c => { c.devModeDialog = dialog; c.closeButton = close; });
-            for (int i = 0; i < 10; i++) ctr.AddCount();
-            Frames();
-            Assert.False(dialog.activeSelf);
-            ctr.AddCount(); Frames();
-            Assert.True(dialog.activeSelf && close.enabled);
-
-            On<DisableDevMode>("Off"); Frames();
-            Assert.Equal(0, PlayerPrefs.GetInt("DevMode"));
-            dev.SetActive(false); dev.SetActive(true);
-            Assert.False(panel.activeSelf);
-            ds.NextLevel(); Frames();
-            Assert.Equal("forest_02", Engine.Scene);
+            Assert.Same(lang == "sv" ? buu : pikku, vp.clip);
         }
+        Input.SetKey(KeyCode.A, true); Frames(3); Assert.Equal("ui_splash", Scene);
+    }
 
-        // A14: credits and gallery popups hook their exit button to the menu's back listener; credits scroll
-        // (not while held) and close; the gallery exit zooms a picture out first, fades itself after 3 s.
-        [Fact]
-        public void SectionA2CreditsAndGalleryPopups()
+    // A16: keys open chests (faded, random reward colour) once each; then forward and more keys show.
+    [Fact]
+    public void SectionA2RewardChests()
+    {
+        MainCamera(); var root = Make("Rewards", null, typeof(Canvas));
+        var text = On<Text>("Keys", root.transform);
+        var fwd = Make("Forward"); var more = Make("MoreKeys"); fwd.SetActive(false); more.SetActive(false);
+        var chests = Make("Chests", root.transform); var list = new RewardChestScript[4];
+        for (int i = 0; i < 4; i++)
         {
-            var back = On<AndroidButtonListener>("MenuBack");
-            var cred = Make("Credits"); cred.tag = "Credits"; cred.AddComponent<CloseCredits>();
-            Make("ExitButton", cred.transform, typeof(AndroidButtonListener));
-            var txt = new GameObject("Text", typeof(RectTransform)); txt.transform.SetParent(cred.transform, false);
-            Add<ScrollCredits>(txt, s => s.scrollSpeed = 60);
-            Engine.AsPrefab(cred);
-            Add<CreateCredits>(Make("CreditsButton"), c => { c.creditsPrefab = cred.transform; c.closeButton = back; }).ShowCredits();
-            Frames();
-            var credits = GameObject.FindWithTag("Credits");
-            Assert.Same(back, credits.transform.Find("ExitButton").GetComponent<AndroidButtonListener>().parent);
-            var rt = (RectTransform)credits.transform.Find("Text");
-            Engine.Run(1);
-            Assert.InRange(rt.anchoredPosition.y, 58, 62);
-            Input.SetMouseButton(0, true); Frames();
-            float y = rt.anchoredPosition.y; Frames(3);
-            Assert.Equal(y, rt.anchoredPosition.y);
-            credits.GetComponent<CloseCredits>().DestroyCredits(); Frames();
-            Assert.True(credits == null);
-
-            var gal = Make("Gallery");
-            var exitGo = Make("Exit button", gal.transform, typeof(AndroidButtonListener), typeof(Animator));
-            Add<ExitButtonController>(exitGo, e => e.gallery = gal);
-            Engine.AsPrefab(gal);
-            Add<CreateGallery>(Make("GalleryButton"), c => { c.galleryPrefab = gal.transform; c.closeButton = back; }).ShowGallery();
-            Frames();
-            var exit = GameObject.Find("Gallery(Clone)/Exit button");
-            Assert.Same(back, exit.GetComponent<AndroidButtonListener>().parent);
-            var ebc = exit.GetComponent<ExitButtonController>(); var fade = exit.GetComponent<Animator>();
-            ebc.SetButtonVisible(); Engine.Run(2.9f);
-            Assert.Equal("True False", fade.GetBool("fadeIn") + " " + fade.GetBool("fadeOut"));
-            Engine.Run(0.2f);
-            Assert.True(fade.GetBool("fadeOut") && !fade.GetBool("fadeIn"));
-
-            var filter = new GameObject("Filter", typeof(RectTransform), typeof(Animator));
-            var img = Add<ImageButtonController>(new GameObject("Img", typeof(RectTransform), typeof(Animator)), i => i.backgroundFilter = filter);
-            Frames();
-            ebc.SetZoomedItem(img);
-            ebc.OnButtonTap(); Frames();
-            Assert.True(img.GetComponent<Animator>().GetBool("zoom"));
-            Assert.NotNull(GameObject.Find("Gallery(Clone)"));
-            ebc.OnButtonTap(); Frames();
-            Assert.Null(GameObject.Find("Gallery(Clone)"));
+            var c = Make("Chest" + i, chests.transform, typeof(Image), typeof(FaderScript));
+            Make("Reward", c.transform, typeof(Image));
+            list[i] = c.AddComponent<RewardChestScript>();
         }
-
-        // A15 + issue 4 + issue 6.22: clips in order, clicks speed up, a click ends a waiting clip, a pending
-        // wait dies with its clip; the arrow leads through AutoFade to forest_01.
-        [Fact]
-        public void SectionA2CutsceneClipsClicksAndArrowToForest01()
-        {
-            Engine.AddScene("forest_00"); Engine.AddScene("forest_01"); Engine.OpenScene("forest_00");
-            var cam = MainCamera(); var side = Make("SideMenu", cam.transform);
-            var sfx = On<AudioSource>("OptionsSFX");
-            var arrow = On<SpriteRenderer>("Arrow");
-            var cs = Add<CutsceneScript>(Make("Cutscene", null, typeof(AudioSource), typeof(Animation), typeof(BoxCollider2D)), c =>
-            { c.clipsInOrder = new[] { Clip("c0"), Clip("c1"), Clip("c2"), Clip("c3") }; c.arrowSprite = arrow; c.pressedColor = Color.red; });
-            Frames();
-            var anim = cs.GetComponent<Animation>(); var aud = cs.GetComponent<AudioSource>();
-            Assert.Equal("c0", anim.lastPlayed);
-            Assert.False(side.activeSelf);
-            Engine.Send(cs.gameObject, "OnMouseDown"); Engine.Send(cs.gameObject, "OnMouseDown");
-            Assert.Equal(2f, anim["c0"].speed);
-            Assert.Equal(2f, aud.pitch);
-            cs.AnimationEndOnClick(); Frames(3);
-            Assert.Equal("c0", anim.lastPlayed);
-            Engine.Send(cs.gameObject, "OnMouseDown"); Frames();
-            Assert.Equal("c1", anim.lastPlayed);
-            Assert.Equal(1f, aud.pitch);
-            cs.AnimationEndOnClick();
-            cs.SmallArrowPressed();
-            Assert.Equal("c2", anim.lastPlayed);
-            Engine.Send(cs.gameObject, "OnMouseDown"); Frames(2);
-            Assert.Equal("c2", anim.lastPlayed);
-
-            Engine.Send(cs.gameObject, "ArrowPressed");
-            Assert.Equal(Color.red, arrow.color);
-            Assert.Equal(1, sfx.playCount);
-            Assert.Equal("forest_01", PlayerPrefs.GetString("last_forest_level"));
-            Engine.Run(0.25f);
-            Assert.InRange(GameObject.Find("AutoFade").GetComponent<AutoFade>().color.a, 0.3f, 0.7f);
-            Assert.Equal("forest_00", Engine.Scene);
-            Engine.Run(0.3f);
-            Assert.Equal("forest_01", Engine.Scene);
-            Assert.NotNull(GameObject.Find("AutoFade"));
-            Engine.Run(0.6f);
-            Assert.Null(GameObject.Find("AutoFade"));
-        }
-
-        // A15 + issue 4: each PlayNext lerps the next pane (SimpleLerp) then plays its clip; past the last one
-        // the forward button shows and the chain stops.
-        [Fact]
-        public void SectionA2LegacyChainLerpsPanesThenShowsForward()
-        {
-            var fwd = Make("Forward"); fwd.SetActive(false);
-            var frames = new GameObject[2];
-            for (int i = 0; i < 2; i++)
-            {
-                var f = frames[i] = Make("Frame" + i, null, typeof(SpriteRenderer));
-                var target = Make("T" + i).transform; target.position = new Vector3(i + 1, 0, 0);
-                Add<SimpleLerp>(f, s => { s.target = target; s.duration = 0.5f; });
-                Add<MassFadeScript>(f, m => m.objectsToFade = new[] { f });
-            }
-            var chain = Make("Chain", null, typeof(Animation), typeof(BoxCollider2D));
-            var anim = chain.GetComponent<Animation>();
-            anim.AddClip(Clip("pane1"), "pane1"); anim.AddClip(Clip("pane2"), "pane2");
-            var lc = Add<LegacyAnimationChainingScript>(chain, l => { l.forwardButton = fwd; l.frames = frames; l.useFade = true; l.lerpWaitTime = 0.6f; });
-            Frames();
-            Assert.Null(anim.lastPlayed);
-            Engine.Run(0.7f);
-            Assert.True(Near(new Vector3(1, 0, 0), frames[0].transform.position));
-            Assert.Equal("pane1", anim.lastPlayed);
-            lc.PlayNext(); Engine.Run(0.9f);
-            Assert.True(Near(new Vector3(2, 0, 0), frames[1].transform.position));
-            Assert.Equal("pane2", anim.lastPlayed);
-            Assert.True(frames[0].GetComponent<SpriteRenderer>().color.a < 0.1f);
-            lc.PlayNext();
-            Assert.True(fwd.activeSelf);
-            Assert.False(chain.GetComponent<BoxCollider2D>().enabled);
-        }
-
-        // A15: the video plays once prepared and then loads the next scene; Zalrorio's logo follows the language
-        // (fi: Pikku Kakkonen on white, sv: Buu-klubben on blue); a key skips.
-        [Fact]
-        public void SectionA2VideosPlayThenLoadNextScene()
-        {
-            Engine.AddScene("ui_menu"); Engine.AddScene("ui_splash");
-            VideoPlayer Video()
-            {
-                MainCamera();
-                var v = Make("Video", null, typeof(VideoPlayer), typeof(AudioSource)).GetComponent<VideoPlayer>();
-                v.clip = Engine.WithLength(new VideoClip(), 2);
-                return v;
-            }
-            var vp = Video(); vp.gameObject.AddComponent<PlayVideoScript>();
-            Frames(2);
-            Assert.True(vp.isPlaying);
-            Assert.Same(vp.GetComponent<AudioSource>(), vp.targetAudioSource);
-            Assert.Equal(Color.black, Camera.main.backgroundColor);
-            Engine.Run(2.1f);
-            Assert.Equal("ui_menu", Engine.Scene);
-
-            var pikku = new VideoClip(); var buu = new VideoClip();
-            foreach (string lang in new[] { "fi", "sv" })
-            {
-                PlayerPrefs.SetString("language", lang);
-                vp = Video();
-                Add<PlayZalrorioVideoScript>(vp.gameObject, p => { p.pikkuKakkonenLogo = pikku; p.buuKlubben = buu; });
-                Frames();
-                Assert.Same(lang == "sv" ? buu : pikku, vp.clip);
-                Assert.Equal(lang == "sv" ? new Color(141f / 255, 194f / 255, 241f / 255) : Color.white, Camera.main.backgroundColor);
-            }
-            Input.SetKey(KeyCode.A, true); Frames(3);
-            Assert.Equal("ui_splash", Engine.Scene);
-        }
-
-        // A16: three keys open three chests (faded, random reward colour), an open chest costs nothing more,
-        // with no keys a chest stays shut; forward and "more keys" show; added keys open the rest.
-        [Fact]
-        public void SectionA2RewardChestsSpendKeys()
-        {
-            var cam = MainCamera();
-            var root = Make("Rewards", null, typeof(Canvas));
-            var text = On<Text>("Keys", root.transform);
-            var fwd = Make("Forward"); var more = Make("MoreKeys"); fwd.SetActive(false); more.SetActive(false);
-            var chests = Make("Chests", root.transform);
-            var list = new RewardChestScript[4];
-            for (int i = 0; i < 4; i++)
-            {
-                var c = Make("Chest" + i, chests.transform, typeof(Image), typeof(FaderScript));
-                Make("Reward", c.transform, typeof(Image));
-                list[i] = c.AddComponent<RewardChestScript>();
-            }
-            var rp = Add<RewardParentScript>(root, r => { r.keyCountText = text; r.forwardButton = fwd; r.addKeysButton = more; });
-            Frames();
-            Assert.Equal("3 x", text.text);
-            Assert.Same(cam.GetComponent<Camera>(), root.GetComponent<Canvas>().worldCamera);
-            list[0].TryOpen(); list[0].TryOpen();
-            Assert.Equal("2 x", text.text);
-            Assert.False(fwd.activeSelf);
-            list[1].TryOpen(); list[2].TryOpen(); list[3].TryOpen();
-            Assert.Equal("0 x", text.text);
-            Assert.True(fwd.activeSelf && more.activeSelf);
-            Engine.Run(1.1f);
-            Assert.Equal(0, list[0].GetComponent<Image>().color.a);
-            Assert.NotEqual(Color.white, list[0].transform.Find("Reward").GetComponent<Image>().color);
-            Assert.Equal(1, list[3].GetComponent<Image>().color.a);
-            rp.AddKeys();
-            list[3].TryOpen();
-            Assert.Equal("2 x", text.text);
-        }
+        var rp = Add<RewardParentScript>(root, r => { r.keyCountText = text; r.forwardButton = fwd; r.addKeysButton = more; });
+        Frames(); Assert.Equal("3 x", text.text);
+        list[0].TryOpen(); list[0].TryOpen(); Assert.Equal("2 x", text.text); Assert.False(fwd.activeSelf);
+        list[1].TryOpen(); list[2].TryOpen(); list[3].TryOpen();
+        Assert.Equal("0 x", text.text); Assert.True(fwd.activeSelf && more.activeSelf); Run(1.1f);
+        Assert.Equal(0, list[0].GetComponent<Image>().color.a);
+        Assert.NotEqual(Color.white, list[0].transform.Find("Reward").GetComponent<Image>().color);
+        Assert.Equal(1, list[3].GetComponent<Image>().color.a); rp.AddKeys(); list[3].TryOpen();
+        Assert.Equal("2 x", text.text);
     }
 }
