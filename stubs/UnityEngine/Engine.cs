@@ -62,7 +62,7 @@ namespace UnityEngine
             fixedAccumulator = 0; activeScene = ""; pendingScene = null; pendingOperation = null; log.Clear();
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Screen.width = 1024; Screen.height = 768;
             Physics2D.Reset(); QualitySettings.Reset(); EventSystems.EventSystem.current = null;
-            AudioListener.volume = 1; Random.InitState(1);
+            AudioListener.volume = 1; Random.InitState(1); Application.isQuitting = false;
         }
 
         /// <summary>Adds a scene to the build list; its builder (if any) lays it out when it loads.</summary>

@@ -87,7 +87,7 @@ namespace UnityEngine
         public static int levelCount { get { return Engine.SceneList.Count; } }
         public static int loadedLevel { get { return Engine.SceneList.IndexOf(Engine.activeScene); } }
         public static string loadedLevelName { get { return Engine.activeScene; } }
-        public static bool isQuitting { get; private set; }
+        public static bool isQuitting { get; internal set; }
 
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
