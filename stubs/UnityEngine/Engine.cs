@@ -109,6 +109,7 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixed = true;
+                foreach (MonoBehaviour b in Behaviours()) RunStart(b); // Start comes before a behaviour's first FixedUpdate too
                 foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate", null, false);
                 foreach (Rigidbody2D body in Live<Rigidbody2D>()) body.Integrate(Time.fixedDeltaTime);
                 Time.inFixed = false;
