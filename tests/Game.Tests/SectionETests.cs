@@ -267,6 +267,7 @@ namespace Game.Tests
             var target = Rec();
             target.transform.position = new Vector3(10, 0, 0);
             var proto = Engine.AsPrefab(Make("Indicator", null, typeof(ParticleSystem), typeof(Rigidbody2D), typeof(TriggerTargetIndicatorScript)));
+            proto.GetComponent<TriggerTargetIndicatorScript>().forceMultiplier = 50;
             var parent = Add<TriggerTargetIndicatorParentScript>(Make("Indicators"), p => p.proto = proto);
             var pad = Make("Pad3", null, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AudioSource));
             pad.GetComponent<SpriteRenderer>().color = Color.gray;
@@ -288,7 +289,7 @@ namespace Game.Tests
             Exit(t3, goo);
             Assert.Equal("Deactivate", target.Got[1]);
             Assert.Equal(Color.gray, pad.GetComponent<SpriteRenderer>().color);
-            Engine.Run(0.05f);
+            Engine.Step(0.02f);
             Assert.False(ind.GetComponent<ParticleSystem>().enableEmission);
             Assert.True(ind.transform.position.x < flown);
         }
