@@ -293,5 +293,312 @@ namespace Game.Tests
             Assert.False(ind.GetComponent<ParticleSystem>().enableEmission);
             Assert.True(ind.transform.position.x < flown);
         }
+        // ---------- E2 Relays and timers ----------
+
+        [Fact]
+        public void SectionE_PullSwitchThroughGateAndConverterTurnsTheSteamRevolverOnceEachWay()
+        {
+            var rev = Revolver<FreeTurningRevolverScript>(r => { r.startupSound = Engine.WithLength(Snd("startup"), 0.5f); r.shutdownSound = Snd("shutdown"); r.runningLoopSound = Snd("loop"); });
+            var conv = Add<ConverterScript>(Make("Converter"), c => { c.target = rev.gameObject; c.activationTo = "ActivateCW"; c.deactivationTo = "DeactivateCW"; });
+            var gate = Add<TriggerGateScript>(Make("Gate"), g => g.targets = new[] { conv.gameObject });
+            var lever = Make("Lever", null, typeof(SliderJoint2D));
+            Add<PullSwitchScript>(lever, p => p.targets = new[] { gate.gameObject, null });
+            Frames();
+            var joint = lever.GetComponent<SliderJoint2D>();
+            var aud = rev.GetComponent<AudioSource>();
+
+            joint.limitState = JointLimitState2D.UpperLimit;
+            Frames(3);
+            Assert.Equal(1, rev.CwCount);
+            Assert.True(rev.transform.Find("SteamMachineOn").gameObject.activeSelf);
+            Assert.False(rev.GetComponent<Rigidbody2D>().freezeRotation);
+            Assert.Equal(30f, rev.GetComponent<HingeJoint2D>().motor.motorSpeed);
+            Assert.True(rev.transform.Find("Steam").GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal("startup", aud.lastPlayed.name);
+            Engine.Run(0.6f);
+            Assert.Equal("loop", aud.lastPlayed.name);
+            Assert.True(aud.loop);
+
+            joint.limitState = JointLimitState2D.LowerLimit;
+            Frames(3);
+            Assert.Equal(0, rev.CwCount);
+            Assert.True(rev.transform.Find("SteamMachineOff").gameObject.activeSelf);
+            Assert.True(rev.GetComponent<Rigidbody2D>().freezeRotation);
+            Assert.Equal("shutdown", aud.lastPlayed.name);
+            Assert.False(aud.loop);
+        }
+
+        [Fact]
+        public void SectionE_TickDrivesTheSequencerInTurnAndTheRevoDoorOnItsWantedStep()
+        {
+            GameObject a = Make("A"), b = Make("B");
+            a.SetActive(false);
+            b.SetActive(false);
+            var ea = Add<EnablingScript>(Make("EA"), e => e.target = a);
+            var eb = Add<EnablingScript>(Make("EB"), e => e.target = b);
+            var seq = Add<SequencerScript>(Make("Seq"), q => { q.sequenceArray = new[] { ea.gameObject, eb.gameObject }; q.isTurnaround = false; });
+            var c = Rec("C");
+            var revo = Add<CasteBossRevoDoorScript>(Make("Revo"), r => { r.wantedID = 2; r.target = new[] { c.gameObject }; });
+            Add<TickScript>(Make("Tick"), t => { t.interval = 1; t.targets = new[] { seq.gameObject, revo.gameObject }; });
+
+            Engine.Run(1.05f);
+            Assert.True(a.activeSelf);
+            Assert.False(b.activeSelf);
+            Assert.Empty(c.Got);
+            Engine.Run(1f);
+            Assert.True(b.activeSelf);
+            Assert.Single(c.Got);
+            // IDs run 3, 4, 1, 2: the wanted step comes round again at the sixth tick.
+            Engine.Run(3f);
+            Assert.Single(c.Got);
+            Engine.Run(1.2f);
+            Assert.Equal(2, c.Got.Count);
+        }
+
+        [Fact]
+        public void SectionE_SequencerAndGateCountTriggersAndTheSequencerLocksForItsDelay()
+        {
+            SectionERecorder r1 = Rec("R1"), r2 = Rec("R2"), r3 = Rec("R3");
+            var seq = Add<SequencerScript>(Make("Seq"), q => { q.sequenceArray = new[] { r1.gameObject, r2.gameObject }; q.triggerLimit = 2; q.forceDelayTime = 1; }).gameObject;
+            Engine.Send(seq, "Activate");
+            Assert.Empty(r1.Got);
+            Engine.Send(seq, "Activate");
+            Assert.Single(r1.Got);
+            Engine.Send(seq, "Activate");
+            Assert.Empty(r2.Got);
+            Engine.Run(1.05f);
+            Engine.Send(seq, "Activate");
+            Assert.Single(r2.Got);
+            Engine.Run(1.05f);
+            Engine.Send(seq, "Activate");
+            Assert.Equal(2, r1.Got.Count);
+
+            var gate = Add<TriggerGateScript>(Make("Gate"), g => { g.targets = new[] { r1.gameObject }; g.activationThreshold = 2; }).gameObject;
+            Engine.Send(gate, "ChangeTarget", r3.gameObject);
+            Engine.Send(gate, "Activate");
+            Assert.Empty(r3.Got);
+            Engine.Send(gate, "Activate");
+            Engine.Send(gate, "ChangeThreshold", 1);
+            Engine.Send(gate, "Deactivate");
+            Assert.Equal(new[] { "Activate" }, r3.Got);
+            Engine.Send(gate, "Deactivate");
+            Assert.Equal(new[] { "Activate", "Deactivate" }, r3.Got);
+        }
+
+        [Fact]
+        public void SectionE_TimerOnceDelaysEachMessageAndAnInactiveTimerPassesDeactivateAtOnce()
+        {
+            SectionERecorder r1 = Rec("R1"), r2 = Rec("R2"), r3 = Rec("R3");
+            var once = Add<TimerScript>(Make("Once"), t => { t.target = r1.gameObject; t.isLoopingTimer = false; });
+            var idle = Add<TimerScript>(Make("Idle"), t => { t.target = r2.gameObject; t.isActive = false; });
+            var single = Add<TimerScript>(Make("Single"), t => { t.target = r3.gameObject; t.isLoopOnce = true; });
+            Engine.Run(1.05f);
+            Assert.Equal(new[] { "Activate" }, r1.Got);
+            Assert.Empty(r2.Got);
+            Engine.Send(once.gameObject, "Deactivate");
+            Engine.Send(idle.gameObject, "Deactivate");
+            Engine.Send(single.gameObject, "Deactivate");
+            Assert.Equal(new[] { "Deactivate" }, r2.Got);
+            Assert.Single(r1.Got);
+            Engine.Run(3f);
+            Assert.Equal(new[] { "Activate", "Deactivate" }, r1.Got);
+            Assert.Equal(new[] { "Activate", "Deactivate" }, r3.Got);
+        }
+
+        [Fact]
+        public void SectionE_MessageScriptSendsOnFilteredEntryClickAndDeactivationAndLocksAfterTheFirst()
+        {
+            var door = Make("Door");
+            door.SetActive(false);
+            var en = Add<EnablingScript>(Make("En"), e => { e.target = door; e.isPermanent = false; });
+            var ms = Add<MessageScript>(Make("Msg", null, typeof(BoxCollider2D)), m => { m.requiredNameOnTriggerEnter = ""; m.requiredTagOnTriggerEnter = "Goo"; m.message = "Activate"; m.targetObject = en.gameObject; m.sendMessageOnMouseDown = true; });
+            Enter(ms, Goo("Boulder"));
+            Assert.False(door.activeSelf);
+            Enter(ms, Goo());
+            Assert.True(door.activeSelf);
+            ms.message = "Deactivate";
+            Engine.Send(ms.gameObject, "OnMouseDown");
+            Assert.False(door.activeSelf);
+
+            // With no target the first goo through becomes it; a one-shot sender then stays silent.
+            var goo = Goo();
+            var heard = goo.gameObject.AddComponent<SectionERecorder>();
+            var own = Add<MessageScript>(Make("Msg2", null, typeof(BoxCollider2D)), m => { m.requiredNameOnTriggerEnter = ""; m.requiredTagOnTriggerEnter = ""; m.message = "GlowActivate"; m.sendMessageOnActivation = true; m.disableThisAfterFirstSend = true; });
+            Enter(own, goo);
+            Engine.Send(own.gameObject, "Activate");
+            Assert.Equal(new[] { "GlowActivate" }, heard.Got);
+            Assert.Equal(goo.gameObject, own.targetObject);
+        }
+
+        [Fact]
+        public void SectionE_SetActiveOnMouseTogglesEachTargetAndEnableWinsOverToggle()
+        {
+            GameObject x = Make("X"), y = Make("Y");
+            y.SetActive(false);
+            var click = Add<SetActiveOnMouseScript>(Make("Click", null, typeof(AudioSource)), c => { c.targetObjects = new[] { x, y }; c.toggle = true; });
+            Engine.Send(click.gameObject, "OnMouseDown");
+            Assert.False(x.activeSelf);
+            Assert.True(y.activeSelf);
+            Assert.Equal(1, click.GetComponent<AudioSource>().playCount);
+            click.alwaysEnable = true;
+            Engine.Send(click.gameObject, "OnMouseDown");
+            Assert.True(x.activeSelf && y.activeSelf);
+        }
+
+        // ---------- E3 Doors ----------
+
+        [Fact]
+        public void SectionE_DoorScript2LightsItsLampsAndAnOpenByDefaultOneUseDoorClosesForGood()
+        {
+            var lamps = new[] { Make("L0", null, typeof(SpriteRenderer)), Make("L1", null, typeof(SpriteRenderer)), Make("L2", null, typeof(SpriteRenderer)) };
+            var d = Door2(s => { s.triggerLimit = 2; s.indicators = lamps; s.onColor = Color.green; s.offColor = Color.red; s.isOpenByDefault = true; s.isOneUseOnly = true; });
+            Frames();
+            var leaf = d.transform.Find("Door");
+            Assert.True(leaf.GetComponent<Animation>().IsPlaying("open_door"));
+            Assert.True(leaf.GetComponent<Collider2D>().isTrigger);
+            Assert.Equal(Color.red, lamps[0].GetComponent<SpriteRenderer>().color);
+            Assert.False(lamps[2].GetComponent<SpriteRenderer>().enabled);
+
+            Engine.Send(d.gameObject, "Activate");
+            Assert.Equal(Color.green, lamps[0].GetComponent<SpriteRenderer>().color);
+            Assert.True(leaf.GetComponent<Collider2D>().isTrigger);
+            Engine.Send(d.gameObject, "Activate");
+            Assert.True(leaf.GetComponent<Animation>().IsPlaying("close_door"));
+            Assert.False(leaf.GetComponent<Collider2D>().isTrigger);
+            Assert.Equal("close", d.GetComponent<AudioSource>().lastPlayed.name);
+            Engine.Send(d.gameObject, "Deactivate");
+            Engine.Send(d.gameObject, "Deactivate");
+            Assert.Equal(Color.red, lamps[1].GetComponent<SpriteRenderer>().color);
+            Assert.False(leaf.GetComponent<Collider2D>().isTrigger);
+        }
+
+        [Fact]
+        public void SectionE_CastleDoorRunsLeverGearAndSlideThroughTheJointLimitsAndBack()
+        {
+            GameObject stick = Make("Stick", null, typeof(HingeJoint2D)), gear = Make("Gear", null, typeof(HingeJoint2D), typeof(Rigidbody2D));
+            GameObject door = Make("Door", null, typeof(SliderJoint2D), typeof(Rigidbody2D)), steam = Make("Steam"), on = Make("On"), off = Make("Off");
+            steam.SetActive(false);
+            door.GetComponent<Rigidbody2D>().isKinematic = true;
+            var c = Add<CastleDoorScript>(Make("Castle", null, typeof(AudioSource)), s => { s.stick = stick; s.gear = gear; s.door = door; s.Steam = steam; s.machineOn = on; s.machineOff = off; s.stickMotorSpeed = 10; s.gearMotorSpeed = 20; s.doorMotorSpeed = 30; s.openSound = Snd("open"); s.closeSound = Snd("close"); s.triggerLimit = 2; });
+            Frames();
+            HingeJoint2D sh = stick.GetComponent<HingeJoint2D>(), gh = gear.GetComponent<HingeJoint2D>();
+            var ds = door.GetComponent<SliderJoint2D>();
+
+            Engine.Send(c.gameObject, "Activate");
+            Assert.True(sh.useMotor);
+            Assert.Equal(10f, sh.motor.motorSpeed);
+            Assert.True(on.activeSelf && !off.activeSelf);
+            Engine.Send(c.gameObject, "Activate");
+            Frames();
+            Assert.False(gh.useMotor);
+            sh.limitState = JointLimitState2D.UpperLimit;
+            Frames();
+            Assert.True(gh.useMotor && ds.useMotor && steam.activeSelf);
+            Assert.Equal(20f, gh.motor.motorSpeed);
+            Assert.Equal(30f, ds.motor.motorSpeed);
+            Assert.False(door.GetComponent<Rigidbody2D>().isKinematic);
+            Assert.Equal("open", c.GetComponent<AudioSource>().lastPlayed.name);
+            ds.limitState = JointLimitState2D.UpperLimit;
+            Frames();
+            Assert.Equal(2, c.doorPhaseID);
+            Assert.False(steam.activeSelf || gh.useMotor || ds.useMotor);
+            Assert.True(gear.GetComponent<Rigidbody2D>().isKinematic);
+
+            // One trigger gone: the door runs back but the lever stays up while a trigger is held.
+            Engine.Send(c.gameObject, "Deactivate");
+            Frames();
+            Assert.Equal(-20f, gh.motor.motorSpeed);
+            Assert.Equal(-30f, ds.motor.motorSpeed);
+            ds.limitState = JointLimitState2D.LowerLimit;
+            Frames();
+            Assert.Equal(0, c.doorPhaseID);
+            Assert.Equal(10f, sh.motor.motorSpeed);
+            Assert.Equal("close", c.GetComponent<AudioSource>().lastPlayed.name);
+            Engine.Send(c.gameObject, "Deactivate");
+            Assert.Equal(-10f, sh.motor.motorSpeed);
+            Assert.True(off.activeSelf && !on.activeSelf);
+            sh.limitState = JointLimitState2D.LowerLimit;
+            Frames();
+            Assert.True(gear.GetComponent<Rigidbody2D>().isKinematic);
+        }
+
+        [Fact]
+        public void SectionE_CastleDoorOpenerSetsItsAnimatorAndSoundEachWay()
+        {
+            var anim = Make("Anim", null, typeof(Animator)).GetComponent<Animator>();
+            var o = Add<CastleDoorOpener>(Make("Opener", null, typeof(AudioSource)), s => { s.anim = anim; s.openSound = Snd("open"); s.closeSound = Snd("close"); });
+            Engine.Send(o.gameObject, "Activate");
+            Assert.True(anim.GetBool("Open") && o.opening);
+            Assert.Equal("open", o.GetComponent<AudioSource>().lastPlayed.name);
+            Engine.Send(o.gameObject, "Deactivate");
+            Assert.True(anim.GetBool("Close") && o.closing);
+            Assert.Equal("close", o.GetComponent<AudioSource>().lastPlayed.name);
+        }
+
+        static T Castle2<T>() where T : CastleDoorScript2
+        {
+            var c = Make("Castle2", null, typeof(AudioSource), typeof(AudioSource));
+            var stick = Make("Stick", c.transform, typeof(SliderJoint2D));
+            Make("Gear", stick.transform, typeof(HingeJoint2D));
+            Make("Door", c.transform, typeof(SliderJoint2D), typeof(Rigidbody2D));
+            Make("Steam", c.transform, typeof(ParticleSystem));
+            Make("ActiveGlow", Make("Machine", c.transform).transform).SetActive(false);
+            var loop = c.GetComponents<AudioSource>()[1];
+            loop.clip = Snd("gear");
+            loop.loop = true;
+            return Add<T>(c, s => { s.machineStartupSound = Snd("startup"); s.machineShutdownSound = Snd("shutdown"); });
+        }
+
+        [Fact]
+        public void SectionE_CastleDoor2ConnectsTheGearOpensAndOnReleaseClosesAndDisconnects()
+        {
+            var d = Castle2<CastleDoorScript2>();
+            Frames();
+            var stick = Child<SliderJoint2D>(d.gameObject, "Stick");
+            var door = Child<SliderJoint2D>(d.gameObject, "Door");
+            var gear = Child<HingeJoint2D>(d.gameObject, "Stick/Gear");
+            var glow = d.transform.Find("Machine/ActiveGlow").gameObject;
+            var auds = d.GetComponents<AudioSource>();
+
+            d.Activate();
+            Assert.Equal(-50f, stick.motor.motorSpeed);
+            Assert.True(glow.activeSelf);
+            Assert.True(Child<ParticleSystem>(d.gameObject, "Steam").enableEmission);
+            Assert.Equal("startup", auds[0].lastPlayed.name);
+            stick.limitState = JointLimitState2D.UpperLimit;
+            Frames();
+            Assert.Equal(-50f, door.motor.motorSpeed);
+            Assert.True(gear.useMotor);
+            Assert.Equal(10f, gear.motor.motorSpeed);
+            Assert.True(auds[1].isPlaying);
+            Assert.False(door.GetComponent<Rigidbody2D>().isKinematic);
+            door.limitState = JointLimitState2D.UpperLimit;
+            Frames();
+            Assert.False(gear.useMotor || auds[1].isPlaying);
+            Assert.True(door.GetComponent<Rigidbody2D>().isKinematic);
+
+            d.Deactivate();
+            Assert.Equal(50f, door.motor.motorSpeed);
+            Assert.Equal(-10f, gear.motor.motorSpeed);
+            door.limitState = JointLimitState2D.LowerLimit;
+            Frames();
+            Assert.Equal(50f, stick.motor.motorSpeed);
+            Assert.Equal("shutdown", auds[0].lastPlayed.name);
+            Assert.True(glow.activeSelf);
+            stick.limitState = JointLimitState2D.LowerLimit;
+            Frames();
+            Assert.False(glow.activeSelf);
+            Assert.False(Child<ParticleSystem>(d.gameObject, "Steam").enableEmission);
+
+            // DarkDoors: short of its limit the gear engages; back to zero it also hides its glow.
+            var dark = Castle2<DarkDoors>();
+            dark.triggerLimit = 2;
+            dark.glow = Make("DarkGlow");
+            Frames();
+            dark.Activate();
+            Assert.Equal(-50f, Child<SliderJoint2D>(dark.gameObject, "Stick").motor.motorSpeed);
+            dark.Deactivate();
+            Assert.False(dark.glow.activeSelf);
+        }
     }
 }
