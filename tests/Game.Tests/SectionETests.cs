@@ -14,6 +14,7 @@ namespace Game.Tests
         void Deactivate() { Got.Add("Deactivate"); }
         void GlowActivate() { Got.Add("GlowActivate"); }
         void PlaySound(string s) { Got.Add(s); }
+        void Halt() { Got.Add("Halt"); }
     }
 
     public class SectionETests : SceneTest
@@ -599,6 +600,208 @@ namespace Game.Tests
             Assert.Equal(-50f, Child<SliderJoint2D>(dark.gameObject, "Stick").motor.motorSpeed);
             dark.Deactivate();
             Assert.False(dark.glow.activeSelf);
+        }
+        [Fact]
+        public void SectionE_ForestDoorOpensOnItsTailMotorAndClosesOnItsHeadWithSoundsBushAndSprings()
+        {
+            var f = Make("ForestDoor", null, typeof(AudioSource), typeof(AudioSource));
+            var door = Make("Door", f.transform);
+            var tail = Make("Tail", door.transform, typeof(SliderJoint2D)).GetComponent<SliderJoint2D>();
+            var head = Make("Head", door.transform, typeof(SliderJoint2D)).GetComponent<SliderJoint2D>();
+            var bush = Make("Bush", f.transform);
+            bush.transform.position = new Vector3(4.95f, 0, 0);
+            var onBush = Make("OnBush", Make("OffBushSprite", bush.transform, typeof(SpriteRenderer), typeof(Animation)).transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            onBush.color = new Color(1, 1, 1, 0);
+            var fx = Make("Effects", f.transform);
+            var leaves = Make("LeafParticles", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            Make("MagicParticles", fx.transform, typeof(ParticleSystem));
+            var glow = Make("Glow", fx.transform, typeof(Animation));
+            var van = Make("Vanisher", f.transform, typeof(BoxCollider2D), typeof(BoxCollider2D));
+            Add<VanishingScript>(van, v => v.objectsToVanish = new GameObject[0]);
+            var spring = Make("Spring").AddComponent<SpringStuff>();
+            Add<ForestDoorWithSpring>(f, s => { s.movementSound = Engine.WithLength(Snd("move"), 9); s.openingSound = Snd("opening"); s.closingSound = Snd("closing"); s.springColliders = new[] { spring }; });
+            Frames();
+            var auds = f.GetComponents<AudioSource>();
+            Assert.True(head.useMotor && !tail.useMotor);
+
+            Engine.Send(f, "Activate");
+            Assert.True(tail.useMotor && !head.useMotor && glow.activeSelf && leaves.isPlaying && !spring.closed);
+            Assert.Equal("opening", auds[1].lastPlayed.name);
+            Assert.True(auds[0].isPlaying);
+            Assert.False(van.GetComponents<BoxCollider2D>()[1].enabled);
+            tail.limitState = JointLimitState2D.UpperLimit;
+            Engine.Run(1f);
+            Assert.False(leaves.isPlaying || auds[0].isPlaying);
+            Assert.True(onBush.color.a >= 1);
+
+            Engine.Send(f, "Deactivate");
+            Assert.True(head.useMotor && spring.closed && !glow.activeSelf);
+            head.limitState = JointLimitState2D.LowerLimit;
+            Frames();
+            Assert.Equal("closing", auds[1].lastPlayed.name);
+        }
+
+        [Fact]
+        public void SectionE_SliderDoorLetsGoReachesForTheFruitGrabsAndWithdrawsAndTheBushHidesTentacles()
+        {
+            var head = Make("Head", null, typeof(HingeJoint2D), typeof(Rigidbody2D));
+            var poof = Make("SliderPoofEffect", head.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var tail = Make("Tail", null, typeof(SliderJoint2D), typeof(Rigidbody2D));
+            GameObject grabEnd = Make("GrabEnd"), fruit = Make("Fruit");
+            fruit.transform.position = new Vector3(5, 0, 0);
+            var move = Add<SimpleMoveToScript>(head, m => m.targetObject = fruit);
+            var sd = Add<ForestSliderDoorScript>(Make("Slider", null, typeof(AudioSource)), s => { s.grabberHeadpiece = head; s.grabberTailpiece = tail; s.grabEnd = grabEnd; s.fruityEnd = fruit; s.grabSound = Snd("grab"); s.ungrabSound = Snd("ungrab"); });
+            Frames();
+            var slider = tail.GetComponent<SliderJoint2D>();
+            var hinge = head.GetComponent<HingeJoint2D>();
+            var aud = sd.GetComponent<AudioSource>();
+
+            sd.StopGrab();
+            Assert.True(poof.isPlaying && !hinge.enabled && slider.useMotor && !grabEnd.activeSelf);
+            Assert.Equal("ungrab", aud.lastPlayed.name);
+            sd.Unstick();
+            Assert.True(!slider.useMotor && move.enabled);
+            head.transform.position = new Vector3(4.5f, 0, 0);
+            Engine.Run(0.15f);
+            Assert.True(hinge.enabled && slider.useMotor && !move.enabled);
+            Assert.Equal("grab", aud.lastPlayed.name);
+            slider.limitState = JointLimitState2D.UpperLimit;
+            Frames();
+            Assert.True(tail.GetComponent<Rigidbody2D>().isKinematic && grabEnd.activeSelf && !slider.useMotor);
+
+            var bush = Make("BushDoor", null, typeof(BoxCollider2D));
+            var shake = Make("Bush", bush.transform, typeof(Animator)).GetComponent<Animator>();
+            var lp = Make("LeafParticles", bush.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var piece = Make("TentaclePiece3", bush.transform, typeof(BoxCollider2D), typeof(SpriteRenderer));
+            var fb = Add<ForestDoorBushScript>(bush, b => b.tailPiece = tail);
+            Frames();
+            Enter(fb, piece.transform);
+            Assert.True(!piece.GetComponent<Renderer>().enabled && piece.GetComponent<Collider2D>().isTrigger);
+            Exit(fb, piece.transform);
+            Assert.True(piece.GetComponent<Renderer>().enabled && !piece.GetComponent<Collider2D>().isTrigger);
+            fb.StartShaking();
+            Assert.True(shake.GetBool("Active") && lp.isPlaying);
+            Engine.Run(1.05f);
+            Assert.False(shake.GetBool("Active") || lp.isPlaying);
+        }
+
+        [Fact]
+        public void SectionE_TrapdoorPlaysItsClipsAndHaltsGooAndTheRevolvingDoorStepsARightAngle()
+        {
+            var trap = Make("Trap", null, typeof(BoxCollider2D));
+            var clips = Anim(trap, "trapdoor_open", "trapdoor_close");
+            var t = Add<TrapdoorScript>(trap, s => s.isOpenByDefault = true);
+            Frames();
+            Assert.True(clips.IsPlaying("trapdoor_open"));
+            Engine.Send(trap, "Activate");
+            Assert.True(clips.IsPlaying("trapdoor_close"));
+            Engine.Send(trap, "Deactivate");
+            Assert.True(clips.IsPlaying("trapdoor_open"));
+            var goo = Goo();
+            var heard = goo.gameObject.AddComponent<SectionERecorder>();
+            var squash = goo.gameObject.AddComponent<Animation>();
+            squash.clip = new AnimationClip { name = "fall" };
+            Enter(t, goo);
+            Assert.Equal(new[] { "Halt" }, heard.Got);
+            Assert.True(squash.isPlaying);
+
+            var rd = Make("Revolving", null, typeof(HingeJoint2D)).AddComponent<RevolvingDoorScript>();
+            Frames();
+            Engine.Send(rd.gameObject, "RotateClockwise");
+            Frames();
+            Assert.Equal(270f, rd.transform.eulerAngles.z, 1);
+        }
+
+        // ---------- E4 Gears and cogs ----------
+
+        [Fact]
+        public void SectionE_PadDrivesTheCogDoorLocksItselfAndTheLimitStopsFlipsAndReleasesIt()
+        {
+            var ctrl = Make("Cog", null, typeof(HingeJoint2D));
+            foreach (string n in new[] { "DoorLimit1", "DoorLimit2" })
+                Make("HitParticles", Make(n, ctrl.transform, typeof(BoxCollider2D), typeof(AudioSource), typeof(GearDoorLimitScript)).transform, typeof(ParticleSystem));
+            var gear = Make("Gear", null, typeof(HingeJoint2D), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource));
+            var hinge = gear.GetComponent<HingeJoint2D>();
+            hinge.motor = new JointMotor2D { motorSpeed = 20 };
+            var steam = Make("Steam", gear.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            GameObject on = Make("On"), off = Make("Off");
+            Add<CogSigilScript>(gear, s => { s.machineOn = on; s.machineOff = off; s.gearLoop = Snd("gears"); });
+            var door = Make("GearDoor", null, typeof(Rigidbody2D));
+            var dust = Make("Dust", door.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            Make("GooColliders", door.transform);
+            var stopper = Make("Stopper", Make("Frame", door.transform).transform, typeof(BoxCollider2D));
+            Add<CogControllerScript>(ctrl, c => { c.targetGear = gear; c.targetDoor = door; });
+            var pad = Pad<TriggerScript2>(p => { p.targets = new[] { ctrl }; p.controlsGears = true; });
+            Engine.Run(1.1f);
+            var body = door.GetComponent<Rigidbody2D>();
+            Assert.Equal(RigidbodyConstraints2D.FreezeAll, body.constraints);
+
+            var goo = Goo();
+            Enter(pad, goo);
+            Assert.True(hinge.useMotor && on.activeSelf && steam.isPlaying && dust.isPlaying && gear.GetComponent<AudioSource>().isPlaying);
+            Assert.False(gear.GetComponent<Rigidbody2D>().freezeRotation);
+            Assert.Equal(RigidbodyConstraints2D.FreezeRotation, body.constraints);
+            Exit(pad, goo);
+            Assert.True(hinge.useMotor);
+
+            var limit = ctrl.transform.Find("DoorLimit2");
+            Enter(limit, stopper.transform);
+            Assert.Equal(-20f, hinge.motor.motorSpeed);
+            Assert.False(hinge.useMotor || dust.isPlaying || on.activeSelf || steam.loop);
+            Assert.Equal(RigidbodyConstraints2D.FreezeAll, body.constraints);
+            Assert.True(limit.GetComponent<AudioSource>().playCount == 1 && limit.Find("HitParticles").GetComponent<ParticleSystem>().isPlaying);
+            Assert.True(pad.offSprite.activeSelf);
+            Enter(limit, stopper.transform);
+            Assert.Equal(-20f, hinge.motor.motorSpeed);
+        }
+
+        [Fact]
+        public void SectionE_GearDoorBridgeWheelAndGeneratorGearsTurnOnTheirMessages()
+        {
+            var gd = Make("GearDoor");
+            var slide = Make("Door", gd.transform, typeof(SliderJoint2D)).GetComponent<SliderJoint2D>();
+            var turn = Make("Gear", gd.transform, typeof(HingeJoint2D)).GetComponent<HingeJoint2D>();
+            gd.AddComponent<GearDoorScript>();
+            Frames();
+            Engine.Send(gd, "Activate");
+            Assert.True(slide.useMotor && turn.useMotor);
+            Assert.Equal(60f, slide.motor.motorSpeed);
+            Assert.Equal(75f, turn.motor.motorSpeed);
+            Engine.Send(gd, "Deactivate");
+            Assert.Equal(-75f, turn.motor.motorSpeed);
+            Engine.Send(gd, "Limit");
+            Assert.Equal(0f, slide.motor.motorSpeed);
+
+            // A bridge gear starts with its sigil; the pump relay later stops it and starts the steam.
+            var bridge = Make("Bridge", null, typeof(HingeJoint2D), typeof(AudioSource));
+            Make("Steam", bridge.transform, typeof(ParticleSystem));
+            GameObject on = Make("On"), off = Make("Off");
+            Add<CogSigilScript>(bridge, s => { s.machineOn = on; s.machineOff = off; });
+            bridge.AddComponent<SimpleGearActivation>();
+            var pipe = Rec("Pipe");
+            var relay = Add<C21PumpRelayScript>(Make("Relay"), r => { r.gearToStop = bridge; r.steamToDeactivate = pipe.gameObject; });
+            Physics2D.AddLayer("StickyCore");
+            var target = Rec();
+            var wheel = Add<WheelScript>(Make("Wheel", null, typeof(Rigidbody2D)), w => w.targets = new[] { target.gameObject });
+            var gen = Add<RotateGenGear>(Make("Gen"), g => g.rotateSpeed = 60);
+            Frames();
+            Engine.Send(bridge, "Activate");
+            Assert.True(bridge.GetComponent<HingeJoint2D>().useMotor && on.activeSelf && bridge.GetComponent<AudioSource>().playCount == 1);
+            relay.StopGear();
+            Assert.True(!bridge.GetComponent<HingeJoint2D>().useMotor && off.activeSelf);
+            Assert.Equal(new[] { "Activate" }, pipe.Got);
+
+            var core = Goo();
+            core.gameObject.layer = LayerMask.NameToLayer("StickyCore");
+            Enter(wheel, core);
+            Assert.False(wheel.GetComponent<Rigidbody2D>().fixedAngle);
+            Exit(wheel, core);
+            Assert.True(wheel.GetComponent<Rigidbody2D>().fixedAngle);
+            wheel.transform.rotation = Quaternion.Euler(0, 0, 179);
+            Frames(2);
+            Assert.Equal(new[] { "Activate" }, target.Got);
+            Engine.Run(1f);
+            Assert.InRange(gen.transform.eulerAngles.z, 60f, 64f);
         }
     }
 }
