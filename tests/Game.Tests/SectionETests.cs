@@ -803,5 +803,202 @@ namespace Game.Tests
             Engine.Run(1f);
             Assert.InRange(gen.transform.eulerAngles.z, 60f, 64f);
         }
+        // ---------- E5 Steam and revolvers ----------
+
+        [Fact]
+        public void SectionE_SteamMachineStopsItsLeaksOnActivateAndVentsThemOnDeactivate()
+        {
+            var m = Make("Steam", null, typeof(AudioSource));
+            var sigil = Make("Sigil", m.transform);
+            var bright = Make("PassiveGlowBright", sigil.transform);
+            var glow = Anim(Make("ActiveGlow", sigil.transform), "button_ease_in", "button_ease_out");
+            var leak = Make("Leak", m.transform, typeof(ParticleSystem), typeof(LeakScript)).GetComponent<ParticleSystem>();
+            var smoke = Make("Smoke", leak.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            Add<SteamMachineScript>(m, s => { s.ventOpenSound = Snd("vent"); s.ventCloseSound = Snd("shut"); });
+            Frames();
+            Engine.Send(m, "Deactivate");
+            Assert.True(!bright.activeSelf && glow.IsPlaying("button_ease_out") && leak.isPlaying);
+            Assert.Equal("vent", m.GetComponent<AudioSource>().lastPlayed.name);
+            smoke.Play();
+            Engine.Send(m, "Activate");
+            Assert.True(bright.activeSelf && glow.IsPlaying("button_ease_in") && !leak.isPlaying && !smoke.isPlaying);
+            Assert.Equal("shut", m.GetComponent<AudioSource>().lastPlayed.name);
+        }
+
+        [Fact]
+        public void SectionE_SteamPipeShutsOnActivationFadesBackInAndStaysShutWhileBlocked()
+        {
+            var pipe = Make("Pipe", null, typeof(AudioSource));
+            pipe.tag = "Steam";
+            Make("Other").tag = "Steam";
+            var jet = Make("Steam", pipe.transform, typeof(ParticleSystem));
+            GameObject imp = Make("impediment", jet.transform), force = Make("steamforce", jet.transform);
+            var ps = jet.GetComponent<ParticleSystem>();
+            var aud = pipe.GetComponent<AudioSource>();
+            Add<SteamPipeScript>(pipe, s => { s.disableOnActivation = true; s.steamLoopSound = Snd("hiss"); });
+            Engine.Run(0.5f);
+            Assert.True(ps.enableEmission && imp.activeSelf && force.activeSelf && aud.loop);
+            Assert.Equal(0.45f, aud.volume, 3);
+            Engine.Send(pipe, "Activate");
+            Assert.False(ps.enableEmission || imp.activeSelf || force.activeSelf || aud.isPlaying);
+            Engine.Send(pipe, "Block");
+            Engine.Send(pipe, "Deactivate");
+            Assert.False(force.activeSelf);
+            Engine.Send(pipe, "Unblock");
+            Frames();
+            Assert.True(force.activeSelf && aud.volume == 0);
+            Engine.Run(0.5f);
+            Assert.Equal(0.45f, aud.volume, 3);
+        }
+
+        [Fact]
+        public void SectionE_PendulumRevolverTurnsBackAndForthAndSwitchesOffWhenReleasedAtRest()
+        {
+            GameObject on = Make("On"), off = Make("Off");
+            var rev = Add<RevolverScript>(Make("Revolver", null, typeof(HingeJoint2D), typeof(Rigidbody2D)), r => { r.machineOn = on; r.machineOff = off; });
+            Frames();
+            var hinge = rev.GetComponent<HingeJoint2D>();
+            Engine.Send(rev.gameObject, "TurnCCW");
+            Engine.Step(0.02f);
+            Assert.False(rev.GetComponent<Rigidbody2D>().isKinematic);
+            Engine.Send(rev.gameObject, "Deactivate");
+            Engine.Send(rev.gameObject, "TurnCW");
+            Assert.True(on.activeSelf);
+            Assert.Equal(30f, hinge.motor.motorSpeed);
+            rev.transform.rotation = Quaternion.Euler(0, 0, 268);
+            Engine.Step(0.02f);
+            Assert.Equal(270f, rev.transform.eulerAngles.z, 1);
+            Assert.True(rev.GetComponent<Rigidbody2D>().isKinematic && on.activeSelf);
+            Engine.Send(rev.gameObject, "Deactivate");
+            Assert.True(off.activeSelf);
+            Engine.Send(rev.gameObject, "TurnCCW");
+            Assert.Equal(-30f, hinge.motor.motorSpeed);
+        }
+
+        // ---------- E6 Conveyors, lasers, keys ----------
+
+        static ConveyorScript2 Belt(bool halted)
+        {
+            var c = Make("Conveyor", null, typeof(BoxCollider2D));
+            Make("Belt", c.transform, typeof(MeshRenderer), typeof(ConvoTilingScript));
+            GameObject a = Make("A"), b = Make("B");
+            b.transform.position = new Vector3(3, 0, 0);
+            return Add<ConveyorScript2>(c, s => { s.startPoint = a; s.endPoint = b; s.isHaltedByDefault = halted; s.beltSpeed = 1; s.tilingSize = 2; });
+        }
+
+        [Fact]
+        public void SectionE_ConveyorHaltedAtStartRunsWithItsForceWhenActivated()
+        {
+            var conv = Belt(true);
+            Frames();
+            var belt = conv.transform.Find("Belt").GetComponent<Renderer>().material;
+            var goo = Goo();
+            Engine.Send(conv.gameObject, "OnTriggerStay2D", goo);
+            Assert.Equal(Vector2.zero, goo.GetComponent<Rigidbody2D>().velocity);
+            Engine.Send(conv.gameObject, "Activate");
+            Engine.Send(conv.gameObject, "OnTriggerStay2D", goo);
+            Assert.True(goo.GetComponent<Rigidbody2D>().velocity.x > 5);
+            float offset = belt.mainTextureOffset.x;
+            Engine.Step(0.04f);
+            Assert.True(belt.mainTextureOffset.x > offset);
+            Engine.Send(conv.gameObject, "Deactivate");
+            var v = goo.GetComponent<Rigidbody2D>().velocity;
+            Engine.Send(conv.gameObject, "OnTriggerStay2D", goo);
+            Assert.Equal(v, goo.GetComponent<Rigidbody2D>().velocity);
+        }
+        [Fact]
+        public void SectionE_LaserPushesItsSourcesToTheNextWaypointsStretchesItsBoxAndTogglesOnActivate()
+        {
+            var l = Make("Laser");
+            var src = Make("Lazor", l.transform, typeof(LineRenderer)).transform;
+            var s1 = Make("LazorSource1", src, typeof(Rigidbody2D));
+            var s2 = Make("LazorSource2", src, typeof(Rigidbody2D));
+            var wps = Make("Waypoints", l.transform).transform;
+            for (int i = 1; i <= 2; i++)
+            {
+                var w = Make("Waypoint" + i, wps).transform;
+                Make("WP1", w).transform.position = new Vector3(i * 4, 0, 0);
+                Make("WP2", w).transform.position = new Vector3(i * 4, 4, 0);
+            }
+            var coll = Make("Coll", null, typeof(BoxCollider2D));
+            var lz = Add<LazorScript>(l, z => { z.coll = coll; z.forceMultiplier = 10; });
+            Engine.Step(0.02f);
+            Engine.Step(0.02f);
+            Assert.True(s1.GetComponent<Rigidbody2D>().velocity.x > 0);
+            Assert.Equal(new Vector2(2, 4), coll.GetComponent<BoxCollider2D>().size);
+            Assert.Equal(2f, coll.transform.position.y, 3);
+            Engine.Send(l, "Activate");
+            Assert.False(src.GetComponent<LineRenderer>().enabled || coll.activeSelf);
+            Engine.Send(l, "Activate");
+            Assert.True(src.GetComponent<LineRenderer>().enabled && coll.activeSelf);
+        }
+
+        [Fact]
+        public void SectionE_GooCarriesTheKeyToItsLocksAndTheUnlockStepsThePhaserAndEndsTheShuffle()
+        {
+            var puzzle = Make("Puzzle", null, typeof(AudioSource));
+            var shutter = Make("Shutter", null, typeof(Animator));
+            var container = Make("Keys", puzzle.transform);
+            var key = Make("Key", container.transform, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(AudioSource));
+            var decoy = Make("Decoy", container.transform, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(AudioSource));
+            var lockA = Make("Lock", null, typeof(BoxCollider2D));
+            var yk = Add<YogsothothKeyScript>(key, k => { k.targets = new[] { lockA }; k.pickupSound = Snd("pick"); k.unlockSound = Snd("unlock"); });
+            Add<YogsothothKeyScript>(decoy, k => k.targets = new GameObject[0]);
+            var goo = Goo();
+            goo.gameObject.AddComponent<DistanceJoint2D>().enabled = false;
+            var keys = Add<KeyHandlerScript>(puzzle, k => { k.trueKeys = new[] { key }; k.keys = new[] { key, decoy }; k.intervalInSeconds = 5; k.randomBounds = 10; k.goos = new[] { goo.gameObject }; k.shutter = shutter; });
+            var shuffle = Add<ShuffleScript>(puzzle, k => { k.targets = new[] { key, decoy }; k.shutter = shutter; k.shuffleInterval = 5; });
+            Add<PhaserScript>(container, p => { p.targets = new[] { puzzle }; p.phases = new[] { 5f, 2f }; });
+            Frames();
+            Assert.True(shutter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("shutter_flash"));
+            Assert.NotEqual(key.transform.position, decoy.transform.position);
+
+            Enter(yk, goo);
+            var dj = goo.GetComponent<DistanceJoint2D>();
+            Assert.True(dj.enabled && dj.connectedBody == key.GetComponent<Rigidbody2D>());
+            Assert.Equal(2.5f, key.GetComponent<CircleCollider2D>().radius);
+            Enter(yk, lockA.transform);
+            Assert.False(lockA.activeSelf || key.GetComponent<Collider2D>().enabled);
+            Assert.Equal("unlock", key.GetComponent<AudioSource>().lastPlayed.name);
+            Assert.Equal(2f, keys.intervalInSeconds);
+            Assert.Equal(2f, shuffle.shuffleInterval);
+
+            // At its next round the handler finds no live true key: keys go, the shutter opens, shuffling stops.
+            Engine.Run(5.1f);
+            Assert.True(key == null && decoy == null && !shutter.activeSelf);
+        }
+
+        [Fact]
+        public void SectionE_KinematicToggleFollowsSturdyGooOrOnlyMessagesAndTheConveyorPushesGoo()
+        {
+            var body = Make("Platform", null, typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
+            body.isKinematic = true;
+            var byTouch = Add<KinematicToggleScript>(Make("Touch", null, typeof(BoxCollider2D)), k => k.target = body.gameObject);
+            var sturdy = Goo("Goo", "SturdyGoo");
+            Enter(byTouch, sturdy);
+            Assert.False(body.isKinematic);
+            Engine.Send(byTouch.gameObject, "Deactivate");
+            Assert.False(body.isKinematic);
+            Exit(byTouch, sturdy);
+            Assert.True(body.isKinematic);
+            byTouch.toggleOnActivation = true;
+            Enter(byTouch, sturdy);
+            Assert.True(body.isKinematic);
+            Engine.Send(byTouch.gameObject, "Activate");
+            Assert.False(body.isKinematic);
+
+            GameObject a = Make("A"), b = Make("B");
+            b.transform.position = new Vector3(0, 2, 0);
+            var conv = Add<ConveyorScript>(Make("Conveyor", null, typeof(Animator)), c => { c.startPoint = a; c.endPoint = b; c.isReverse = true; });
+            Frames();
+            Assert.True(conv.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("conv_roll_reverse"));
+            var goo = Goo();
+            Engine.Send(conv.gameObject, "OnTriggerStay2D", goo);
+            Assert.Equal(-10f, goo.GetComponent<Rigidbody2D>().velocity.y);
+            Engine.Send(conv.gameObject, "Activate");
+            Assert.True(conv.GetComponent<Animator>().inPlayback);
+            Engine.Send(conv.gameObject, "OnTriggerStay2D", goo);
+            Assert.Equal(-10f, goo.GetComponent<Rigidbody2D>().velocity.y);
+        }
     }
 }
