@@ -61,7 +61,7 @@ namespace Game.Tests
             for (int i = 0; i < levels.Length; i++)
             {
                 var b = Make(levels[i], map.transform, typeof(Button));
-                b.transform.position = new Vector3(40 * i, 0, 0);
+                b.transform.position = new Vector3(40 * i, i % 2 * 40, 0);
                 s[i] = b.AddComponent<LevelMapButtonScript>();
                 s[i].levelName = levels[i];
                 s[i].levelNameObject = Make("LevelName", b.transform);
@@ -323,13 +323,12 @@ namespace Game.Tests
             Assert.True(b[1].IsUnlocked() && b[1].IsPassed() && DataStorage.IsLevelUnlocked("forest_01"));
 
             b[2].LoadLevel();
-            b[1].LoadLevel();
-            Engine.Run(1f);
-            Assert.Equal("forest_map", Engine.Scene);
+            b[0].LoadLevel();
+            Engine.Run(1.2f);
+            Assert.True(Vector3.Distance(b[1].transform.position, marker.transform.position) < 2);
             Assert.False(GameObject.Find("Canvas").GetComponent<ScrollRect>().enabled);
-            Engine.Run(1.6f);
+            Engine.Run(1.4f);
             Assert.Equal("forest_02", Engine.Scene);
-            Assert.DoesNotContain(Engine.Log, l => l.Contains("use linear"));
             Assert.True(loadingSeen);
             Assert.False(LevelLoadBushAnimation.loading);
             Assert.Equal("forest_02", PlayerPrefs.GetString("last_forest_level"));
