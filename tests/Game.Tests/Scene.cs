@@ -10,6 +10,10 @@ namespace Game.Tests
         {
             Engine.Reset();
             GameAnalyticsSDK.GA_Wrapper.Events.Clear();
+            // The game's own statics outlive a scene, as they do across loads in the game.
+            LevelManagerScript.currentWorldName = string.Empty;
+            LevelManagerScript.currentLevelNumber = 0;
+            LevelLoadBushAnimation.loading = false;
         }
 
         public void Dispose() { Engine.Reset(); }
