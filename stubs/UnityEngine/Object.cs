@@ -153,8 +153,6 @@ namespace UnityEngine
             get { return !destroyed && !asset && active && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
         }
 
-        public bool CompareTag(string tag) { return objectTag == tag; }
-
         public void SetActive(bool value)
         {
             if (active == value) return;
@@ -203,8 +201,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
-
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
 
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
@@ -315,14 +311,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return owner.tag; } }
         public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
-
-        public bool CompareTag(string tag) { return owner.tag == tag; }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
@@ -363,8 +356,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
-
         internal virtual void OnEngineEnable() { }
         internal virtual void OnEngineDisable() { }
     }
@@ -389,8 +380,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, c => c == routine); }
 
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, c => c.methodName == methodName); }
-
-        public void StopAllCoroutines() { Engine.StopRoutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.ScheduleInvoke(this, methodName, time); }
 

@@ -13,11 +13,7 @@ namespace UnityEngine
 
     public enum JointLimitState2D { Inactive, LowerLimit, UpperLimit, EqualLimits }
 
-    public class PhysicsMaterial2D : Object
-    {
-        public float bounciness { get; set; }
-        public float friction { get; set; } = 0.4f;
-    }
+    public class PhysicsMaterial2D : Object { }
 
     public class Collider2D : Behaviour
     {
@@ -25,7 +21,7 @@ namespace UnityEngine
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
 
-        internal virtual Vector2 LocalSize { get { return Vector2.one; } }
+        internal virtual Vector2 LocalSize { get { return new Vector2(1, 1); } }
 
         internal Vector2 Center
         {
@@ -58,7 +54,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
         internal override Vector2 LocalSize { get { return size; } }
     }
 
@@ -96,7 +92,6 @@ namespace UnityEngine
         public Collider2D collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.GetComponent<Rigidbody2D>(); } }
         public Vector2 relativeVelocity { get; }
     }
 
@@ -104,8 +99,7 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        internal float distance { get; set; }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -117,7 +111,6 @@ namespace UnityEngine
         public float gravityScale { get; set; } = 1;
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation { get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; } set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; } }
         public bool fixedAngle { get { return freezeRotation; } set { freezeRotation = value; } }
@@ -146,7 +139,7 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) == 0) p.x += velocity.x * dt;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) == 0) p.y += velocity.y * dt;
             transform.position = p;
-            if (!freezeRotation && angularVelocity != 0) transform.Rotate(0, 0, angularVelocity * dt, Space.World);
+            if (!freezeRotation && angularVelocity != 0) transform.Rotate(new Vector3(0, 0, angularVelocity * dt), Space.World);
         }
     }
 
@@ -162,12 +155,6 @@ namespace UnityEngine
         public float max { get; set; }
     }
 
-    public struct JointAngleLimits2D
-    {
-        public float min { get; set; }
-        public float max { get; set; }
-    }
-
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody { get; set; }
@@ -175,7 +162,6 @@ namespace UnityEngine
 
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor { get; set; }
         public Vector2 connectedAnchor { get; set; }
     }
 
@@ -188,7 +174,6 @@ namespace UnityEngine
     {
         public float distance { get; set; } = 1;
         public float frequency { get; set; } = 1;
-        public float dampingRatio { get; set; }
     }
 
     public class HingeJoint2D : AnchoredJoint2D
@@ -196,7 +181,6 @@ namespace UnityEngine
         public JointMotor2D motor { get; set; }
         public bool useMotor { get; set; }
         public bool useLimits { get; set; }
-        public JointAngleLimits2D limits { get; set; }
         /// <summary>Set by the host where the hinge has reached a limit (nothing is simulated).</summary>
         public JointLimitState2D limitState { get; set; }
     }

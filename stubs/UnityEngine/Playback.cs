@@ -194,12 +194,10 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0; }
 
         readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
@@ -233,7 +231,6 @@ namespace UnityEngine
         bool playing;
 
         public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public int particleCount { get; private set; }
         public float emissionRate { get; set; } = 10;
         public bool enableEmission { get; set; } = true;

@@ -106,13 +106,12 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        bool created;
+        internal bool created;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture active { get; set; }
         public bool enableRandomWrite { get; set; }
         public bool IsCreated() { return created; }
-        public bool Create() { created = true; return true; }
     }
 
     public class Material : Object
@@ -124,7 +123,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1, 1);
         public int renderQueue { get; set; } = 2000;
         public void SetTextureScale(string name, Vector2 value) { mainTextureScale = value; }
     }
@@ -149,12 +148,10 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public Material material { get { return mats[0]; } set { mats[0] = value; } }
-        public Material sharedMaterial { get { return mats[0]; } set { mats[0] = value; } }
         public Material[] materials { get { return mats; } set { mats = value; } }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Bounds bounds
         {
@@ -180,7 +177,6 @@ namespace UnityEngine
         public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
         public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class TextMesh : Component
@@ -199,12 +195,11 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5;
-        public bool orthographic { get; set; } = true;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        internal float aspect { get { return (float)Screen.width / Screen.height; } }
         /// <summary>How many times Render was called.</summary>
         public int renderCount { get; private set; }
 
@@ -239,6 +234,7 @@ namespace UnityEngine
         public void Render()
         {
             renderCount++;
+            if (targetTexture != null) targetTexture.created = true;
             Engine.Send(gameObject, "OnPostRender");
         }
     }

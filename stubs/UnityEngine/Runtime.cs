@@ -64,11 +64,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -124,10 +121,8 @@ namespace UnityEngine
         static int level = 3;
         internal static void Reset() { level = 3; }
         public static int GetQualityLevel() { return level; }
-        public static void IncreaseLevel() { if (level < 5) level++; }
-        public static void DecreaseLevel() { if (level > 0) level--; }
-        public static void IncreaseLevel(bool applyExpensiveChanges) { IncreaseLevel(); }
-        public static void DecreaseLevel(bool applyExpensiveChanges) { DecreaseLevel(); }
+        public static void IncreaseLevel(bool applyExpensiveChanges) { if (level < 5) level++; }
+        public static void DecreaseLevel(bool applyExpensiveChanges) { if (level > 0) level--; }
     }
 
     public static class ScreenCapture

@@ -237,7 +237,7 @@ public class SectionF1Tests : SceneTest
     public void SectionF2_FireballsAndFireRingMeetGoo()
     {
         var fb = Make("Fireball", null, typeof(Rigidbody2D), Circle).AddComponent<Fireballscript>();
-        fb.firemove = true; fb.pos = Vector3.down; fb.forceMultiplayer = 10;
+        fb.firemove = true; fb.pos = new Vector3(0, -1, 0); fb.forceMultiplayer = 10;
         var unlit = Make("Fireball").AddComponent<Fireballscript>(); unlit.isLitByDefault = false;
         Frames(2);
         Assert.True(unlit == null && V(fb.gameObject).y < 0);
@@ -433,7 +433,7 @@ public class SectionF1Tests : SceneTest
         var wb = Kid(web, "Breaker", Box).AddComponent<WallBreakerScript2>();
         wb.target = web; wb.targetIsWeb = true; wb.stickyCanBreak = true; wb.webRestoreEffect = Make("RestoreFx", null, Sys);
         var bouncy = Make("BouncyGoo", null, Circle);
-        var spider = Make("Spider", null, Circle).GetComponent<Collider2D>(); spider.tag = "Spider";
+        var spider = Make("Spider", null, Circle).GetComponent<Collider2D>(); spider.gameObject.tag = "Spider";
         Run(2.1f); // restores are at least 2 s apart
         Enter(hits, bouncy); Enter(hits, bouncy);
         Assert.True(Ps(net).particleCount == 5 && net.GetComponent<AudioSource>().isPlaying);
