@@ -377,7 +377,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var routine = Engine.Call(this, methodName, value, true) as IEnumerator;
+            var routine = Engine.Call(this, methodName, value, false) as IEnumerator;
             if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Engine.StartRoutine(this, routine, methodName);
         }

@@ -222,6 +222,13 @@ namespace UnityEngine
 
         internal void Tick() { foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); }
 
+        /// <summary>Host: enters a sub-state machine; calls each behaviour's OnStateMachineEnter (found by name, as the scripts declare it).</summary>
+        public void EnterStateMachine(int stateMachinePathHash)
+        {
+            foreach (StateMachineBehaviour b in behaviours.ToArray())
+                b.GetType().GetMethod("OnStateMachineEnter", new[] { typeof(Animator), typeof(int) })?.Invoke(b, new object[] { this, stateMachinePathHash });
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = currentState }; }
 
         public void StartPlayback() { inPlayback = true; }
