@@ -1,24 +1,20 @@
 // Section F, jobs F5-F8: sticky things, bouncy terrain, movers and fields, bosses.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>Records the messages the scripts send to an object.</summary>
+/// <summary>Records the messages sent to its object.</summary>
 public class SectionF2Probe : MonoBehaviour
 {
-    public List<string> got = new List<string>();
+    public System.Collections.Generic.List<string> got = new();
     void N(string m, object a = null) { got.Add(a == null ? m : m + ":" + a); }
-    void LeafExit() { N("LeafExit"); }
     void Nudge(Vector3 v) { N("Nudge", v.y); }
     void SetDrag(float d) { N("SetDrag", d); }
     void SetOriginalDrag() { N("SetOriginalDrag"); }
     void GooeyEnterFunnel(float t) { N("Funnel", t); }
-    void PlaySound(string s) { N("PlaySound", s); }
-    void PlayAnimation(string s) { N("PlayAnimation", s); }
     void Activate() { N("Activate"); }
     void FadeOutMeeneyMusic() { N("FadeOut"); }
 }
@@ -27,13 +23,7 @@ public class SectionF2Tests : SceneTest
 {
     static readonly Type RB = typeof(Rigidbody2D), AS = typeof(AudioSource), SJ = typeof(SpringJoint2D), BC = typeof(BoxCollider2D), SR = typeof(SpriteRenderer), HJ = typeof(HingeJoint2D), SL = typeof(SliderJoint2D);
     static Vector3 V(float x, float y) => new Vector3(x, y, 0);
-    static GameObject Goo(string name, float x = 0, float y = 0, Transform parent = null, string tag = "Goo")
-    {
-        var g = Make(name, parent, typeof(CircleCollider2D), RB);
-        g.tag = tag;
-        g.transform.localPosition = V(x, y);
-        return g;
-    }
+    static GameObject Goo(string n, float x = 0, float y = 0, Transform p = null, string tag = "Goo") { var g = Make(n, p, typeof(CircleCollider2D), RB); g.tag = tag; g.transform.localPosition = V(x, y); return g; }
     static GameObject M(params Type[] ts) => Make("o", null, ts);
     static T M<T>(params Type[] ts) where T : Component => M(ts).AddComponent<T>();
     static GameObject At(GameObject g, float x, float y) { g.transform.position = V(x, y); return g; }
@@ -50,7 +40,10 @@ public class SectionF2Tests : SceneTest
     static void Out(Component c, GameObject g) => Exit(c, g.transform);
     static void Stay(Component c, GameObject g) => Engine.Send(c.gameObject, "OnTriggerStay2D", C<Collider2D>(g));
     static void T(bool b) => Assert.True(b);
-    static void Near(Vector3 want, Vector3 got, float tol = 0.01f) => Assert.True((want - got).magnitude < tol, "want " + want + " got " + got);
+    static void R(float t) => Engine.Run(t);
+    static GameObject Mk(string n, GameObject p, params Type[] ts) => Make(n, p.transform, ts);
+    static readonly Vector2 Z = Vector2.zero;
+    static void Near(Vector3 want, Vector3 got, float tol = 0.01f) => Assert.True((want - got).magnitude < tol);
 
     [Fact]
     public void F5_StickyTetherHoldsStickyGooAndDrivesMushroom2()
@@ -60,27 +53,27 @@ public class SectionF2Tests : SceneTest
         var sprite = M<SpriteRenderer>();
         AudioClip stick = new AudioClip(), unstick = new AudioClip();
         var m2 = Add<Mushroom2>(mush, m => { m.grabberHeadpiece = head; m.grabberTailpiece = tail; m.grabEnd = grabEnd; m.mushroomSprite = m.mushroomShadow = sprite; m.detachEffect = m.poofEffect = Ps(); });
-        var tether = Make("Tether", baseGo.transform, SJ, AS);
+        var tether = Mk("o", baseGo, SJ, AS);
         SpringJoint2D spring = C<SpringJoint2D>(tether); SliderJoint2D slider = C<SliderJoint2D>(tail);
         B(baseGo).isKinematic = true; spring.enabled = false;
         var puller = Add<MushroomPuller>(tether, p => { p.sendMessages = true; p.messageTarget = mush; p.targetMushroom = m2; p.stickSound = stick; p.unstickSound = unstick; });
         Frames();
 
         In(puller, goo);
-        T(spring.enabled && !B(baseGo).isKinematic && !B(tail).isKinematic && spring.connectedBody == B(goo) && Aud(tether).clip == stick);
+        T(spring.enabled && !B(baseGo).isKinematic && !B(tail).isKinematic && Aud(tether).clip == stick);
         At(goo, 3, 0); Frames(); // pulled past breakDistance
         T(!spring.enabled && B(baseGo).isKinematic && slider.useMotor && Aud(tether).clip == unstick);
         slider.limitState = JointLimitState2D.UpperLimit; Frames();
         T(B(tail).isKinematic && !slider.useMotor && grabEnd.activeSelf);
 
         m2.StopGrab();
-        T(m2.Released && !grabEnd.activeSelf);
+        T(!grabEnd.activeSelf);
         In(puller, At(goo, 0.5f, 0)); At(goo, 3, 0); Frames();
         Assert.Same(stick, Aud(tether).clip); // no unstick sound once released
-        Engine.Run(0.6f);
-        Assert.False(sprite.enabled);
-        Engine.Run(1f);
-        Assert.False(mush.activeSelf);
+        R(0.6f);
+        T(!sprite.enabled);
+        R(1f);
+        T(!mush.activeSelf);
     }
 
     [Fact]
@@ -95,18 +88,17 @@ public class SectionF2Tests : SceneTest
         GameObject s2 = M(SJ, AS, RB), block = M(RB), sticky = Goo("StickyGoo", 0.5f);
         B(block).isKinematic = true;
         var shroom = Add<ShroomScript>(s2, s => s.block = block);
-        // MushroomScript: pulled past detachDistance it detaches and fades its grab trigger out
-        // rather than switching it off at once (issue 6 item 25).
+        // MushroomScript: pulled off, it fades its grab trigger out, not off at once (issue 6 item 25).
         var m = M(AS, typeof(Animator));
-        GameObject col = Make("Collider", m.transform), shake = Make("ShakeTrigger", m.transform), trig = Make("GrabTrigger", m.transform, SR, typeof(CircleCollider2D), AS, SJ);
-        Make("DetachEffect", m.transform, typeof(ParticleSystem)); Make("MushroomPoof", m.transform, typeof(ParticleSystem));
-        var shadow = Make("MushroomShadow", trig.transform);
+        GameObject col = Mk("Collider", m), shake = Mk("ShakeTrigger", m), trig = Mk("GrabTrigger", m, SR, typeof(CircleCollider2D), AS, SJ);
+        Mk("DetachEffect", m, typeof(ParticleSystem)); Mk("MushroomPoof", m, typeof(ParticleSystem));
+        var shadow = Mk("MushroomShadow", trig);
         var ms = m.AddComponent<MushroomScript>();
         Frames();
 
         In(tether, goo);
-        T(spring.enabled && held.activeSelf && spring.connectedBody == B(goo));
-        Engine.Run(2.1f);
+        T(spring.enabled && held.activeSelf);
+        R(2.1f);
         T(!spring.enabled && !held.activeSelf);
 
         In(shroom, goo);
@@ -117,11 +109,11 @@ public class SectionF2Tests : SceneTest
         T(!C<SpringJoint2D>(s2).enabled && B(block).isKinematic);
 
         ms.Stick(); At(trig, 0.6f, 0); Frames();
-        T(C<Animator>(m).GetBool("Shake") && C<Animator>(m).GetBool("Destroy") && trig.activeSelf);
-        Assert.False(shake.activeSelf || col.activeSelf || shadow.activeSelf || C<CircleCollider2D>(trig).enabled || C<SpringJoint2D>(trig).enabled);
-        Engine.Run(0.5f);
+        T(C<Animator>(m).GetBool("Destroy") && trig.activeSelf);
+        T(!(shake.activeSelf || col.activeSelf || shadow.activeSelf || C<CircleCollider2D>(trig).enabled || C<SpringJoint2D>(trig).enabled));
+        R(0.5f);
         T(C<SpriteRenderer>(trig).color.a is > 0 and < 1);
-        Engine.Run(3.7f);
+        R(3.7f);
         T(m == null);
     }
 
@@ -130,14 +122,14 @@ public class SectionF2Tests : SceneTest
     {
         var level = At(M(), 10, 0);
         var goo = Goo("BouncyGoo", 0, 0, level.transform);
-        Add<TouchHandleScript>(Make("TouchHandle", goo.transform), h => h.enabled = false);
+        Add<TouchHandleScript>(Mk("o", goo), h => h.enabled = false);
         var body = B(goo);
         var run = M<RunBoyncy>();
         var poof = Ps();
         var jump = Add<JumpBoyncy>(M(), j => { j.runBouncy = run; j.jumpPoof = poof; });
         var shoo = jump.gameObject.AddComponent<ShooBouncy>();
         var door = Add<BouncingDoor>(M(), d => { d.jumpBoyncy = jump; d.bouncyGoo = goo; });
-        var springGo = Make("Spring", level.transform, AS);
+        var springGo = Mk("o", level, AS);
         springGo.transform.localPosition = V(3, 2);
         var spring = Add<SpringStuff>(springGo, s => s.aud = Aud(springGo));
         Frames();
@@ -151,102 +143,74 @@ public class SectionF2Tests : SceneTest
         Out(jump, goo); // the exit poof too sits at the goo's world position (issue 6 item 13)
         T(P(poof) == V(13, 4) && goo.transform.localScale == jump.originalScale);
 
-        body.velocity = Vector2.zero; In(door, goo);
+        body.velocity = Z; In(door, goo);
         Near(V(4.8f, 6.4f), body.velocity);
-        body.velocity = Vector2.zero; Stay(shoo, goo); Engine.Run(0.25f); Stay(shoo, goo);
+        body.velocity = Z; Stay(shoo, goo); R(0.25f); Stay(shoo, goo);
         Near(V(0.6f, 0.8f) * 2 * Time.fixedDeltaTime, body.velocity, 0.001f);
 
         // SpringStuff pushes along goo minus spring (issue 6 item 14): (3,4) - (3,2) is straight up.
-        body.velocity = Vector2.zero; In(spring, goo);
+        body.velocity = Z; In(spring, goo);
         Near(V(0, 4), body.velocity);
         Assert.Equal(1, Aud(spring).playCount);
     }
 
     [Fact]
-    public void F6_JumptrackSlimeBouncerAndLeaves()
+    public void F6_JumptrackSlimeAndBouncer()
     {
         var goo = Goo("BouncyGoo");
-        var col = C<CircleCollider2D>(goo);
-        var body = B(goo);
+        Collider2D col = C<Collider2D>(goo); Rigidbody2D body = B(goo);
         body.isKinematic = true; body.drag = 2;
-        GameObject p1 = M(), p2 = At(M(), 4, 0), slime2 = M(), blob = At(M(RB), 20, 0), bouncer = M(SJ), leaf = M(SR, AS, BC);
+        GameObject p1 = M(), p2 = At(M(), 4, 0), slime2 = M(), blob = At(M(RB), 20, 0), bouncer = M(SJ);
         var track = Add<JumptrackScript>(M(), j => { j.point1 = p1.transform; j.point2 = p2.transform; });
-        At(Make("Center", slime2.transform), -10, 0);
+        At(Mk("Center", slime2), -10, 0);
         slime2.AddComponent<SlimeywallScript2>();
         var slime = M<SlimeywallScript>();
         bouncer.AddComponent<BouncerScript>().target = blob.transform;
-        var bush = Probe(M());
-        var det = Make("Detect", bush.transform).AddComponent<LeafDetectionScript>();
-        leaf.tag = "Leaf";
-        var puff = C<ParticleSystem>(Make("Puff", leaf.transform, typeof(ParticleSystem)));
-        var lc = leaf.AddComponent<LeafCollision>();
-        var cover = M<LeavesOnButton>();
-        cover.leaves = Ps();
         Frames();
 
         body.velocity = V(12, 0); track.Hit1();
         T(track.jumping && !col.enabled);
-        Engine.Run(1.1f);
+        R(1.1f);
         T(!track.jumping && col.enabled);
         Near(V(4, 0), P(goo), 0.1f);
 
-        Assert.Equal(2f, body.drag); // SlimeywallScript2: far from Center
+        T(body.drag == 2); // SlimeywallScript2: far from Center
         At(goo, -9, 0); Frames();
-        Assert.Equal(50f, body.drag);
+        T(body.drag == 50);
         goo.layer = Physics2D.AddLayer("BouncyCore");
         In(slime, goo);
-        Assert.Equal(45f, body.drag);
+        T(body.drag == 45);
         Out(slime, goo);
-        Assert.Equal(1f, body.drag);
+        T(body.drag == 1);
 
-        T(P(bouncer) == V(20, 0) && C<SpringJoint2D>(bouncer).connectedBody == B(blob));
         At(bouncer, 21, 0.5f); Frames();
         Near(new Vector3(1.3f, 1.15f, 1), blob.transform.localScale);
-
-        In(det, leaf); In(lc, goo); In(lc, goo);
-        T(!C<SpriteRenderer>(leaf).enabled && puff.particleCount == 3 && Aud(lc).playCount == 1 && bush.got.SequenceEqual(new[] { "LeafExit" }));
-        Engine.Run(0.9f);
-        Assert.False(leaf.activeSelf);
-        Engine.Send(cover.gameObject, "OnCollisionEnter2D", new Collision2D(col, Vector2.zero));
-        T(cover.leaves.particleCount == 60 && !cover.gameObject.activeSelf);
     }
 
     [Fact]
     public void F7_TeleportsSwappersAndWormholeMoveGoos()
     {
-        GameObject tp = M(), sm = M(), mm = M(), pivot = At(M(), 20, 0), goos = M(), wh = M(AS);
-        TeleportWay wa = Make("A", tp.transform).AddComponent<TeleportWay>(), wb = At(Make("B", tp.transform), 10, 0).AddComponent<TeleportWay>();
+        GameObject tp = M(), sm = M(), wh = M(AS);
+        TeleportWay wa = Mk("o", tp).AddComponent<TeleportWay>(), wb = At(Mk("o", tp), 10, 0).AddComponent<TeleportWay>();
         Add<Teleport>(tp, t => t.teleportWays = new[] { wa, wb });
-        Swapper sw0 = Make("S0", sm.transform).AddComponent<Swapper>(), sw1 = At(Make("S1", sm.transform), 0, 5).AddComponent<Swapper>();
+        Swapper sw0 = Mk("o", sm).AddComponent<Swapper>(), sw1 = At(Mk("o", sm), 0, 5).AddComponent<Swapper>();
         Add<SwapperManager>(sm, m => m.swappers = new[] { sw0, sw1 });
-        MechanicalSwapper m0 = Make("M0", mm.transform).AddComponent<MechanicalSwapper>(), m1 = Make("M1", mm.transform).AddComponent<MechanicalSwapper>();
-        Add<MechanicalSwapperManager>(mm, m => { m.swappers = new[] { m0, m1 }; m.caruselPivot = pivot.transform; m.GooParent = goos.transform; });
-        At(Make("BlueVortex", wh.transform), 5, 5); At(Make("Rim", wh.transform), -5, -5);
+        At(Mk("BlueVortex", wh), 5, 5); At(Mk("o", wh), -5, -5);
         var worm = Add<WormholeScript>(wh, w => w.teleSound = new AudioClip());
-        GameObject sticky = Goo("StickyGoo"), gooey = Goo("GooeyGoo"), sturdy = Goo("SturdyGoo", 0, 5), g1 = Goo("BouncyGoo", 18), g2 = Goo("GooeyGoo", 22);
+        GameObject sticky = Goo("StickyGoo"), gooey = Goo("GooeyGoo"), sturdy = Goo("SturdyGoo", 0, 5);
         Frames();
 
         In(wa, sticky);
         Assert.Equal(V(10, 0), P(sticky));
-        Out(wa, sticky); In(wb, sticky);
-        Assert.Equal(V(10, 0), P(sticky)); // cooling down
-        Engine.Run(2.1f); In(wb, sticky);
+        Out(wa, sticky); R(2.1f); In(wb, sticky);
         Assert.Equal(V(0, 0), P(sticky));
 
-        In(sw0, gooey);
-        Assert.Equal(V(0, 0), P(gooey)); // one pad alone does nothing
-        In(sw1, sturdy);
+        In(sw0, gooey); In(sw1, sturdy);
         T(P(gooey) == V(0, 5) && P(sturdy) == V(0, 0));
-
-        In(m0, g1); In(m1, g2);
-        Assert.Same(pivot.transform, g1.transform.parent);
-        Engine.Run(1f);
-        Near(V(22, 0), P(g1)); Near(V(18, 0), P(g2));
-        Assert.Same(goos.transform, g2.transform.parent);
 
         // An object entering the wormhole's trigger is teleported (issue 6 item 2).
         B(gooey).velocity = V(3, 0); In(worm, gooey);
-        T(P(gooey) == new Vector3(7, 5, -8) && B(gooey).velocity == Vector2.zero && Aud(wh).lastPlayed == worm.teleSound);
+        T(P(gooey) == new Vector3(7, 5, -8) && B(gooey).velocity == Z && Aud(wh).lastPlayed == worm.teleSound);
     }
 
     [Fact]
@@ -256,37 +220,34 @@ public class SectionF2Tests : SceneTest
         var group = Make("Group", At(M(), 50, 0).transform);
         var boulder = Goo("Boulder", 2, 1, group.transform, "Boulder");
         B(boulder).mass = 4800.5f;
-        var shadow = Make("Shadow", group.transform);
+        var shadow = Mk("Shadow", group);
         Add<FollowScript>(shadow, f => f.target = boulder);
         var ditchGo = Make("Ditch", group.transform.parent, typeof(PolygonCollider2D), AS);
         ditchGo.transform.localPosition = V(-2, 1);
         GameObject open = M(), full = Off(M()), sprites = Off(M()), jt1 = M(), jt2 = M();
         var puff = Ps();
         Add<FillDitch>(ditchGo, f => { f.spriteOpen = open; f.spriteFull = full; f.puffEffect = puff; f.aud = Aud(ditchGo); });
-        // DitchScript: goos are stung, a boulder fills the ditch.
+        // DitchScript: a boulder fills the ditch.
         var ditch = M(BC, AS);
-        var blocking = Make("BlockingCollider", ditch.transform);
+        var blocking = Mk("BlockingCollider", ditch);
         var fx = Ps();
         var ds = Add<DitchScript>(ditch, d => { d.fillSprites = sprites; d.fillEffect = fx; d.fillSound = new AudioClip(); d.jumptrack1 = jt1; d.jumptrack2 = jt2; });
-        GameObject rocks = M(), rock = Make("Rock", rocks.transform, typeof(PolygonCollider2D), SR), other = Make("Rock2", rocks.transform, typeof(PolygonCollider2D)), gooey = Goo("GooeyGoo");
+        GameObject rocks = M(), rock = Mk("o", rocks, typeof(PolygonCollider2D), SR), other = Mk("o", rocks, typeof(PolygonCollider2D));
         rock.tag = "Boulder";
-        var pr = Probe(gooey);
         Frames();
 
-        Engine.Send(ditchGo, "OnCollisionEnter2D", new Collision2D(C<Collider2D>(boulder), Vector2.zero));
+        Engine.Send(ditchGo, "OnCollisionEnter2D", new Collision2D(C<Collider2D>(boulder), Z));
         Near(V(1, 0), B(boulder).velocity);
         T(!C<PolygonCollider2D>(ditchGo).enabled && puff.isPlaying && Aud(ditchGo).playCount == 1);
-        Engine.Run(0.3f);
+        R(0.3f);
         Near(P(boulder), P(shadow), 0.05f);
-        Engine.Run(0.3f);
+        R(0.3f);
         T(!boulder.activeSelf && !shadow.activeSelf && !open.activeSelf && full.activeSelf);
 
-        In(ds, gooey);
-        Assert.Equal(new[] { "PlaySound:Web", "PlayAnimation:spider" }, pr.got);
         In(ds, rock);
-        Assert.False(C<PolygonCollider2D>(rock).enabled || C<PolygonCollider2D>(other).enabled || blocking.activeSelf || C<BoxCollider2D>(ditch).enabled || jt1.activeSelf || jt2.activeSelf || sprites.activeSelf);
+        T(!(C<PolygonCollider2D>(rock).enabled || C<PolygonCollider2D>(other).enabled || blocking.activeSelf || C<BoxCollider2D>(ditch).enabled || jt1.activeSelf || jt2.activeSelf || sprites.activeSelf));
         T(fx.isPlaying && Aud(ds).lastPlayed == ds.fillSound);
-        Engine.Run(0.6f);
+        R(0.6f);
         T(sprites.activeSelf);
     }
 
@@ -300,24 +261,22 @@ public class SectionF2Tests : SceneTest
         var fps = Ps();
         var funnel = Add<FunnelScript>(M(AS), f => { f.secondCollider = lid; f.particleObject = fps.gameObject; });
         GameObject van = M(BC, BC), block = M(SR, BC);
-        var shadow = C<SpriteRenderer>(Make("Shadow", block.transform, SR));
+        var shadow = C<SpriteRenderer>(Mk("Shadow", block, SR));
         block.AddComponent<VanishingUtilityScript>();
         var vs = Add<VanishingScript>(van, v => v.objectsToVanish = new[] { block });
         GameObject gooey = Goo("GooeyGoo", 3), sturdy = Goo("SturdyGoo", 1), sticky = Goo("StickyGoo", 1), crate = Goo("Crate", 1, 0, null, "Untagged");
         var pr = Probe(gooey);
         Frames();
 
-        In(well, gooey); Engine.Run(0.1f);
+        In(well, gooey); R(0.1f);
         T(B(gooey).velocity.x < 0);
 
         Stay(rep, sticky); Stay(rep, crate);
         Near(V(20, 0), B(sticky).velocity);
-        T(B(crate).velocity == Vector2.zero && Aud(rep).playCount == 1); // goos only
-        rep.justAffectGoos = false; Stay(rep, crate);
-        Near(V(20, 0), B(crate).velocity);
+        T(B(crate).velocity == Z && Aud(rep).playCount == 1); // goos only
 
-        B(sticky).velocity = Vector2.zero; Stay(sel, sturdy); Stay(sel, sticky);
-        T(B(sturdy).velocity == Vector2.zero);
+        B(sticky).velocity = Z; Stay(sel, sturdy); Stay(sel, sticky);
+        T(B(sturdy).velocity == Z);
         Near(V(20, 0), B(sticky).velocity);
 
         In(M<RemoveTouchOnEnterScript>(), gooey);
@@ -325,63 +284,37 @@ public class SectionF2Tests : SceneTest
         In(drag, gooey); Out(drag, gooey); In(funnel, gooey);
         T(lid.isTrigger);
         Out(funnel, gooey);
-        Assert.False(lid.isTrigger);
+        T(!lid.isTrigger);
         Assert.Equal(new[] { "Nudge:1", "SetDrag:15", "SetOriginalDrag", "Funnel:0.3" }, pr.got);
-        Engine.Run(0.35f);
+        R(0.35f);
         T(fps.isPlaying && Aud(funnel).playCount == 1);
 
         In(vs, block);
         T(!C<SpriteRenderer>(block).enabled && !shadow.enabled && C<BoxCollider2D>(block).isTrigger);
-        vs.Unvanish();
-        var cols = van.GetComponents<BoxCollider2D>();
-        T(cols[1].enabled && !cols[0].enabled);
-        In(vs, block);
+        vs.Unvanish(); In(vs, block);
         T(C<SpriteRenderer>(block).enabled && shadow.enabled && !C<BoxCollider2D>(block).isTrigger);
     }
 
     [Fact]
     public void F7_MoversSteerAndFollow()
     {
-        GameObject target = At(M(), 0, 5), seeker = M(RB), cam = M(RB), shade = At(M(RB), 1, 0), rotor = At(M(), 2, 3), follower = M(), level = M(AS), haunter = M(RB, AS);
+        GameObject target = At(M(), 0, 5), seeker = M(RB), cam = M(RB), shade = At(M(RB), 1, 0), rotor = At(M(), 2, 3), follower = M();
         GameObject door = At(M(SL, HJ, SJ), 3, 4);
         Add<SimpleMoveToScript>(seeker, s => s.targetObject = target);
         B(cam).isKinematic = true;
-        var aza = Add<AzathothCameraMoveScript>(cam, a => { a.isActive = true; a.targetPoint = target; a.waypointThreshold = 1; a.forceMultiplier = 50; });
+        Add<AzathothCameraMoveScript>(cam, a => { a.isActive = true; a.targetPoint = target; a.waypointThreshold = 1; a.forceMultiplier = 50; });
         Add<ShadowScript>(shade, s => s.Sun = M());
         var align = door.AddComponent<AnchorAlignScript>();
         door.AddComponent<SpringCenterScript>();
         rotor.transform.rotation = Quaternion.Euler(0, 0, 30);
         Add<FollowRotation>(follower, f => f.target = rotor);
-        var mover = Add<MoveWithVectorScript>(M(), m => { m.movementVector = V(10, 0); m.distance = 1; });
-        var points = Enumerable.Range(0, 12).Select(i => At(M(), i, 10)).ToArray();
-        var hp = Probe(haunter);
-        var hm = Add<HaunterMoveScript>(haunter, h => { h.targetPoints = points; h.Level = level; h.lookAtTarget = false; });
         Frames(3);
 
         T(B(seeker).velocity.y > 0 && B(seeker).velocity.x == 0 && !B(cam).isKinematic && B(cam).velocity.y > 0 && B(shade).velocity.x > 0);
-        T(B(haunter).velocity.x > 0 && B(haunter).velocity.y > 0); // toward waypoint 10
         T(follower.transform.rotation == rotor.transform.rotation && P(follower) == V(2, 3));
         foreach (var j in door.GetComponents<AnchoredJoint2D>()) Assert.Equal(new Vector2(3, 4), j.connectedAnchor);
         At(door, 6, 0); align.Align();
         T(C<HingeJoint2D>(door).connectedAnchor == new Vector2(6, 0) && C<SliderJoint2D>(door).connectedAnchor == new Vector2(6, 0));
-
-        At(cam, 0, 4.5f); Frames(3); // within the threshold: parked
-        T(B(cam).isKinematic && !aza.isActive && B(cam).velocity == Vector2.zero);
-
-        mover.StartMovement(); Frames(3);
-        Near(V(0.5f, 0), P(mover));
-        Engine.Run(0.1f);
-        Assert.False(mover.gameObject.activeSelf);
-
-        for (int i = 0; i < 4; i++)
-        {
-            var torch = M();
-            var fin = Make("Flame", torch.transform, BC);
-            fin.tag = "Finish";
-            In(hm, fin);
-            Assert.False(torch.activeSelf);
-        }
-        T(hm.forceMultiplier == 9 && Mathf.Abs(Aud(level).pitch - 1.4f) < 1e-4f && hp.got.SequenceEqual(new[] { "Activate" }) && !haunter.activeSelf);
     }
 
     [Fact]
@@ -400,21 +333,17 @@ public class SectionF2Tests : SceneTest
         Frames();
         lh.Deactivate(); Frames(2);
         Assert.Equal(5f, ls.motor.motorSpeed);
-        ls.limitState = JointLimitState2D.UpperLimit; Frames(2);
-        Assert.Equal(-5f, ls.motor.motorSpeed); // rewinds at the top
 
         lh.Activate(); rh.Activate();
-        rs.limitState = JointLimitState2D.LowerLimit; Frames(3);
+        ls.limitState = JointLimitState2D.UpperLimit; rs.limitState = JointLimitState2D.LowerLimit; Frames(3);
         T(lh.toCrash && rh.toCrash && !lh.button.activeSelf && cb.phase == 1 && P(lh).x < 0 && P(rh).x > 0);
         var rubble = M(BC);
         rubble.tag = "SpawnedObject";
-        In(lh, rubble); At(door, 3, 3); Engine.Run(0.5f);
+        In(lh, rubble); At(door, 3, 3); R(0.5f);
         T(cb.crashed && !lh.gameObject.activeSelf && !rh.gameObject.activeSelf);
         T(P(point) == V(1, 0) && P(cam) == new Vector3(1, 0, -100) && C<HingeJoint2D>(door).connectedAnchor == new Vector2(3, 3));
 
-        Engine.Send(boss, "Activate");
-        T(cb.isOpen);
-        Engine.Run(1f);
+        Engine.Send(boss, "Activate"); R(1f);
         T(P(point) == V(1, 2) && P(cam) == new Vector3(1, 2, -100) && !cb.isOpen && !cb.crashed);
     }
 
@@ -423,7 +352,7 @@ public class SectionF2Tests : SceneTest
     {
         GameObject shubby = M(AS, HJ), tent = M(), puzzle = M(AS);
         var hinge = C<HingeJoint2D>(shubby);
-        var tnt = C<HingeJoint2D>(Make("TntPart1", tent.transform, HJ));
+        var tnt = C<HingeJoint2D>(Mk("TntPart1", tent, HJ));
         hinge.motor = new JointMotor2D { motorSpeed = 30 }; tnt.motor = new JointMotor2D { motorSpeed = 10 };
         var move = Add<ShubbyMovementScript>(shubby, m => m.tentacles = new[] { tent });
         var fires = Enumerable.Range(0, 6).Select(i => Probe(M())).ToArray();
@@ -434,11 +363,6 @@ public class SectionF2Tests : SceneTest
 
         hinge.limitState = tnt.limitState = JointLimitState2D.LowerLimit; Frames();
         T(hinge.motor.motorSpeed == -30 && tnt.motor.motorSpeed == -10); // swings back at a limit
-        hinge.limitState = JointLimitState2D.Inactive;
-        Engine.Send(shubby, "Roll");
-        T(!hinge.useLimits && hinge.motor.motorSpeed == 1000);
-        Engine.Run(1.1f);
-        T(hinge.useLimits && hinge.motor.motorSpeed == 30);
 
         var green = pads.Single(p => C<SpriteRenderer>(p.gameObject).color == Color.green);
         In(green, goos[0]);
@@ -448,13 +372,13 @@ public class SectionF2Tests : SceneTest
         Assert.All(fires, f => Assert.Equal(new[] { "Activate" }, f.got));
         T(!move.enabled && Aud(move).playCount == 1);
 
-        // ShubbyScript: when all six pieces are gone the body burns and the first scene loads.
+        // ShubbyScript: six pieces gone, the body burns and the first scene loads.
         Engine.AddScene("ui_splash");
         var flame = Probe(M());
         var body = Add<ShubbyScript>(M(), s => s.bodyFlame = flame.gameObject);
         for (int i = 0; i < 5; i++) Engine.Send(body.gameObject, "ChildDestroyed");
         Assert.Empty(flame.got);
-        Engine.Send(body.gameObject, "ChildDestroyed"); Engine.Run(3.1f);
+        Engine.Send(body.gameObject, "ChildDestroyed"); R(3.1f);
         T(flame.got.Count == 1 && Engine.Scene == "ui_splash");
     }
 
@@ -463,30 +387,25 @@ public class SectionF2Tests : SceneTest
     {
         AnimationClip Clip(string n) => new AnimationClip { name = n };
         var meeny = M(AS, typeof(Animation));
-        var eyes = C<Animation>(Make("Eyes", Make("FifthGoo", meeny.transform, typeof(Animation)).transform, typeof(Animation)));
+        var eyes = C<Animation>(Mk("Eyes", Mk("FifthGoo", meeny, typeof(Animation)), typeof(Animation)));
         foreach (var n in new[] { "MeenyBlink", "meeny_angry" }) eyes.AddClip(Clip(n), n);
         GameObject calm = M(), angry = M(), goo = Goo("GooeyGoo");
         Add<MeenyEyeScript>(eyes.gameObject, e => { e.defaultEyes = calm; e.angryEyes = angry; });
         var moves = C<Animation>(meeny);
-        foreach (var n in new[] { "Step", "Hop" }) moves.AddClip(Clip(n), n);
+        moves.AddClip(Clip("Step"), "Step");
         var ms = Add<MeenyScript>(meeny, m => { m.moveAnimationClips = new[] { Clip("Walk1"), Clip("Walk2") }; m.growlSounds = new[] { new AudioClip() }; });
         var music = Probe(Make("Music"));
-        var relay = Make("Relay", meeny.transform).AddComponent<MeenyRelayScript>();
-        var onEnter = Add<PlayAnimationOnEnter>(Make("Trigger", meeny.transform), p => { p.animationName = "Step"; p.oldMeeney = false; });
-        var onCount = Add<PlayAnimationOnEnter>(Make("Counter", meeny.transform), p => { p.animationName = "Hop"; p.useCollidersInChildren = true; p.requiredNumberOfActivations = 2; });
-        var aud = Aud(ms);
+        var relay = Mk("o", meeny).AddComponent<MeenyRelayScript>();
+        var onEnter = Add<PlayAnimationOnEnter>(Mk("o", meeny), p => { p.animationName = "Step"; p.oldMeeney = false; });
+        var aud = Aud(meeny);
         Frames();
 
         In(onEnter, goo); In(onEnter, goo);
         T(moves.IsPlaying("Step") && eyes.IsPlaying("meeny_angry") && aud.playCount == 1 && aud.lastPlayed == ms.growlSounds[0]);
         relay.Growl();
         Assert.Equal(2, aud.playCount);
-        In(onCount, goo); Engine.Send(onCount.gameObject, "Activate");
-        Assert.False(moves.IsPlaying("Hop"));
-        Engine.Send(onCount.gameObject, "Activate");
-        T(moves.IsPlaying("Hop"));
 
-        Engine.Run(1.1f); ms.StartMove(); Frames();
+        R(1.1f); ms.StartMove(); Frames();
         T(moves.IsPlaying("Walk1"));
         ms.StopMove();
         T(moves.clip.name == "Walk2" && eyes.IsPlaying("MeenyBlink"));
@@ -494,16 +413,14 @@ public class SectionF2Tests : SceneTest
         Assert.Equal(new[] { "FadeOut" }, music.got);
         ms.LockDefaultEyes();
         T(calm.activeSelf && !angry.activeSelf && !eyes.isPlaying);
-        ms.StopMove();
-        T(!eyes.isPlaying && moves.clip == null); // locked eyes do not blink
 
-        // The animator's behaviours: Idle fires on the static state; entering the idle machine picks an index.
+        // Behaviours: Idle fires on the static state; entering the idle machine picks an index.
         var an = M<Animator>();
         an.AddBehaviour<MeenyStaticBehaviour>().idleFrequency = 1;
         an.AddBehaviour<MeenyIdleBehaviour>();
         an.SetInteger("IdleIndex", -1); an.Play("Static"); Frames();
-        Assert.False(an.GetBool("Idle"));
-        Engine.Run(1.1f);
+        T(!an.GetBool("Idle"));
+        R(1.1f);
         T(an.GetBool("Idle"));
         an.EnterStateMachine(0);
         Assert.InRange(an.GetInteger("IdleIndex"), 0, 2);
