@@ -370,8 +370,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var routine = Engine.Call(this, methodName, value, false) as IEnumerator;
-            if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            object result = Engine.Call(this, methodName, value, false);
+            if (result == null) Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+            var routine = result as IEnumerator;
+            if (routine == null) return null;
             return Engine.StartRoutine(this, routine, methodName);
         }
 
