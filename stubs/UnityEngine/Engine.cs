@@ -130,7 +130,14 @@ namespace UnityEngine
             foreach (Animator an in Live<Animator>()) an.Tick();
             RunRoutines(r => r == null || r is WaitForSeconds || r is Coroutine || r is IEnumerator || r is AsyncOperation);
             foreach (MonoBehaviour b in Behaviours()) Call(b, "LateUpdate", null, false);
-            foreach (Camera cam in Live<Camera>()) Deliver(new[] { cam.gameObject }, "OnPostRender", null);
+            foreach (Camera cam in Live<Camera>())
+            {
+                // A camera with a target texture renders into it: the texture is created and active during OnPostRender.
+                RenderTexture target = cam.targetTexture, was = RenderTexture.active;
+                if (target != null) { target.created = true; RenderTexture.active = target; }
+                Deliver(new[] { cam.gameObject }, "OnPostRender", null);
+                if (target != null && RenderTexture.active == target) RenderTexture.active = was;
+            }
             RunRoutines(r => r is WaitForEndOfFrame);
             foreach (var d in destroys.ToArray())
             {

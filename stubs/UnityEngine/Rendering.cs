@@ -177,6 +177,7 @@ namespace UnityEngine
         public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
         public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class TextMesh : Component

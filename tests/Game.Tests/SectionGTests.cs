@@ -43,6 +43,252 @@ namespace Game.Tests
             Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
         }
 
+        class Emotion : MonoBehaviour
+        {
+            public string last;
+            void PlayAnimation(string name) { last = name; }
+        }
+
+        static void Hit(Component target, GameObject other) { Engine.Send(target.gameObject, "OnTriggerEnter2D", other.GetComponent<Collider2D>()); }
+
+        [Fact]
+        public void DecorReactsToGoosAndTime()
+        {
+            var goo = Make("Goo", null, typeof(CircleCollider2D), typeof(Emotion));
+            goo.tag = "Goo";
+            goo.transform.position = new Vector3(0, 10, 0);
+            var rock = Make("Rock", null, typeof(BoxCollider2D));
+
+            // The eye's pupil is pulled toward a goo that enters, until that goo (not any other) leaves.
+            var eye = Make("Eye");
+            var pupil = Make("Pupil", eye.transform, typeof(Rigidbody2D), typeof(DistanceJoint2D)).GetComponent<Rigidbody2D>();
+            var eyeScript = Add<EyeScript>(eye, e => { e.trackArea = true; e.pupilMoveRange = 0.4f; });
+            var forest = Make("ForestEyes", null, typeof(Animator));
+            var area = Make("Area", forest.transform, typeof(ForestEyes));
+            var flower = Make("Flower", null, typeof(ParticleSystem), typeof(Animator), typeof(FlowerScript));
+            var bush = Make("Bush", null, typeof(AudioSource));
+            bush.GetComponent<AudioSource>().clip = Engine.WithLength(new AudioClip(), 1f);
+            var leaves = Make("Leaves", bush.transform, typeof(ParticleSystem), typeof(SpriteRenderer));
+            var foliage = Make("Foliage", bush.transform, typeof(Animation));
+            foliage.GetComponent<Animation>().AddClip(new AnimationClip(), "bushShake");
+            Add<bushScript>(bush, b => { b.particleObject = leaves; b.foliageObject = foliage; });
+            var sign = Add<ShowEmotionOnEnter>(Make("Sign"), s => { s.emotionName = "happy"; s.emotionNameOnExit = "sad"; });
+            Frames();
+            Assert.Equal(0.4f, pupil.GetComponent<DistanceJoint2D>().distance);
+            Assert.Equal("Top", leaves.GetComponent<Renderer>().sortingLayerName);
+
+            foreach (Component c in new Component[] { eyeScript, area.transform, flower.transform, bush.transform }) Hit(c, rock);
+            Frames(3);
+            Assert.Equal(Vector2.zero, pupil.velocity);
+            Assert.False(forest.GetComponent<Animator>().GetBool("Trigger"));
+            Assert.False(flower.GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal(0, bush.GetComponent<AudioSource>().playCount);
+
+            foreach (Component c in new Component[] { eyeScript, area.transform, flower.transform }) Hit(c, goo);
+            for (int i = 0; i < 20; i++) Hit(bush.transform, goo);
+            Frames(3);
+            Assert.True(pupil.velocity.y > 0 && Mathf.Abs(pupil.velocity.x) < 1e-4f);
+            Assert.True(forest.GetComponent<Animator>().GetBool("Trigger"));
+            Assert.True(flower.GetComponent<ParticleSystem>().isPlaying);
+            Assert.True(flower.GetComponent<Animator>().GetBool("FlowerHit"));
+            // Twenty contacts while the rustle plays: one sound, one shake, 0-3 leaves each.
+            Assert.Equal(1, bush.GetComponent<AudioSource>().playCount);
+            Assert.InRange(bush.GetComponent<AudioSource>().pitch, 0.8f, 1f);
+            Assert.True(foliage.GetComponent<Animation>().IsPlaying("bushShake"));
+            Assert.InRange(leaves.GetComponent<ParticleSystem>().particleCount, 5, 59);
+
+            Exit(eyeScript, rock.transform);
+            Vector2 v = pupil.velocity;
+            Frames(3);
+            Assert.NotEqual(v, pupil.velocity);
+            Exit(eyeScript, goo.transform);
+            v = pupil.velocity;
+            Frames(3);
+            Assert.Equal(v, pupil.velocity);
+
+            Hit(sign, goo);
+            Assert.Equal("happy", goo.GetComponent<Emotion>().last);
+            Exit(sign, goo.transform);
+            Assert.Equal("sad", goo.GetComponent<Emotion>().last);
+            Hit(sign, rock);
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+
+            // Time-driven decor: spins, a resize loop, a stray shot, an explosion that clears itself.
+            var spin = Make("Spin", null, typeof(SimpleRotationScript));
+            var yaw = Make("Yaw", null, typeof(CFX2_AutoRotate));
+            var roll = Add<CFX_AutoRotate>(Make("Roll"), r => r.rotation = new Vector3(0, 0, -30));
+            var grow = Add<SimpleResizeScript>(Make("Grow"), r => r.targetScale = 2f);
+            var shot = Add<CFX_Demo_RandomDirectionTranslate>(Make("Shot"), t => t.gravity = true);
+            var dir = Add<CFX_Demo_RandomDir>(Make("Dir"), d => { d.min = new Vector3(0, 0, 10); d.max = new Vector3(0, 0, 20); });
+            Assert.InRange(dir.transform.eulerAngles.z, 10f, 20f);
+            var boom = Make("Boom", null, typeof(ParticleSystem));
+            Add<ExplosionEffectScript>(boom, e => { e.particles = boom.GetComponent<ParticleSystem>(); e.lifetime = 0.5f; });
+            var orbit = MainCamera();
+            orbit.transform.position = new Vector3(10, 0, 0);
+            Add<CFX_Demo_RotateCamera>(orbit, r => { r.rotationCenter = Make("Center").transform; r.speed = 90; });
+            Engine.Run(0.3f);
+            Assert.InRange(grow.transform.localScale.x, 1.15f, 1.35f);
+            Assert.Equal(50, boom.GetComponent<ParticleSystem>().particleCount);
+            Engine.Run(0.7f);
+            Assert.InRange(spin.transform.eulerAngles.z, 49.5f, 50.5f);
+            Assert.InRange(yaw.transform.eulerAngles.y, 39.5f, 40.5f);
+            Assert.InRange(roll.transform.eulerAngles.z, 329.5f, 330.5f);
+            Assert.True(boom == null);
+            Vector3 p = shot.transform.position;
+            Assert.True(p.x == 0 && p.z > 0);
+            Assert.InRange(p.y, -9.9f, -9.7f);
+            Assert.True(Vector3.Distance(orbit.transform.position, new Vector3(0, 0, -10)) < 0.01f);
+            CFX_Demo_RotateCamera.rotating = false;
+            try { Frames(10); } finally { CFX_Demo_RotateCamera.rotating = true; }
+            Assert.True(Vector3.Distance(orbit.transform.position, new Vector3(0, 0, -10)) < 0.01f);
+
+            // The popup grows from half size past 110% and settles back, on real time while paused.
+            Time.timeScale = 0;
+            var pop = Make("Pop");
+            pop.transform.localScale = new Vector3(2, 2, 2);
+            pop.AddComponent<PopupEffect>();
+            Assert.InRange(pop.transform.localScale.x, 1f, 2f);
+            float peak = 0;
+            for (int i = 0; i < 60; i++) { Frames(); peak = System.Math.Max(peak, pop.transform.localScale.x); }
+            Assert.True(peak > 2.2f);
+            Assert.Equal(new Vector3(2, 2, 2), pop.transform.localScale);
+        }
+
+        [Fact]
+        public void LampsArcOrFlickerAndEffectsRestartOrClearThemselves()
+        {
+            var lamp = Make("Lamp", null, typeof(AudioSource));
+            var dark = Make("LampLensDark", lamp.transform);
+            var light = Make("LampLight", lamp.transform);
+            var arc = Make("ParticlesArc", lamp.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var spark = Make("ParticlesSpark", lamp.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var zap = Engine.WithLength(new AudioClip(), 0.1f);
+            var buzz = Engine.WithLength(new AudioClip(), 0.1f);
+            Add<CastleLampScript>(lamp, l => { l.interval = 1f; l.maxDeviation = 0.2f; l.electricSound = zap; l.flickerSound = buzz; });
+            dark.SetActive(false);
+            bool sawOff = false, sawZap = false, sawBuzz = false;
+            for (int i = 0; i < 900; i++)
+            {
+                Frames();
+                sawOff |= dark.activeSelf && !light.activeSelf;
+                var aud = lamp.GetComponent<AudioSource>();
+                sawZap |= aud.lastPlayed == zap;
+                sawBuzz |= aud.lastPlayed == buzz;
+            }
+            Assert.True(sawOff && sawZap && sawBuzz);
+            Assert.True(arc.isPlaying && spark.isPlaying);
+            Assert.True(spark.particleCount >= 3);
+
+            // Emission waits one frame after enabling, then every child system plays.
+            var fx = Make("Fx");
+            var child = Make("Sparks", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            fx.AddComponent<CFX_ShurikenThreadFix>();
+            Assert.False(child.enableEmission);
+            Frames();
+            Assert.True(child.enableEmission && child.isPlaying);
+
+            // A spent system removes itself (or only switches off), its empty holder follows; a live one stays.
+            var holder = Make("Holder", null, typeof(CFX_AutodestructWhenNoChildren));
+            var spent = Make("Spent", holder.transform, typeof(CFX_AutoDestructShuriken));
+            var off = Add<CFX_AutoDestructShuriken>(Make("Off"), a => a.OnlyDeactivate = true).gameObject;
+            var live = Make("Live", null, typeof(CFX_AutoDestructShuriken));
+            live.GetComponent<ParticleSystem>().Play();
+            Engine.Run(0.4f);
+            Assert.True(spent != null && holder != null);
+            Engine.Run(0.3f);
+            Assert.True(spent == null && holder == null);
+            Assert.True(off != null && !off.activeSelf);
+            Engine.Run(1f);
+            Assert.True(live != null && live.activeSelf);
+        }
+
+        [Fact]
+        public void CloudsAndBackgroundPartsJumpBackOnlyOnceOutOfView()
+        {
+            var cam = MainCamera();
+            var cloud = Make("Cloud", null, typeof(SpriteRenderer));
+            cloud.transform.position = new Vector3(5, 1, 0);
+            Add<CloudScript>(cloud, c => { c.isLooping = true; c.direction = new Vector2(-1, 1); });
+            var drifter = Make("Drifter", null, typeof(SpriteRenderer), typeof(CloudScript));
+            drifter.transform.position = new Vector3(5, 1, 0);
+            float least = 5;
+            bool reset = false;
+            for (int i = 0; i < 150; i++)
+            {
+                Frames();
+                float x = cloud.transform.position.x;
+                reset |= x > least + 5;
+                least = System.Math.Min(least, x);
+                Assert.Equal(1f, cloud.transform.position.y);
+            }
+            // Half view width 6.67 plus half the cloud: it vanishes past -7.17 and only then returns.
+            Assert.InRange(least, -7.17f, -7f);
+            Assert.True(reset);
+            Assert.InRange(drifter.transform.position.x, -7.6f, -7.4f);
+
+            // Parts are recycled leftmost first (by position, not child order), behind the rightmost.
+            var back = Make("Background");
+            var parts = new[] { 10f, 0f, 20f }.Select(x =>
+            {
+                var part = Make("Part" + x, back.transform, typeof(SpriteRenderer));
+                part.transform.localPosition = new Vector3(x, 0, 0);
+                part.transform.localScale = new Vector3(10, 10, 1);
+                return part.transform;
+            }).ToArray();
+            Make("Marker", back.transform);
+            Add<ScrollingScript>(back, s => { s.isLooping = true; s.speed = new Vector2(2, 0); });
+            Engine.Run(5.5f);
+            Assert.Equal(0f, parts[1].localPosition.x);
+            Engine.Run(0.5f);
+            Assert.InRange(parts[1].localPosition.x, 29.9f, 30.1f);
+            Assert.Equal(10f, parts[0].localPosition.x);
+            Assert.Equal(20f, parts[2].localPosition.x);
+
+            var linked = Add<ScrollingScript>(Make("Near"), s => s.isLinkedToCamera = true);
+            Vector3 camAt = cam.transform.position, at = linked.transform.position;
+            Frames();
+            Assert.Equal(linked.transform.position - at, cam.transform.position - camAt);
+            Assert.True(linked.transform.position.x < at.x);
+        }
+
+        [Fact]
+        public void ParticleEmissionHonoursNameCooldownProbabilityAndPeriod()
+        {
+            var fall = Make("Waterfall", null, typeof(ParticleSystem), typeof(AudioSource));
+            var pe = Add<ParticleEmissionScript>(fall, p => { p.emissionCount = 5; p.requiredName = "Goo"; p.cooldownTime = 1f; });
+            var ps = fall.GetComponent<ParticleSystem>();
+            var goo = Make("Goo", null, typeof(CircleCollider2D));
+            var rock = Make("Rock", null, typeof(BoxCollider2D));
+            Hit(pe, goo);
+            Engine.Run(1.1f);
+            Assert.Equal(0, ps.particleCount); // the cooldown also runs from the start
+            Hit(pe, rock);
+            Assert.Equal(0, ps.particleCount);
+            Hit(pe, goo);
+            Hit(pe, goo);
+            Assert.Equal(5, ps.particleCount);
+            Assert.Equal(1, fall.GetComponent<AudioSource>().playCount);
+            Engine.Run(1.1f);
+            Hit(pe, goo);
+            Assert.Equal(10, ps.particleCount);
+            pe.probability = -1;
+            pe.cooldownTime = 0;
+            for (int i = 0; i < 10; i++) Hit(pe, goo);
+            Assert.Equal(10, ps.particleCount);
+
+            // Periodic: a random clip and a burst every interval; an empty required name takes anyone.
+            var clips = new[] { new AudioClip(), new AudioClip() };
+            var well = Make("Well", null, typeof(ParticleSystem), typeof(AudioSource));
+            var timed = Add<ParticleEmissionScript>(well, p => { p.emissionCount = 2; p.usePeriodicalEmission = true; p.audClips = clips; });
+            Frames();
+            Assert.Equal(2, well.GetComponent<ParticleSystem>().particleCount);
+            Assert.Contains(well.GetComponent<AudioSource>().lastPlayed, clips);
+            Engine.Run(2.05f);
+            Assert.Equal(6, well.GetComponent<ParticleSystem>().particleCount);
+            Hit(timed, rock);
+            Assert.Equal(8, well.GetComponent<ParticleSystem>().particleCount);
+        }
+
         [Fact]
         public void SpriteFadesOutStepByStepAndShowOnlyFirstTimeHidesAfterItsFirstFrame()
         {
