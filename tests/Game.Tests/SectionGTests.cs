@@ -316,6 +316,68 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FadeAndAnimationHelpersDriveTheirTargets()
+        {
+            var art = new Texture2D(64, 64);
+            art.SetPixels(Enumerable.Repeat(Color.white, 64 * 64).ToArray());
+            var curtain = Make("Curtain", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            curtain.material.mainTexture = art;
+            var dissolve = curtain.gameObject.AddComponent<RandomAlphaFadeEffect>();
+            var sprites = new[] { Make("A", null, typeof(SpriteRenderer)), Make("B", null, typeof(SpriteRenderer)) };
+            foreach (var g in sprites) g.GetComponent<SpriteRenderer>().color = Color.red;
+            var mass = Add<MassFadeScript>(Make("Mass"), m => m.objectsToFade = sprites);
+            Frames();
+            Assert.Same(art, curtain.material.mainTexture);
+            dissolve.FadeOut();
+            mass.Fade();
+            Frames();
+            // The dissolve punches clear blocks into a copy; the art itself stays whole.
+            var copy = (Texture2D)curtain.material.mainTexture;
+            Assert.NotSame(art, copy);
+            Assert.Contains(copy.GetPixels(), c => c.a == 0);
+            Assert.DoesNotContain(art.GetPixels(), c => c.a == 0);
+            Engine.Run(0.4f);
+            Color mid = sprites[1].GetComponent<SpriteRenderer>().color;
+            Assert.InRange(mid.a, 0.4f, 0.6f);
+            Assert.Equal(1f, mid.g);
+            Engine.Run(0.5f);
+            Assert.True(sprites[0].GetComponent<SpriteRenderer>().color.a < 0.05f);
+
+            // Every 100th frame: an idle menu animation gets a clip, the goos blend their idle move or replay.
+            AnimationClip Clip(string name) { var c = Engine.WithLength(new AnimationClip(), 1f); c.name = name; return c; }
+            var menu = Make("Menu", null, typeof(Animation)).GetComponent<Animation>();
+            var opening = Clip("opening");
+            var next = Add<PlayNextAnimation>(menu.gameObject, n => { n.anim = menu; n.animationClips = new[] { Clip("idle") }; n.openingAnimation = opening; });
+            var goo = Make("Goo1", null, typeof(Animation)).GetComponent<Animation>();
+            goo.AddClip(Clip("goo1_movement"), "goo1_movement");
+            Add<PlayRandomAnimation>(Make("Idler"), r => { r.animations = new[] { goo }; r.playRandomMainMenuIdleAnimation = true; });
+            var wave = Make("Wave", null, typeof(Animation), typeof(AudioSource)).GetComponent<Animation>();
+            wave.clip = Clip("wave");
+            Add<PlayRandomAnimation>(Make("Waver"), r => r.animations = new[] { wave });
+            while (Time.frameCount % 100 != 99) Frames();
+            Assert.False(menu.isPlaying || goo.isPlaying || wave.isPlaying);
+            Frames();
+            Assert.True(menu.IsPlaying("idle") && goo.IsPlaying("goo1_movement") && wave.IsPlaying("wave"));
+            next.enabled = false;
+            Assert.Same(opening, menu.clip);
+
+            // A switch for many animators; a simple animation replays its clip and layers one-shot sounds.
+            var animators = new[] { Make("X", null, typeof(Animator)).GetComponent<Animator>(), Make("Y", null, typeof(Animator)).GetComponent<Animator>() };
+            Add<SetAnimatorEnabled>(Make("Switch"), s => s.animators = animators).SetAnimators(false);
+            Assert.All(animators, a => Assert.False(a.enabled));
+            var simple = wave.gameObject.AddComponent<SimpleAnimationScript>();
+            Engine.Run(1.1f);
+            Assert.False(wave.isPlaying);
+            Engine.Send(wave.gameObject, "Activate");
+            Assert.True(wave.IsPlaying("wave"));
+            var chime = new AudioClip();
+            simple.PlaySound(chime);
+            simple.PlaySound(chime);
+            Assert.Equal(2, wave.GetComponent<AudioSource>().playCount);
+            Assert.Same(chime, wave.GetComponent<AudioSource>().lastPlayed);
+        }
+
+        [Fact]
         public void ClickTogglesTheDarknessAndSortingLayersAreCopied()
         {
             RenderSettings.ambientLight = Color.white;
@@ -339,6 +401,92 @@ namespace Game.Tests
             Add<SetSortingLayer>(own, s => { s.sortingLayerName = "GUI"; s.orderInLayer = 3; });
             Assert.Equal("GUI", own.GetComponent<Renderer>().sortingLayerName);
             Assert.Equal(3, own.GetComponent<Renderer>().sortingOrder);
+        }
+
+        [Fact]
+        public void SceneSetupFitsCamerasRenderersLightsAndMeshes()
+        {
+            var cam = MainCamera().GetComponent<Camera>();
+            Assert.Same(cam, Make("Canvas", null, typeof(Canvas), typeof(AddCamera)).GetComponent<Canvas>().worldCamera);
+            Screen.width = 1200;
+            Screen.height = 600;
+            var menu = Make("SideButton", null, typeof(SetPositionByAspectScript));
+            menu.transform.position = new Vector3(1, 2, 3);
+            var quad = Make("Quad", null, typeof(MeshRenderer)).GetComponent<Renderer>();
+            quad.materials = new[] { new Material(Shader.Find("A")), new Material(Shader.Find("B")) };
+            quad.gameObject.AddComponent<SetRenderQueue>();
+            Assert.Equal(3000, quad.materials[0].renderQueue);
+            Assert.Equal(2000, quad.materials[1].renderQueue);
+
+            Engine.OpenScene("castle2");
+            var forest = Make("ForestDeco");
+            var castle = Make("CastleDeco");
+            var deco = Add<ShowDecorations>(Make("Deco"), d => { d.forestDeco = forest; d.castleDeco = castle; });
+            Assert.True(castle.activeSelf && !forest.activeSelf);
+
+            // Darkness: one material for every sprite under the root, on any branch; none elsewhere.
+            var level = Make("Level");
+            var near = Make("Near", level.transform, typeof(SpriteRenderer)).GetComponent<Renderer>();
+            var far = Make("Far", Make("Branch", level.transform).transform, typeof(SpriteRenderer)).GetComponent<Renderer>();
+            var outside = Make("Outside", null, typeof(SpriteRenderer)).GetComponent<Renderer>();
+            var dim = new Material(Shader.Find("Dark"));
+            Add<DarknessScript>(Make("Dark", far.transform), d => d.material = dim);
+
+            var points = Enumerable.Range(0, 8).Select(i => new Vector3(Mathf.Cos(i), Mathf.Sin(i), 0)).ToArray();
+            var hull = Make("Hull", null, typeof(MeshFilter), typeof(MeshRenderer));
+            for (int i = 0; i < 8; i++) Make("point" + i, hull.transform).transform.localPosition = points[i];
+            Add<MeshBuilderScript>(hull, m => { m.sortingLayerName = "Walls"; m.orderInLayer = 4; });
+            var ends = new[] { Make("P0"), Make("P1"), Make("P2") };
+            for (int i = 0; i < 3; i++) ends[i].transform.position = new Vector3(i, i * i, 0);
+            var line = Make("Rope", null, typeof(LineRenderer)).GetComponent<LineRenderer>();
+            Add<LineRendererScript>(line.gameObject, l => l.points = ends);
+            Frames();
+            Assert.InRange(menu.transform.position.x, 7.29f, 7.31f);
+            Assert.Equal(new Vector3(2, 3), new Vector3(menu.transform.position.y, menu.transform.position.z));
+            Assert.True(near.material == dim && far.material == dim && outside.material != dim);
+            var mesh = hull.GetComponent<MeshFilter>().mesh;
+            Assert.Equal(points, mesh.vertices);
+            Assert.Equal(18, mesh.triangles.Length);
+            Assert.Equal("Walls", hull.GetComponent<Renderer>().sortingLayerName);
+            Assert.Equal(4, hull.GetComponent<Renderer>().sortingOrder);
+            Assert.Equal(3, line.positionCount);
+            Assert.Equal(new Vector3(2, 4, 0), line.GetPosition(2));
+            hull.transform.Find("point5").localPosition = new Vector3(9, 9, 0);
+            ends[1].transform.position = new Vector3(5, 5, 0);
+            Frames();
+            Assert.Equal(new Vector3(9, 9, 0), mesh.vertices[5]);
+            Assert.Equal(new Vector3(5, 5, 0), line.GetPosition(1));
+
+            // Lights follow a numeric label; a non-numeric one throws before any light changes.
+            var lights = new[] { Make("L1", null, typeof(Light)).GetComponent<Light>(), Make("L2", null, typeof(Light)).GetComponent<Light>() };
+            var label = Make("Label", null, typeof(Text)).GetComponent<Text>();
+            var drop = Add<DropDownMenu>(Make("Drop"), d => { d.lightArray = lights; d.label = label; });
+            label.text = "45";
+            drop.ChangeLight();
+            label.text = "12";
+            drop.ChangeLightRange();
+            Assert.All(lights, l => Assert.True(l.spotAngle == 45 && l.range == 12));
+            label.text = "wide";
+            Assert.Throws<System.FormatException>(() => drop.ChangeLight());
+            Assert.Equal(45, lights[1].spotAngle);
+            var mat = new Material(Shader.Find("Sprites/Default"));
+            var picker = Add<SetShader>(Make("Picker"), p => p.material = mat);
+            Make("Name", picker.transform, typeof(Text)).GetComponent<Text>().text = "Unlit/Transparent";
+            picker.SetShaderByName();
+            Assert.Equal("Unlit/Transparent", mat.shader.name);
+
+            // Off a castle scene the forest set shows on re-enable; a kept object outlives a load.
+            Engine.OpenScene("forest1");
+            deco.gameObject.SetActive(false);
+            deco.gameObject.SetActive(true);
+            Assert.True(forest.activeSelf && !castle.activeSelf);
+            var keeper = Make("Music", null, typeof(DontDestroyOnLoad));
+            var song = Make("Song", keeper.transform);
+            Engine.AddScene("menu");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("menu");
+            Frames();
+            Assert.Equal("menu", Engine.Scene);
+            Assert.True(keeper != null && song != null && level == null);
         }
 
         class PostRenderProbe : MonoBehaviour
