@@ -91,7 +91,11 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) result.Add(c);
             }
-            return result.ToArray();
+            // As in Unity, the array is of the asked type, so `as GameObject[]` works.
+            if (!typeof(Object).IsAssignableFrom(type)) return result.ToArray();
+            var typed = (Object[])Array.CreateInstance(type, result.Count);
+            result.CopyTo(typed);
+            return typed;
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }

@@ -56,7 +56,9 @@ namespace UnityEngine
 
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
-            Color bg = Camera.main != null ? Camera.main.backgroundColor : Color.black;
+            // What the camera rendering into the active texture cleared to (else the main camera's).
+            Camera cam = (RenderTexture.active == null ? null : Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.targetTexture == RenderTexture.active)) ?? Camera.main;
+            Color bg = cam != null ? cam.backgroundColor : Color.black;
             for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, bg);
         }
 

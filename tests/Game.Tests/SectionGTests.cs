@@ -518,6 +518,79 @@ namespace Game.Tests
             Assert.Equal("e", Engine.Scene);
             Frames();
             Assert.Equal("e", Engine.Scene);
+
+            // Hi-res shots: K renders the camera once per preset size into a file, then gives the screen back.
+            var batcher = Make("BackgroundBatcher");
+            var side = Make("SideMenu");
+            var shotCam = Make("ShotCam", null, typeof(Camera), typeof(MultiResoScreenshotScript)).GetComponent<Camera>();
+            Frames();
+            Assert.False(batcher.activeSelf);
+            Assert.True(side.activeSelf);
+            Engine.Run(0.5f);
+            Assert.False(side.activeSelf);
+            Input.SetKey(KeyCode.K, true);
+            Frames(2);
+            Assert.Equal(5, shotCam.renderCount);
+            Assert.Null(shotCam.targetTexture);
+            var files = Engine.Log.Where(l => l.StartsWith("Took screenshot to: ")).Select(l => l.Substring(20)).ToList();
+            Assert.Equal(5, files.Count);
+            Assert.Contains(files, f => f.StartsWith("Screenshots/screen_2208x1242_"));
+            foreach (string f in files.Distinct()) { Assert.True(System.IO.File.Exists(f)); System.IO.File.Delete(f); }
+
+            Make("Debugger", null, typeof(MemoryDebuggerScript));
+            Input.SetKey(KeyCode.A, true);
+            Frames();
+            Assert.Equal("clear unused", Engine.Log.Last());
+        }
+
+        static Renderer Batcher(Color capture, System.Action<GameObject> add)
+        {
+            var root = Make("Batcher", Make("World").transform);
+            Make("Cam", root.transform, typeof(Camera)).GetComponent<Camera>().backgroundColor = capture;
+            var plane = Make("Plane", root.transform, typeof(MeshRenderer)).GetComponent<Renderer>();
+            add(root);
+            return plane;
+        }
+
+        [Fact]
+        public void BatchersBakeTheirLayerOnceOrStandAsideOnABadCapture()
+        {
+            int back = Physics2D.AddLayer("Background"), shade = Physics2D.AddLayer("Shadow");
+            Color grey = new Color(0.5f, 0.5f, 0.5f, 1), shade50 = new Color(0, 0, 0, 0.5f);
+            var tree = Make("Tree", null, typeof(SpriteRenderer)).GetComponent<Renderer>();
+            tree.gameObject.layer = back;
+            var shadow = Make("Shadow", null, typeof(SpriteRenderer)).GetComponent<Renderer>();
+            shadow.gameObject.layer = shade;
+            Material bm = new Material(Shader.Find("B")), sm = new Material(Shader.Find("S"));
+            var bb = Batcher(grey, b => Add<BackgroundBatcher>(b, x => x.backgroundMaterial = bm));
+            var sb = Batcher(shade50, b => Add<ShadowBatcher>(b, x => x.backgroundMaterial = sm));
+            Frames();
+            foreach (var plane in new[] { bb, sb })
+            {
+                Assert.Null(plane.transform.parent.parent);
+                Assert.Equal(new Vector3(0, 0, 12), plane.transform.parent.position);
+                Assert.False(plane.transform.parent.GetComponentInChildren<Camera>().enabled);
+                Assert.InRange(plane.transform.localScale.x, 2.66f, 2.67f);
+            }
+            Assert.Same(bm, bb.material);
+            Assert.Same(BackgroundBatcher.renderTexture, bm.mainTexture);
+            Assert.Equal(-100, bb.sortingOrder);
+            Assert.Same(sm, sb.material);
+            Assert.Equal(256, sm.mainTexture.width);
+            Assert.Equal(1, sb.sortingOrder);
+            Assert.False(tree.enabled || shadow.enabled);
+            Assert.Null(RenderTexture.active);
+
+            // A black capture leaves the background objects shown; a clear one still hides the shadows.
+            tree.enabled = shadow.enabled = true;
+            bb = Batcher(Color.clear, b => Add<BackgroundBatcher>(b, x => x.backgroundMaterial = bm));
+            sb = Batcher(Color.clear, b => Add<ShadowBatcher>(b, x => x.backgroundMaterial = sm));
+            Frames();
+            Assert.False(bb.transform.parent.gameObject.activeSelf || sb.transform.parent.gameObject.activeSelf);
+            Assert.True(tree.enabled);
+            Assert.False(shadow.enabled);
+            Assert.Contains("Warning: BackgroundBatcher Error!", Engine.Log);
+            Assert.Contains("Warning: ShadowBatcher Error!", Engine.Log);
         }
 
         static GameObject Cell()
@@ -557,6 +630,28 @@ namespace Game.Tests
             Assert.Equal(before + 2, placed.Count);
             Assert.Contains(new Vector3(100, 2, 0), placed);
             Assert.Contains(new Vector3(100, -2, 0), placed);
+        }
+
+        [Fact]
+        public void MazeCreatorCopiesTheCellGridAndOpensRandomWalls()
+        {
+            var cell = Make("Cell");
+            foreach (string side in new[] { "Top", "Right", "Bottom", "Left" }) Make(side, cell.transform);
+            cell.AddComponent<CellScript>();
+            Add<MazeCreatorScript>(Make("Creator"), m => { m.cellTemplate = cell; m.width = 3; m.height = 2; m.delta = 4f; });
+            Frames();
+            var cells = Object.FindObjectsOfType<CellScript>();
+            Assert.Equal(6, cells.Length);
+            Assert.Contains(cells, c => c.transform.position == new Vector3(8, -4, 0));
+            var walls = cells.SelectMany(c => new[] { c.top, c.right, c.bottom, c.left }).ToList();
+            Assert.All(walls, w => Assert.True(w.activeSelf));
+            Engine.Run(0.15f);
+            Assert.InRange(walls.Count(w => !w.activeSelf), 1, 12);
+
+            // WallUp's entries are top, right, bottom, left; true opens that side.
+            Engine.Send(cell, "WallUp", new[] { true, false, false, true });
+            var template = cell.GetComponent<CellScript>();
+            Assert.True(!template.top.activeSelf && template.right.activeSelf && template.bottom.activeSelf && !template.left.activeSelf);
         }
     }
 }
