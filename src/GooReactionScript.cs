@@ -224,6 +224,12 @@ public class GooReactionScript : MonoBehaviour {
         body.AddForce(nudgeDirection * nudgeForce);
     }
 
+    // Sent by TrapdoorScript when the goo drops into it.
+    void Halt()
+    {
+        body.velocity = Vector2.zero;
+    }
+
     void NudgeRaw(Vector2 nudgeDirection)
     {
         LoseTouch();

@@ -3,6 +3,9 @@ using UnityEngine;
 public class NextLevelButtonScript : MenuScript {
 	public void Awake()
 	{
+		//The map loads levels without setting the level statics, so read them from the loaded level
+		LevelManagerScript.ParseCurrentLevelName();
+		
 		//Make unclickable if next levels do not exist
 		if (LevelManagerScript.NextLevelName() == "space_01")
 		{

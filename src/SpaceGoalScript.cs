@@ -57,6 +57,12 @@ public class SpaceGoalScript : MonoBehaviour {
 		// Uses == rather than >=, so a count that jumps past the limit will not set the flag.
 		if(!isActivated && colliderCount == activationLimit) {
 			isActivated = true;
+			PlaySound(onSound);
+			foreach(GameObject trg in targets) {
+				if(trg != null) {
+					trg.SendMessage("Activate");
+				}
+			}
 		}
 
 	}
@@ -77,6 +83,12 @@ public class SpaceGoalScript : MonoBehaviour {
 		// active while objects remain on it.
 		if(isActivated && colliderCount < activationLimit) {
 			isActivated = false;
+			PlaySound(offSound);
+			foreach(GameObject trg in targets) {
+				if(trg != null) {
+					trg.SendMessage("Deactivate", SendMessageOptions.DontRequireReceiver);
+				}
+			}
 		}
 	}
 

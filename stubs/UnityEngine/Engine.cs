@@ -509,6 +509,8 @@ namespace UnityEngine
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : value;
+            // A clone's event is its own; listeners added at run time are not copied.
+            if (value is Events.UnityEvent) return Activator.CreateInstance(value.GetType());
             if (value is Array arr && !arr.GetType().GetElementType().IsValueType)
             {
                 var copy = (Array)arr.Clone();

@@ -266,9 +266,21 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.Contains(GameAnalyticsSDK.GA_Wrapper.Events, e => e.EventId == "Levels:LevelRetry");
 
-            // From space_00 there is no next level: the button hides itself.
-            LevelManagerScript.ParseLevelName("space_00");
-            Assert.False(Make("Next2").AddComponent<NextLevelButtonScript>().gameObject.activeSelf);
+            // A level the map loads leaves the statics at forest_04: Next still follows the loaded level.
+            Engine.AddScene("forest_02");
+            Engine.OpenScene("forest_01");
+            next = Make("Next3", null, typeof(BoxCollider2D)).AddComponent<NextLevelButtonScript>();
+            Frames(); Click(next); Frames(2);
+            Assert.Equal("forest_02", Engine.Scene);
+
+            // castle_21 leads to space_00, which has no next level: there the button hides itself.
+            GameObject spaceNext = null;
+            Engine.AddScene("space_00", () => spaceNext = Make("Next2").AddComponent<NextLevelButtonScript>().gameObject);
+            Engine.OpenScene("castle_21");
+            next = Make("Next4", null, typeof(BoxCollider2D)).AddComponent<NextLevelButtonScript>();
+            Frames(); Click(next); Frames(2);
+            Assert.Equal("space_00", Engine.Scene);
+            Assert.False(spaceNext.activeSelf);
         }
 
         [Fact]

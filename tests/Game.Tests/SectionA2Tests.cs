@@ -125,6 +125,7 @@ public class SectionA2Tests : SceneTest
         var g = Add<LevelGridScript>(grid, s => { s.levelPrefix = "L"; s.numberOfLevels = 3; }); Frames();
         Assert.Equal("L03", grid.transform.Find("L03/Text").GetComponent<Text>().text);
         Assert.Equal("close", tpl.transform.Find("Text").GetComponent<Text>().text);
+        grid.transform.Find("L01").GetComponent<Button>().onClick.Invoke(); Assert.True(grid.activeSelf);
         tpl.GetComponent<Button>().onClick.Invoke(); Assert.False(grid.activeSelf);
         g.LoadLevel(grid.transform.Find("L02").gameObject); Frames(); Assert.Equal("L02", Scene);
         On<LoadLevelByName>("Loader").LoadLevel("other"); Frames(); Assert.Equal("other", Scene);

@@ -291,21 +291,19 @@ namespace Game.Tests
             // capped by the halved volume.
             Time.timeScale = 0;
             music.MusicVolumeToHalf();
-            PlayerPrefs.SetInt("musicMuted", 0);
-            relay.OptionsMute();
+            relay.ToggleMusicMute();
             Engine.Run(1.5f);
             Assert.True(primary.isPlaying && second.isPlaying);
             Assert.Equal(0.4f, primary.volume);
             Assert.Equal(0.2f, second.volume);
-            PlayerPrefs.SetInt("musicMuted", 1);
-            relay.OptionsMute();
+            relay.ToggleMusicMute();
             Engine.Run(1.5f);
             Assert.False(primary.isPlaying || second.isPlaying);
+            Assert.Equal(1, PlayerPrefs.GetInt("musicMuted"));
             Time.timeScale = 1;
 
             // The SFX mute silences the listener, which the music ignores.
-            PlayerPrefs.SetInt("sfxMuted", 1);
-            relay.UpdateListenerVolume();
+            relay.ToggleSfxMute();
             Assert.Equal(0f, AudioListener.volume);
 
             // PlayMusic fades the silent music in (and leaves playing music alone).

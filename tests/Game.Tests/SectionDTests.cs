@@ -698,15 +698,21 @@ namespace Game.Tests
             boulder.tag = "Boulder";
             var glow = Make("Glow", null, typeof(Animator));
             glow.SetActive(false);
-            var sg = Add<SpaceGoalScript>(Make("SpaceGoal", null, typeof(BoxCollider2D)), s => s.glowObject = glow);
+            var hum = Make("Hum", null, typeof(AudioSource), typeof(MuteScript)).GetComponent<AudioSource>();
+            hum.mute = true;
+            var sg = Add<SpaceGoalScript>(Make("SpaceGoal", null, typeof(BoxCollider2D), typeof(AudioSource)),
+                s => { s.glowObject = glow; s.targets = new[] { hum.gameObject }; s.onSound = new AudioClip(); s.offSound = new AudioClip(); });
+            var sound = sg.GetComponent<AudioSource>();
             Frames(1);
             var anim = glow.GetComponent<Animator>();
             In(sg, Make("Leaf", null, typeof(BoxCollider2D)));
             Assert.False(glow.activeSelf);
             In(sg, goo);
             Assert.True(glow.activeSelf && anim.GetBool("Activate"));
+            Assert.True(!hum.mute && sound.lastPlayed == sg.onSound);
             Out(sg, goo);
             Assert.True(anim.GetBool("Deactivate"));
+            Assert.True(hum.mute && sound.lastPlayed == sg.offSound);
             anim.ResetTrigger("Activate");
             In(sg, boulder);
             Assert.True(anim.GetBool("Activate"));

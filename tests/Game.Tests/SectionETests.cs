@@ -13,7 +13,6 @@ public class SectionERecorder : MonoBehaviour
     void Deactivate() { Got.Add("Deactivate"); }
     void GlowActivate() { Got.Add("GlowActivate"); }
     void PlaySound(string s) { Got.Add(s); }
-    void Halt() { Got.Add("Halt"); }
 }
 
 public class SectionETests : SceneTest
@@ -595,11 +594,15 @@ public class SectionETests : SceneTest
         Engine.Send(trap, "Deactivate");
         Assert.True(clips.IsPlaying("trapdoor_open"));
         var goo = Goo();
-        var heard = goo.gameObject.AddComponent<SectionERecorder>();
+        var eyes = Make("Eyes", goo.transform); Make("RegularEyes", eyes.transform); Make("StunEyes", eyes.transform);
+        foreach (string n in new[] { "StunEffects", "Handle", "AudioModule", "CFX_StunPoof", "JumpPoof" }) Make(n, goo.transform);
+        goo.gameObject.AddComponent<GooReactionScript>();
         var squash = goo.gameObject.AddComponent<Animation>();
         squash.clip = new AnimationClip { name = "fall" };
+        Frames();
+        var body = goo.GetComponent<Rigidbody2D>(); body.velocity = new Vector2(1, -3);
         Enter(t, goo);
-        Assert.Equal(new[] { "Halt" }, heard.Got);
+        Assert.Equal(Vector2.zero, body.velocity);
         Assert.True(squash.isPlaying);
 
         var rd = Make("Revolving", null, typeof(HingeJoint2D)).AddComponent<RevolvingDoorScript>();

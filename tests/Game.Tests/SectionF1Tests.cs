@@ -287,9 +287,17 @@ public class SectionF1Tests : SceneTest
         var start = Make("BossTrigger").AddComponent<StartTheForestBoss>();
         start.boss = Make("ForestBoss"); start.goos = Make("EvilGoos"); start.evilFlower = Make("EvilFlower");
         start.goos.SetActive(false); start.evilFlower.SetActive(false);
+        start.boss.AddComponent<ForestBossScript>();
+        var shot = Make("BossFireball", null, Circle, typeof(Rigidbody2D));
+        shot.AddComponent<ProjectileScript>().forceMultiplier = 60; shot.AddComponent<ForestBossFireballScript>();
+        var arm = Kid(start.boss, "Arm").AddComponent<FlameThrowerScript>(); arm.enabled = false;
+        arm.originalProjectile = Engine.AsPrefab(shot); arm.sp = Kid(start.boss, "Muzzle"); arm.target = sturdy; arm.burstLength = 1;
+        Frames();
+        Assert.Equal(0, Count("BossFireball(Clone)"));
         Engine.Send(start.gameObject, "ActivateTheBoss");
         Frames();
         Assert.True(start == null && start.goos.activeSelf && start.evilFlower.activeSelf);
+        Assert.Equal(1, Count("BossFireball(Clone)"));
     }
 
     static GameObject[] Breakable(string name)
