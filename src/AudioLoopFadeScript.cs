@@ -80,6 +80,7 @@ public class AudioLoopFadeScript : MonoBehaviour {
 	public void Disable() {
 		// Update ignores motion until Enable is called.
 		isActive = false;
+		isLooping = false;
 		StopCoroutine("Fade");
 		aud.Stop();
 		aud.volume = startVolume;

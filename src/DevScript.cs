@@ -182,12 +182,12 @@ public class DevScript : MonoBehaviour {
 
     void TurnOn()
     {
+        enabled = true;
         if (panel.activeSelf)
         {
             return;
         }
 
-        enabled = true;
         foreach (Transform t in transform)
         {
             t.gameObject.SetActive(true);

@@ -14,7 +14,7 @@ public class MassSearchScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		foreach (AudioSource a in auds) {
-			if (a.isPlaying && a.gameObject.name != "Music") {
+			if (a && a.isPlaying && a.gameObject.name != "Music") {
 				Debug.Log (a.gameObject.name);
 			}
 		}

@@ -230,7 +230,9 @@ public class MusicControl : MonoBehaviour
         }
 
 		
-		primaryAud.clip = primaryClip;
+		// A playing clip stays until FadeOutAndIn below has faded it out and swapped it.
+		if (!primaryAud.isPlaying || primaryAud.clip == null || primaryClip == null)
+			primaryAud.clip = primaryClip;
 		secondaryAud.clip = secondaryClip;
 
 		//Play The Levels music

@@ -100,9 +100,9 @@ public class PauseMenuButtonScript : MonoBehaviour
 
 	public void FreezeGoos()
 	{
-		// The cached array is fetched again when it is empty or its first entry was destroyed,
+		// The cached array is fetched again when it is empty or any entry was destroyed,
 		// such as after a reload.
-		if (goos == null || goos.Length == 0 || goos [0] == null) {
+		if (goos == null || goos.Length == 0 || System.Array.Exists (goos, g => g == null)) {
 			goos = GameObject.FindGameObjectsWithTag ("Goo");
 		}
 		for (int i = 0; i < goos.Length; i++) {
@@ -112,7 +112,7 @@ public class PauseMenuButtonScript : MonoBehaviour
 	}
 	public void UnfreezeGoos()
 	{
-		if (goos == null || goos.Length == 0 || goos [0] == null) {
+		if (goos == null || goos.Length == 0 || System.Array.Exists (goos, g => g == null)) {
 			goos = GameObject.FindGameObjectsWithTag ("Goo");
 		}
 		for (int i = 0; i < goos.Length; i++) {

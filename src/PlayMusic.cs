@@ -14,7 +14,8 @@ public class PlayMusic : MonoBehaviour
 		if (go && !go.GetComponent<AudioSource> ().isPlaying) {
 			go.GetComponent<MusicControl>().FadeIn();
 		}
-		audioSource = go.GetComponent<AudioSource> ();
+		if (go)
+			audioSource = go.GetComponent<AudioSource> ();
 
 	}
 }

@@ -37,7 +37,7 @@ public class PlayZalrorioVideoScript : MonoBehaviour {
 
 		// A saved language preference overrides the system language.
 		var cultureType = PlayerPrefs.GetString ("language", lang);
-		if (languageManager.IsLanguageSupported (lang)) {
+		if (languageManager.IsLanguageSupported (cultureType)) {
 			languageManager.ChangeLanguage (cultureType);
 		} else {
 			languageManager.ChangeLanguage ("en");

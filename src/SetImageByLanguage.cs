@@ -41,7 +41,7 @@ public class SetImageByLanguage : MonoBehaviour
         // enabled period.
         languageManager.OnChangeLanguage += UpdateImage; //register for the OnChangeLanguage event
         
-        if (languageManager.IsLanguageSupported(currentSystemLanguage))
+        if (languageManager.IsLanguageSupported(savedGameLanguage))
         {
             languageManager.ChangeLanguage(savedGameLanguage);
         }

@@ -64,6 +64,10 @@ public  class SetText : MonoBehaviour {
 			tmpVector.Set(origScale.x * ((float)maxCharCount/(float)textMesh.text.Length), origScale.y, origScale.z);
 			transform.localScale = tmpVector;
 		}
+		else
+		{
+			transform.localScale = origScale;
+		}
 	}
 
 }

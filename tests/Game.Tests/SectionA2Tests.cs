@@ -190,7 +190,7 @@ public class SectionA2Tests : SceneTest
     {
         MainCamera(); var music = Make("Music", null, typeof(AudioSource));
         Make("SecondaryMusic", music.transform, typeof(AudioSource)); music.AddComponent<MusicControl>();
-        var goo = Goo("Goo");
+        var goo = Goo("Goo"); var gone = Goo("Gone");
         var menu = Make("PauseMenu"); var blocker = Make("Blocker"); menu.SetActive(false); blocker.SetActive(false);
         var close = On<AndroidButtonListener>("Close"); close.enabled = false;
         var pause = Add<PauseMenuButtonScript>(Make("Pause", null, typeof(AudioSource)), p => { p.pauseMenu = menu; p.blocker = blocker; p.closeButton = close; });
@@ -199,6 +199,8 @@ public class SectionA2Tests : SceneTest
         Assert.True(menu.activeSelf && blocker.activeSelf && close.enabled);
         Assert.Equal(0.5f, music.GetComponent<AudioSource>().volume);
         Assert.Contains("DisableTouch", goo.GetComponent<SectionA2Rec>().got);
+        Object.Destroy(gone); var late = Goo("Late"); Frames(); pause.ActivateEvent();   // a later goo freezes too
+        Assert.Contains("DisableTouch", late.GetComponent<SectionA2Rec>().got);
 
         menu.SetActive(false); var hatch = Hatch(); Frames();
         for (int i = 0; i < 4; i++) Enter(hatch.transform, Goo("G" + i).transform);
@@ -219,6 +221,9 @@ public class SectionA2Tests : SceneTest
         Frames(); Enter(hatch.transform, Goo("G1").transform); Frames();
         Assert.Equal("1", count.text); Assert.Equal(1, dev.GetComponent<AudioSource>().playCount);
         ds.PassLevel(); Assert.True(DataStorage.IsLevelPassed("forest_01"));
+        var dev2 = Make("Dev2", null, typeof(AudioSource)); Make("SidePanel", dev2.transform);   // panel active from the start
+        On<Text>("LevelName", dev2.transform); var count2 = On<Text>("GoalCount", dev2.transform);
+        Add<DevScript>(dev2, d => d.goalSound = new AudioClip()); Frames(); Assert.Equal("1", count2.text);
 
         var dialog = Make("DevDialog"); dialog.SetActive(false);
         var close = On<AndroidButtonListener>("Close"); close.enabled = false;

@@ -185,6 +185,7 @@ namespace Game.Tests
             Choose("fi");
             Assert.Equal("Tarina", text.text);
             Assert.Equal(1f, title.transform.localScale.x);     // a short text gets its width back
+            Assert.Equal(1f, sign.transform.localScale.x);
             Assert.Equal("Palapelit", sub.GetComponent<Text>().text);
             Assert.Same(fi, image.sprite);
         }
@@ -245,7 +246,7 @@ namespace Game.Tests
             Frames(2);
             Assert.Same(music, UnityEngine.Object.FindObjectOfType<MusicControl>());
             Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicPlayer>());
-            Engine.Run(4f);
+            Engine.Run(7f);   // the ui music fades out, the forest music in
             Assert.Same(forest, primary.clip);
             Assert.True(primary.isPlaying);
             Assert.Same(clean, AudioMixerSnapshot.current);
@@ -265,6 +266,9 @@ namespace Game.Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicPlayer>());
             Assert.Same(music, UnityEngine.Object.FindObjectOfType<MusicControl>());
             Engine.Run(1f);
+            Assert.Same(forest, primary.clip);   // the playing clip fades out before the swap
+            Assert.True(primary.volume < 0.8f);
+            Engine.Run(3f);
             Assert.Same(castle, primary.clip);
             Assert.Same(reverb, AudioMixerSnapshot.current);
             Assert.Null(second.clip);
@@ -275,6 +279,7 @@ namespace Game.Tests
         {
             AudioClip ui = Clip<AudioClip>("ui"), forest = Clip<AudioClip>("forest"), castle = Clip<AudioClip>("castle");
             Engine.OpenScene("forest_51");
+            Make("NoMusicYet").AddComponent<PlayMusic>().Play();   // no "Music" object: nothing to do
             MusicControl music = MusicRig(ui, forest, castle, Clip<AudioClip>("layer"), null, null);
             var relay = Make("MuteToggle").AddComponent<MusicControlRelayScript>();
             AudioSource primary = music.GetComponent<AudioSource>();
