@@ -514,8 +514,8 @@ public class GooScript : MonoBehaviour
 		float rot = 0f;
 		for (int j = 0; j < borderTransforms.Count; j++)
 		{
-			rot += 2 * Mathf.PI / n;
 			SetPosition(rot, j, size, borderTransforms[j].transform);
+			rot += 2 * Mathf.PI / n;
 		}
 
 		FreeGooFromWall();

@@ -41,7 +41,10 @@ public class MoveStartScript : MonoBehaviour {
 			haloAnim = moveHalo.GetComponent<Animator>();
 		}
 
-		glowAnim = glow.GetComponent<Animator> ();
+		if (glow)
+		{
+			glowAnim = glow.GetComponent<Animator> ();
+		}
 
         // The tutorial glow trigger fires only on the exact level name "forest_01".
         if (glow && glowAnim && levelName == "forest_01")
@@ -91,7 +94,10 @@ public class MoveStartScript : MonoBehaviour {
 	public void GooTouched() {
 
 		halo.SetActive(false);
-        sun.SetActive(false);
+        if (sun)
+        {
+            sun.SetActive(false);
+        }
 
 		hasMoved = true;
 

@@ -22,8 +22,8 @@ public class RotateOnTouch : MonoBehaviour
             return;
         }
 
-        // Truncating to int means an angle like 269.99 matches no case and the tap does nothing.
-        int rotation = (int)transform.rotation.eulerAngles.z;
+        // Rounded, and 360 taken as 0, so an angle like 269.99 after an animation still matches.
+        int rotation = Mathf.RoundToInt(transform.rotation.eulerAngles.z) % 360;
         if (rotation == 0)
         {
             // Cycles 0 to 270 to 180 to 90 to 0, a quarter turn clockwise each tap.

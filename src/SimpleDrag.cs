@@ -17,9 +17,10 @@ public class SimpleDrag : MonoBehaviour
         if (Input.touchCount > 0)
         {
             Touch touch = Input.GetTouch(0);
-            // ScreenToWorldPoint with z 0 puts the target at the camera plane's z, and this
-            // object's z moves toward it too.
+            // ScreenToWorldPoint with z 0 puts the target at the camera plane's z, so the target
+            // keeps this object's own z.
             Vector3 touchPos = Camera.main.ScreenToWorldPoint(touch.position);
+            touchPos.z = transform.position.z;
             transform.position = Vector3.MoveTowards(transform.position, touchPos, Time.deltaTime * speed);
         }
 	}

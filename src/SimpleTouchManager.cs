@@ -65,7 +65,7 @@ public class SimpleTouchManager : MonoBehaviour {
             }
 
             // is a finger finished?
-            if (touches[i].phase == TouchPhase.Ended && touchID_dic.ContainsKey(touches[i].fingerId))
+            if ((touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled) && touchID_dic.ContainsKey(touches[i].fingerId))
             {
                 // Returns the grabber to the free list and releases its target before forgetting
                 // the finger.

@@ -36,6 +36,8 @@ public class TouchHandleScript : MonoBehaviour {
 
     bool acceptTouch = true;
 
+    bool ignoreTouch;
+
 	// Use this for initialization
 	void Start () {        
         
@@ -56,7 +58,7 @@ public class TouchHandleScript : MonoBehaviour {
 	}
 
 	void FixedUpdate () {
-        if (touchActive)
+        if (touchActive && !ignoreTouch)
         {
             // The pull is the offset from body to grabber, clamped to length 3 so far-off fingers
             // do not pull harder.
@@ -101,7 +103,7 @@ public class TouchHandleScript : MonoBehaviour {
     /// </summary>
     public bool StartTouch(GameObject newTouch)
     {
-        if ( touchActive || !acceptTouch)
+        if ( touchActive || !acceptTouch || ignoreTouch)
         {
             return false;
         }
@@ -170,12 +172,19 @@ public class TouchHandleScript : MonoBehaviour {
 
     IEnumerator IgnoreTimer(float secs)
     {
-        // This pauses an active grab for secs and then resumes it.
-        touchActive = false;
+        // This pauses an active grab for secs and then resumes it, if it is still held; new
+        // grabs are refused meanwhile.
+        ignoreTouch = true;
 
         yield return new WaitForSeconds(secs);
 
-        touchActive = true;
+        ignoreTouch = false;
+    }
+
+    void OnDisable()
+    {
+        // The ignore timer stops with the object, so touches are taken again once it is back.
+        ignoreTouch = false;
     }
 
     public void PlaySound(string tag)

@@ -31,10 +31,10 @@ public class TrackPiecesOnTable : MonoBehaviour {
         }
 
         sortOrder.Add(next);
-        // The first piece gets canvas order 6 - 35 = -29 and halo order -30. GetRightPieceFromList
-        // later rewrites these as sortOrder[k] and sortOrder[k] - 1.
-        piece.GetComponent<Canvas>().sortingOrder =next - 35;
-        piece.Find("Halo").GetComponent<SpriteRenderer>().sortingOrder = next - 36;
+        // The new piece is drawn on top, as GetRightPieceFromList later rewrites the orders as
+        // sortOrder[k] and sortOrder[k] - 1.
+        piece.GetComponent<Canvas>().sortingOrder =next;
+        piece.Find("Halo").GetComponent<SpriteRenderer>().sortingOrder = next - 1;
         
         puzzlePiecesOnBoard.Add(piece);
         lastPieceAdded = piece;

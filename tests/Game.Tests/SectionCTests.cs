@@ -262,7 +262,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(3, -3, 0), piece.position);
             Assert.Equal(animPieceGo.transform.rotation, piece.rotation);
             Assert.Equal(0, Mathf.RoundToInt(piece.rotation.eulerAngles.z) % 90);
-            Assert.Equal(-29, piece.GetComponent<Canvas>().sortingOrder);
+            Assert.Equal(6, piece.GetComponent<Canvas>().sortingOrder);
             Assert.Equal(0, create.crystalsAdded);
             Assert.False(generator.generatorHasCrystal);
             Assert.True(Trigger(animPieceGo.transform, "createPiece"));
@@ -304,7 +304,7 @@ namespace Game.Tests
             create.GiveRandomPiece();
             int second = track.GetLastPieceAdded().GetComponent<LockPieceToSlot>().pieceID;
             Assert.Equal(new[] { 18, 19 }, new[] { first, second }.OrderBy(x => x));
-            Assert.Equal(-27, track.GetLastPieceAdded().GetComponent<Canvas>().sortingOrder);
+            Assert.Equal(8, track.GetLastPieceAdded().GetComponent<Canvas>().sortingOrder);
             Assert.Throws<ArgumentOutOfRangeException>(() => create.GiveRandomPiece());
         }
 
@@ -398,6 +398,7 @@ namespace Game.Tests
             Assert.Equal(8, a.GetComponent<Canvas>().sortingOrder);
             Assert.Equal(7, a.Find("Halo").GetComponent<SpriteRenderer>().sortingOrder);
             Assert.Equal(6, b.GetComponent<Canvas>().sortingOrder);
+            Assert.Equal(10, TablePiece(new Vector3(4, 4, 0)).GetComponent<Canvas>().sortingOrder);
 
             Touch(TouchPhase.Began, new Vector3(0.25f, 0, 0));
             Touch(TouchPhase.Ended, new Vector3(0.25f, 0, 0));
@@ -407,6 +408,9 @@ namespace Game.Tests
             a.rotation = Quaternion.Euler(0, 0, 270);
             a.GetComponent<RotateOnTouch>().RotatePiece();
             Assert.True(Trigger(a, "rotateTo180"));
+            a.rotation = Quaternion.Euler(0, 0, 89.99f);
+            a.GetComponent<RotateOnTouch>().RotatePiece();
+            Assert.True(Trigger(a, "rotateTo0"));
         }
 
         [Fact]

@@ -282,6 +282,7 @@ namespace Game.Tests
             Engine.OpenScene("forest_03");
             int handleLayer = Physics2D.AddLayer("GooHandle");
             var cam = MainCamera().GetComponent<Camera>();
+            cam.transform.position = new Vector3(0, 0, -10);
             var goo = Goo("BouncyGoo", 2, 1);
             goo.transform.Find("Handle").gameObject.layer = handleLayer;
             var grabber = Make("Grabber");
@@ -305,6 +306,7 @@ namespace Game.Tests
             Assert.True(goo.transform.Find("MoveStart/ForestParticle").GetComponent<ParticleSystem>().isPlaying);
             Assert.False(Touchable(goo));
             Assert.True(Vector2.Distance(drag.transform.position, new Vector2(2, 1)) < Vector2.Distance(Vector2.zero, new Vector2(2, 1)));
+            Assert.Equal(0f, drag.transform.position.z);
 
             Input.SetTouches(new Touch { fingerId = 3, phase = TouchPhase.Moved, position = cam.WorldToScreenPoint(new Vector3(6, 1, 0)) });
             Engine.Run(0.1f);
@@ -315,6 +317,10 @@ namespace Game.Tests
             Frames(1);
             Input.SetTouches();
             Frames(1);
+            // While touch is ignored no grab is taken, and none is made up when the wait ends.
+            goo.transform.Find("Handle").GetComponent<TouchHandleScript>().IgnoreTouchForSeconds(0.5f);
+            Assert.False(Touchable(goo));
+            Engine.Run(0.6f);
             Assert.True(Touchable(goo));
             NoScriptErrors();
         }
@@ -358,7 +364,14 @@ namespace Game.Tests
             var a = idle.transform.Find("MoveStart").GetComponent<MoveStartScript>();
             var b = moved.transform.Find("MoveStart").GetComponent<MoveStartScript>();
             a.waitTime = b.waitTime = 2;
+            // A goo without sun or glow still gets its particle and touch hints.
+            var bare = Goo("StickyGoo", 6, 0);
+            var c = bare.transform.Find("MoveStart").GetComponent<MoveStartScript>();
+            c.sun = c.glow = null;
             Frames(2);
+            Assert.True(bare.transform.Find("MoveStart/ForestParticle").gameObject.activeSelf);
+            Assert.True(Touchable(bare));
+            Assert.True(c.sparks.activeSelf);
             Assert.True(a.glow.GetComponent<Animator>().GetBool("Tutorial"));
             Assert.True(idle.transform.Find("MoveStart/ForestParticle").gameObject.activeSelf);
             Assert.False(a.sun.activeSelf);
@@ -367,6 +380,7 @@ namespace Game.Tests
             Assert.True(a.sun.activeSelf);
             Assert.True(a.sun.GetComponent<Animator>().GetBool("StartSun"));
             Assert.False(b.sun.activeSelf);
+            NoScriptErrors();
         }
 
         // ---- D4 level entry ----
