@@ -11,7 +11,7 @@ public class FlameBushScript : MonoBehaviour {
 
     public GameObject smokeEffectPrefab, flameEffectPrefab;
     protected GameObject flameObject, smokeObject, igniterObject, stunObject;
-    protected bool isLit;
+    protected bool isLit, isLighting;
     public float burnTime, lightDelay;
     public Vector3 flamePositionOffset, smokePositionOffset, flameRotation;
     protected AudioSource aud;
@@ -46,9 +46,10 @@ public class FlameBushScript : MonoBehaviour {
 
     protected void LightOn()
     {
-        if (isLit)
+        if (isLit || isLighting)
             return;
 
+        isLighting = true;
         StartCoroutine("Light");
     }
 

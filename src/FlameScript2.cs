@@ -105,13 +105,14 @@ public class FlameScript2 : MonoBehaviour
     {
         if (!canBeExtinguished)
             return; //Для объекта который нельзя потушить, пропускаем этот код
-        if (other.gameObject.name == "GooeyGoo")
-            canBeLit = true;    //как объект выходит GooeyGoo можно зажечь костер
-        // Smoulder only starts if the fire was lit or smouldering when the GooeyGoo first came in.
-        if (other.gameObject.name == "GooeyGoo" && wasLitBefore)    //была ли зажжена до этого
+        if (other.gameObject.name == "GooeyGoo" && gooeyEnterCounter > 0)
+            gooeyEnterCounter--;    //для последующих входов GooeyGoo счетчик уменьшаем
+        if (other.gameObject.name == "GooeyGoo" && gooeyEnterCounter == 0)
+            canBeLit = true;    //как последний GooeyGoo выходит можно зажечь костер
+        // Smoulder only starts once the last GooeyGoo has left, and only if the fire was lit or
+        // smouldering when the first one came in.
+        if (other.gameObject.name == "GooeyGoo" && gooeyEnterCounter == 0 && wasLitBefore)    //была ли зажжена до этого
             Smoulder();     //если да начнём горение
-        // The counter is reset on any exit, not only a GooeyGoo one.
-        gooeyEnterCounter = 0;  //для последующих входов GooeyGoo счетчик обнуляем
         if(other.gameObject.tag == "Goo")
         {
             ///как объект выходит из Goo
@@ -135,7 +136,7 @@ public class FlameScript2 : MonoBehaviour
             return; //если костер загорен выходим, либо зажечь нельзя тоже выходим
         }
         isLit = true;   //костер загорен
-        if (onSticky)
+        if (onSticky && !startup)
             transform.parent.SendMessage("PlaySound", "StickyIgnite");
         if (aud && !startup)
         {
@@ -155,7 +156,10 @@ public class FlameScript2 : MonoBehaviour
         smoulder.SetActive(false);//выключаем дым (тлеет)
         // The timed burn runs only on objects tagged "Bush" with a positive burnTime.
         if (burnTime > 0 && gameObject.tag == "Bush")
+        {
+            StopCoroutine("BurnTimer"); //таймер прежнего горения останавливаем
             StartCoroutine("BurnTimer"); //метод сколько горит камень
+        }
     }
 
     /// <summary>

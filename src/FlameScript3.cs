@@ -164,8 +164,9 @@ public class FlameScript3 : MonoBehaviour
         }
 
         stunObject.SetActive(false);
-        // After reignitionCooldown seconds Arbitrate relights the flame if it is still touching
-        // fire.
+        // Lighting is blocked until reignitionCooldown has passed; then Arbitrate relights the
+        // flame if it is still touching fire.
+        canBeLit = false;
         StartCoroutine(CooldownTimer());
     }
 
@@ -253,6 +254,7 @@ public class FlameScript3 : MonoBehaviour
     IEnumerator CooldownTimer()
     {
         yield return new WaitForSeconds(reignitionCooldown);
+        canBeLit = true;
         Arbitrate();
     }
 

@@ -44,6 +44,7 @@ public class FlameStickyScript : MonoBehaviour
     private float origFlameLifetime;
     private float origFlameEmissionrate;
     private float origFlameStartSize;
+    private float origLocalStartspeed, origLocalLifetime, origLocalEmissionrate, origLocalStartSize;
 
     private ArrayList idList;
 
@@ -82,6 +83,10 @@ public class FlameStickyScript : MonoBehaviour
         origFlameLifetime = flamePsys.startLifetime;
         origFlameEmissionrate = flamePsys.emissionRate;
         origFlameStartSize = flamePsys.startSize;
+        origLocalStartspeed = flamePsysLocal.startSpeed;
+        origLocalLifetime = flamePsysLocal.startLifetime;
+        origLocalEmissionrate = flamePsysLocal.emissionRate;
+        origLocalStartSize = flamePsysLocal.startSize;
         igniterScript = igniterObject.GetComponent<IgniterScript2>();
 
         idList = new ArrayList();
@@ -145,6 +150,7 @@ public class FlameStickyScript : MonoBehaviour
         }
 
         stunObject.SetActive(false);
+        canBeLit = false;
         StartCoroutine(CooldownTimer());
     }
 
@@ -185,6 +191,7 @@ public class FlameStickyScript : MonoBehaviour
     IEnumerator CooldownTimer()
     {
         yield return new WaitForSeconds(reignitionCooldown);
+        canBeLit = true;
         if(fireContacts > 0)
         {
             LightOn();
@@ -231,11 +238,9 @@ public class FlameStickyScript : MonoBehaviour
         flamePsys.emissionRate = origFlameEmissionrate;
         flamePsys.startSize = origFlameStartSize;
 
-        // The local system is reset to the main system's original values, not values read from
-        // itself.
-        flamePsysLocal.startLifetime = origFlameLifetime;
-        flamePsysLocal.startSpeed = origFlameStartspeed;
-        flamePsysLocal.emissionRate = origFlameEmissionrate;
-        flamePsysLocal.startSize = origFlameStartSize;
+        flamePsysLocal.startLifetime = origLocalLifetime;
+        flamePsysLocal.startSpeed = origLocalStartspeed;
+        flamePsysLocal.emissionRate = origLocalEmissionrate;
+        flamePsysLocal.startSize = origLocalStartSize;
     }
 }

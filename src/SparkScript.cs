@@ -29,8 +29,8 @@ public class SparkScript : MonoBehaviour {
 				GetComponent<AudioSource> ().Play ();
 			}
 
-			// Overlapping contacts start separate coroutines, and the first one to finish disables
-			// the igniter.
+			// A later contact restarts the burst, so the igniter stays on sparkDuration after it.
+			StopCoroutine ("Ignite");
 			StartCoroutine ("Ignite");
 		}
 	}

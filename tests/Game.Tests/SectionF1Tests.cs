@@ -142,6 +142,10 @@ public class SectionF1Tests : SceneTest
         Exit(ig, P(brazierGo));
         Run(1.6f);
         Assert.False(Stunning(brazierGo) || C(brazierGo, "Impediment").activeSelf);
+        Enter(ig, P(brazierGo)); // fire again within the reignition cooldown
+        Assert.False(Stunning(brazierGo));
+        Run(1.5f);
+        Assert.True(Stunning(brazierGo));
 
         Enter(steam.transform, sticky);
         Assert.False(Stunning(sfGo));
@@ -178,6 +182,14 @@ public class SectionF1Tests : SceneTest
         Assert.Equal(2, Count("Smoke(Clone)")); // a ForestBonfire smokes whenever it goes out, at Start too
         Exit(f2, gooey);
         Assert.True(C(bon, "Smoulder").activeSelf);
+        Run(1.1f);
+        Assert.True(f2.isLit);
+
+        GameObject g1 = Goo("GooeyGoo"), g2 = Goo("GooeyGoo");
+        Enter(f2, g1); Enter(f2, g2); Exit(f2, g1);
+        Run(1.1f); // the other goo still sits on it
+        Assert.False(f2.isLit || C(bon, "Smoulder").activeSelf);
+        Exit(f2, g2);
         Run(1.1f);
         Assert.True(f2.isLit);
     }
