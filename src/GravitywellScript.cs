@@ -52,7 +52,7 @@ public class GravitywellScript : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D other) {
 		// Keyed per collider, so a body with two colliders is stored and pulled twice.
 		if(!bodyDic.ContainsKey(other.GetInstanceID())) {
-			bodyDic.Add(other.GetInstanceID(), other.GetComponent<Rigidbody2D>());
+			bodyDic.Add(other.GetInstanceID(), other.GetComponentInParent<Rigidbody2D>());
 		}
 	}
 	

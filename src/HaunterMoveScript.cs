@@ -26,7 +26,8 @@ public class HaunterMoveScript : MonoBehaviour {
 
 	void Start () {
 		// Always starts at waypoint 10, so targetPoints needs at least 11 entries or Start throws.
-		targetPoint = targetPoints[10];
+		currentTargetArrayIndex = 10;
+		targetPoint = targetPoints[currentTargetArrayIndex];
 
 	}
 	

@@ -41,7 +41,9 @@ public class JumptrackScript : MonoBehaviour {
 			ignoreNextHit1 = false;
 			return;
 		}
-		Jump(point1,point2);
+		if (!Jump(point1,point2)) {
+			return;
+		}
 		// Arriving at point2 would trigger Hit2, so that one hit is ignored to prevent an
 		// immediate jump back.
 		ignoreNextHit2 = true;
@@ -53,16 +55,18 @@ public class JumptrackScript : MonoBehaviour {
 			ignoreNextHit2 = false;
 			return;
 		}
-		Jump(point2,point1);
+		if (!Jump(point2,point1)) {
+			return;
+		}
 		ignoreNextHit2 = false;
 		ignoreNextHit1 = true;
 	}
 
-	private void Jump(Transform start, Transform end) {
+	private bool Jump(Transform start, Transform end) {
 		// Jumps need a speed of at least 10 and a direction within 65 degrees of the start-to-end
 		// line.
 		if ((t < 1 && t > 0) || jumping || rig.velocity.magnitude < 10 || Vector2.Angle(rig.velocity, new Vector2(end.transform.position.x - start.transform.position.x, end.transform.position.y - start.transform.position.y)) > 65) {
-			return;
+			return false;
 		}
 		startTransform = start;
 		endTransform = end;
@@ -74,6 +78,7 @@ public class JumptrackScript : MonoBehaviour {
 		bouncyCollider.enabled = false;
 		jumping = true;
 		lastJumpTime = Time.time;
+		return true;
 	}
 	
 	private void EndJump() {

@@ -43,8 +43,11 @@ public class MechanicalSwapper : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D coll)
     {
-        // Any exit clears target, whichever collider left.
-        target = null;
+        // Only the recorded goo leaving clears target.
+        if (coll.gameObject == target)
+        {
+            target = null;
+        }
     } 
 
 }

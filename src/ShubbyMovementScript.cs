@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Swings a body hinge and tentacle hinges back and forth by reversing their motors at the limits;
@@ -19,6 +20,7 @@ public class ShubbyMovementScript : MonoBehaviour {
 	public float rollSpeed = 1000.0F;
 	private float rollTime = 1.0F;
 	private bool canStopRoll;
+	private HashSet<HingeJoint2D> atLimit = new HashSet<HingeJoint2D> ();
 
 	void Start () {
 		centralJoint = GetComponent<HingeJoint2D> ();
@@ -57,7 +59,12 @@ public class ShubbyMovementScript : MonoBehaviour {
 
 	void CheckHinge(HingeJoint2D hinge) {
 		if (hinge.limitState == JointLimitState2D.LowerLimit || hinge.limitState == JointLimitState2D.UpperLimit) {
-			SetMotorSpeed (hinge, -hinge.motor.motorSpeed);
+			// Reversed once per stay at a limit, however many frames pass before the hinge leaves it.
+			if (atLimit.Add (hinge)) {
+				SetMotorSpeed (hinge, -hinge.motor.motorSpeed);
+			}
+		} else {
+			atLimit.Remove (hinge);
 		}
 	}
 
@@ -75,6 +82,7 @@ public class ShubbyMovementScript : MonoBehaviour {
 	}
 
 	void Unroll () {
+		canStopRoll = false;
 		isRolling = false;
 		centralJoint.useLimits = true;
 		SetMotorSpeed (centralJoint, centerSpeed);

@@ -43,7 +43,10 @@ public class Swapper : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D coll)
     {
-        target = null;
+        if (coll.gameObject == target)
+        {
+            target = null;
+        }
     } 
 
 }

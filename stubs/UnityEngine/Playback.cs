@@ -220,11 +220,10 @@ namespace UnityEngine
 
         internal void Tick() { foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); }
 
-        /// <summary>Host: enters a sub-state machine; calls each behaviour's OnStateMachineEnter (found by name, as the scripts declare it).</summary>
+        /// <summary>Host: enters a sub-state machine; calls each behaviour's OnStateMachineEnter override.</summary>
         public void EnterStateMachine(int stateMachinePathHash)
         {
-            foreach (StateMachineBehaviour b in behaviours.ToArray())
-                b.GetType().GetMethod("OnStateMachineEnter", new[] { typeof(Animator), typeof(int) })?.Invoke(b, new object[] { this, stateMachinePathHash });
+            foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateMachineEnter(this, stateMachinePathHash);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = currentState }; }

@@ -168,6 +168,9 @@ public class SectionF2Tests : SceneTest
         bouncer.AddComponent<BouncerScript>().target = blob.transform;
         Frames();
 
+        body.velocity = V(1, 0); track.Hit1(); // too slow: no launch, so the next hit on point2 counts
+        body.velocity = V(-12, 0); track.Hit2();
+        T(track.jumping); R(1.1f); track.Hit1(); // the landing on point1 is ignored
         body.velocity = V(12, 0); track.Hit1();
         T(track.jumping && !col.enabled);
         R(1.1f);
@@ -204,8 +207,10 @@ public class SectionF2Tests : SceneTest
         Assert.Equal(V(10, 0), P(sticky));
         Out(wa, sticky); R(2.1f); In(wb, sticky);
         Assert.Equal(V(0, 0), P(sticky));
+        Out(wb, sticky); In(wa, sticky); Out(wa, sturdy); R(2.1f); In(wb, gooey); // another collider leaving keeps sticky on wa
+        T(P(sticky) == V(10, 0) && P(gooey) == V(0, 0));
 
-        In(sw0, gooey); In(sw1, sturdy);
+        In(sw0, gooey); Out(sw0, sticky); In(sw1, sturdy);
         T(P(gooey) == V(0, 5) && P(sturdy) == V(0, 0));
 
         // An object entering the wormhole's trigger is teleported (issue 6 item 2).
@@ -268,8 +273,9 @@ public class SectionF2Tests : SceneTest
         var pr = Probe(gooey);
         Frames();
 
-        In(well, gooey); R(0.1f);
-        T(B(gooey).velocity.x < 0);
+        var parent = At(M(RB), 2, 0);
+        In(well, gooey); In(well, Mk("o", parent, typeof(CircleCollider2D))); R(0.1f); // a child collider pulls its parent's body
+        T(B(gooey).velocity.x < 0 && B(parent).velocity.x < 0);
 
         Stay(rep, sticky); Stay(rep, crate);
         Near(V(20, 0), B(sticky).velocity);
@@ -361,8 +367,11 @@ public class SectionF2Tests : SceneTest
         var goos = Enumerable.Range(0, 4).Select(i => Goo("Goo")).ToArray();
         Frames();
 
-        hinge.limitState = tnt.limitState = JointLimitState2D.LowerLimit; Frames();
-        T(hinge.motor.motorSpeed == -30 && tnt.motor.motorSpeed == -10); // swings back at a limit
+        hinge.limitState = tnt.limitState = JointLimitState2D.LowerLimit; Frames(2);
+        T(hinge.motor.motorSpeed == -30 && tnt.motor.motorSpeed == -10); // swings back once at a limit
+        hinge.limitState = JointLimitState2D.Inactive; Engine.Send(shubby, "Roll"); R(1.1f);
+        hinge.limitState = JointLimitState2D.UpperLimit; Frames(); hinge.limitState = JointLimitState2D.Inactive; Frames();
+        T(hinge.useLimits && hinge.motor.motorSpeed == -30); // the swing goes on after the roll
 
         var green = pads.Single(p => C<SpriteRenderer>(p.gameObject).color == Color.green);
         In(green, goos[0]);
