@@ -124,6 +124,7 @@ public class BreakableLogScript : MonoBehaviour {
             stage1_Object.SetActive(false);
             stage2_Object.SetActive(false);
             stage3_Object.SetActive(true);
+            HandlePipeActions();
             GameObject audioObject = new GameObject();
             aud.clip = breakingSound;
             aud.Play();

@@ -20,8 +20,8 @@ public class FlameThrowerScript : MonoBehaviour {
 
 	void Start () {
 
-		StartCoroutine("BurstCycle");
 		sp.transform.position = gameObject.transform.position;
+		StartCoroutine("BurstCycle");
 		
 	}
 	

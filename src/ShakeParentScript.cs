@@ -7,6 +7,7 @@ public class ShakeParentScript : MonoBehaviour {
 	
 	public bool refreshPosition = true;
 	Vector3 parentPosition = Vector3.zero;
+	Vector3 shakePosition;
 	
 	public void ShakeParent(float force){
 		StartCoroutine(ShakeObject(force, transform.parent));
@@ -18,15 +19,15 @@ public class ShakeParentScript : MonoBehaviour {
 
 	private IEnumerator ShakeObject(float force, Transform obj){
 		// A zero vector counts as "no rest position yet"; otherwise the cached one is reused
-		// unless refreshPosition is set.
-		if(parentPosition == Vector3.zero || refreshPosition){
+		// unless refreshPosition is set and the object is not where a running shake put it.
+		if(parentPosition == Vector3.zero || refreshPosition && (useLocalPosition ? obj.localPosition : obj.position) != shakePosition){
 			if(useLocalPosition)
 				parentPosition = obj.localPosition;
 			else
 				parentPosition = obj.position;
 		}
 		while(Mathf.Abs(force) > 0.1f){
-			Vector3 shakePosition = new Vector3(parentPosition.x + force * (UnityEngine.Random.value - 0.5f), parentPosition.y + force * (UnityEngine.Random.value - 0.5f), parentPosition.z);
+			shakePosition = new Vector3(parentPosition.x + force * (UnityEngine.Random.value - 0.5f), parentPosition.y + force * (UnityEngine.Random.value - 0.5f), parentPosition.z);
 			if(useLocalPosition)
 				obj.localPosition = shakePosition;
 			else

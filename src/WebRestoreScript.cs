@@ -37,7 +37,8 @@ public class WebRestoreScript : MonoBehaviour {
 					// web.
 					if(bouncyWasAway){
 						//x Convert the stun angle into a vector
-						Vector2 a = new Vector2(Mathf.Sin(-webAngle+90), Mathf.Cos(-webAngle + 90));
+						webAngle = targetWeb.transform.rotation.eulerAngles.z;
+						Vector2 a = new Vector2(Mathf.Sin((-webAngle+90)*Mathf.Deg2Rad), Mathf.Cos((-webAngle + 90)*Mathf.Deg2Rad));
 						bouncyWasAway=false;
 						bg.SendMessage("Stun", a);
 					}

@@ -326,6 +326,9 @@ public class SectionF1Tests : SceneTest
         Assert.NotEqual(new Vector3(0, 0, -10), cam.transform.position); // the camera shakes
         Run(0.5f);
         Assert.Equal(new Vector3(0, 0, -10), cam.transform.position);
+        var shake = cam.GetComponent<ShakeParentScript>(); shake.Shake(1.5f); shake.Shake(1.5f); // overlapping
+        Run(0.5f);
+        Assert.Equal(new Vector3(0, 0, -10), cam.transform.position);
         Enter(branch, sturdy);
         Assert.True(Ps(C(s[0], "PreBreakEffect")).isPlaying && !s[3].activeSelf);
         Run(0.6f);
@@ -364,6 +367,13 @@ public class SectionF1Tests : SceneTest
         Enter(log, sturdy); Enter(log, sturdy);
         Run(0.3f);
         Assert.True(l[3].activeSelf && !end.activeSelf);
+
+        var m = Breakable("Log"); var end2 = Kid(m[0], "PipeEnd");
+        var log2 = m[0].AddComponent<BreakableLogScript>();
+        log2.stage1_Object = m[1]; log2.stage2_Object = m[2]; log2.stage3_Object = m[3];
+        Frames();
+        Enter(log2, Goo("FifthGoo"));
+        Assert.True(m[3].activeSelf && !end2.activeSelf);
     }
 
     [Fact]
@@ -440,7 +450,8 @@ public class SectionF1Tests : SceneTest
         ws.explosionEffectObject = burst; ws.webRestoreSound = new AudioClip(); ws.webIsRestorable = true;
         var wb = Kid(web, "Breaker", Box).AddComponent<WallBreakerScript2>();
         wb.target = web; wb.targetIsWeb = true; wb.stickyCanBreak = true; wb.webRestoreEffect = Make("RestoreFx", null, Sys);
-        var bouncy = Make("BouncyGoo", null, Circle);
+        var bouncy = Make("BouncyGoo", null, Circle, typeof(StunLog));
+        web.transform.rotation = Quaternion.Euler(0, 0, 90);
         var spider = Make("Spider", null, Circle).GetComponent<Collider2D>(); spider.gameObject.tag = "Spider";
         Run(2.1f); // restores are at least 2 s apart
         Enter(hits, bouncy); Enter(hits, bouncy);
@@ -451,6 +462,7 @@ public class SectionF1Tests : SceneTest
         var restorer = GameObject.Find("WebRestore");
         Engine.Send(restorer, "OnTriggerStay2D", spider);
         Assert.False(web.activeSelf); // the goo is too near: it is stunned instead
+        Assert.True((bouncy.GetComponent<StunLog>().d - new Vector2(0, 1)).magnitude < 1e-4f); // along the web's angle
         At(bouncy, 5, 0);
         Engine.Send(restorer, "OnTriggerStay2D", spider);
         Assert.True(web.activeSelf && !restorer.activeSelf && Ps(wb.webRestoreEffect).isPlaying);
@@ -460,4 +472,6 @@ public class SectionF1Tests : SceneTest
         Assert.True(!web.activeSelf && spare.activeSelf && spare.transform.parent == null);
         Assert.True(Ps(burst).isPlaying && burst.transform.parent == null);
     }
+
+    class StunLog : MonoBehaviour { public Vector2 d; void Stun(Vector2 v) { d = v; } }
 }
