@@ -109,6 +109,7 @@ public class BackgroundBatcher : MonoBehaviour {
 			}	
 		}
 		Debug.Log (blackPixels);
+		Destroy (texture);
 		
 		// Counts as black when at least 256 of the 1024 samples, a quarter, are black.
 		if (blackPixels < 256)

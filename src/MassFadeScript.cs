@@ -29,6 +29,10 @@ public class MassFadeScript : MonoBehaviour {
 			}
 			yield return null;
 		}
+		for (int i = 0; i < renderers.Length; i++)
+		{
+			renderers[i].color = new Color(1, 1, 1, 0);
+		}
 	}
 	
 	public void Fade()

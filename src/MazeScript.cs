@@ -24,7 +24,7 @@ public class MazeScript : MonoBehaviour {
 
 
 	//Use this for initialization
-	void Start () {
+	IEnumerator Start () {
 		//First initialize the grids
 		grid = new bool[gridHeight,gridWidth][];
 		objectGrid = new GameObject[gridHeight,gridWidth];
@@ -40,7 +40,8 @@ public class MazeScript : MonoBehaviour {
 			AddWall();
 		}
 
-		//Then Refresh the objects
+		//Then Refresh the objects, a frame later so the new cells have run Start
+		yield return null;
 		RefreshObjects();
 
 	}
@@ -89,7 +90,8 @@ public class MazeScript : MonoBehaviour {
 	void RefreshObjects () {
 		for (int i=0; i<gridWidth; i++) {
 			for (int j=0; j<gridHeight; j++) {
-				objectGrid[j,i].SendMessage("WallUp", grid[j,i]);
+				// grid marks open sides true, WallUp puts walls on true flags
+				objectGrid[j,i].SendMessage("WallUp", System.Array.ConvertAll(grid[j,i], open => !open));
 			}
 		}
 	}

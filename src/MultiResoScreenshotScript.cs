@@ -70,6 +70,7 @@ public class MultiResoScreenshotScript : MonoBehaviour {
 				RenderTexture.active = null;
 				Destroy (rt);
 				byte[] bytes = screenShot.EncodeToPNG ();
+				Destroy (screenShot);
 				string filename = ScreenShotName (width, height);
 				System.IO.File.WriteAllBytes (filename, bytes);
 				Debug.Log (string.Format ("Took screenshot to: {0}", filename));

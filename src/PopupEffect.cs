@@ -5,9 +5,18 @@ using System.Collections;
 public class PopupEffect : MonoBehaviour
 {
 	bool effectRunning = false;
+	Vector3 originalScale;
 
 	void OnEnable() {
 		StartCoroutine (PopupEffectRoutine ());
+	}
+
+	void OnDisable() {
+		// Disabling stops the routine, so its size and flag are put back here.
+		if (effectRunning) {
+			transform.localScale = originalScale;
+			effectRunning = false;
+		}
 	}
 
 	/// <summary>
@@ -19,7 +28,7 @@ public class PopupEffect : MonoBehaviour
 		if (!effectRunning) {
 			effectRunning = true;
 			float scale = 0.5f;
-			Vector3 originalScale = transform.localScale;
+			originalScale = transform.localScale;
 			while (scale <= 1.1f) 
 			{
 				scale = Mathf.Lerp (scale, 1.11f, Time.unscaledDeltaTime * 20);

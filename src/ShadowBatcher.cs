@@ -57,7 +57,7 @@ public class ShadowBatcher : MonoBehaviour {
 			
 			//get texture data from rendertexture
 			texture = new Texture2D(Screen.width / 4, Screen.height / 4, TextureFormat.RGB24, false);
-			Rect rect = new Rect(0, 0, Screen.width, Screen.height);
+			Rect rect = new Rect(0, 0, Screen.width / 4, Screen.height / 4);
 			texture.ReadPixels(rect, 0, 0, false);
 			texture.Apply();
 			

@@ -30,23 +30,23 @@ public class ShowColliders : MonoBehaviour {
 		}
 		
 		if (boxCollider != null) {
-			// extents is already half the bounds size and is halved again: bounds 4 units wide
-			// give edges at ±1. The box is centred on the transform position.
-			Vector3 upperLeftCorner 	= new Vector3(transform.position.x - boxCollider.bounds.extents.x / 2, 
-			                                          transform.position.y + boxCollider.bounds.extents.y / 2,
+			// extents is half the bounds size: bounds 4 units wide give edges at ±2. The box is
+			// centred on the transform position.
+			Vector3 upperLeftCorner 	= new Vector3(transform.position.x - boxCollider.bounds.extents.x, 
+			                                          transform.position.y + boxCollider.bounds.extents.y,
 			                                          0.0f);
 			
 			
-			Vector3 lowerLeftCorner 	= new Vector3(transform.position.x - boxCollider.bounds.extents.x / 2, 
-			                                          transform.position.y - boxCollider.bounds.extents.y / 2,
+			Vector3 lowerLeftCorner 	= new Vector3(transform.position.x - boxCollider.bounds.extents.x, 
+			                                          transform.position.y - boxCollider.bounds.extents.y,
 			                                          0.0f);
 			
-			Vector3 lowerRightCorner 	= new Vector3(transform.position.x + boxCollider.bounds.extents.x / 2, 
-			                                          transform.position.y - boxCollider.bounds.extents.y / 2,
+			Vector3 lowerRightCorner 	= new Vector3(transform.position.x + boxCollider.bounds.extents.x, 
+			                                          transform.position.y - boxCollider.bounds.extents.y,
 			                                          0.0f);
 			
-			Vector3 upperRightCorner 	= new Vector3(transform.position.x + boxCollider.bounds.extents.x / 2, 
-			                                          transform.position.y + boxCollider.bounds.extents.y / 2,
+			Vector3 upperRightCorner 	= new Vector3(transform.position.x + boxCollider.bounds.extents.x, 
+			                                          transform.position.y + boxCollider.bounds.extents.y,
 			                                          0.0f);
 			
 			Gizmos.color = Color.red;

@@ -59,6 +59,9 @@ namespace UnityEngine
             // What the camera rendering into the active texture cleared to (else the main camera's).
             Camera cam = (RenderTexture.active == null ? null : Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.targetTexture == RenderTexture.active)) ?? Camera.main;
             Color bg = cam != null ? cam.backgroundColor : Color.black;
+            // A source rectangle past the active target (else the screen) is an error, and nothing is read.
+            int w = RenderTexture.active != null ? RenderTexture.active.width : Screen.width, h = RenderTexture.active != null ? RenderTexture.active.height : Screen.height;
+            if (source.x < 0 || source.y < 0 || source.x + source.width > w || source.y + source.height > h) { Debug.LogError("attempting to ReadPixels outside of RenderTexture bounds!"); return; }
             for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, bg);
         }
 

@@ -152,6 +152,16 @@ namespace Game.Tests
             for (int i = 0; i < 60; i++) { Frames(); peak = System.Math.Max(peak, pop.transform.localScale.x); }
             Assert.True(peak > 2.2f);
             Assert.Equal(new Vector3(2, 2, 2), pop.transform.localScale);
+            // Disabled mid-effect, it keeps its size and pops again when shown.
+            pop.SetActive(false);
+            pop.SetActive(true);
+            Frames();
+            pop.SetActive(false);
+            Assert.Equal(new Vector3(2, 2, 2), pop.transform.localScale);
+            pop.SetActive(true);
+            peak = 0;
+            for (int i = 0; i < 60; i++) { Frames(); peak = System.Math.Max(peak, pop.transform.localScale.x); }
+            Assert.True(peak > 2.2f);
         }
 
         [Fact]
@@ -580,6 +590,7 @@ namespace Game.Tests
             Assert.Equal(1, sb.sortingOrder);
             Assert.False(tree.enabled || shadow.enabled);
             Assert.Null(RenderTexture.active);
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 
             // A black capture leaves the background objects shown; a clear one still hides the shadows.
             tree.enabled = shadow.enabled = true;
@@ -617,7 +628,12 @@ namespace Game.Tests
             var cells = Object.FindObjectsOfType<MazeCellScript>();
             Assert.Equal(6, cells.Length);
             Assert.Contains(cells, c => c.transform.position == new Vector3(10, -5, 0));
-            Assert.NotEmpty(GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "Wall(Clone)"));
+            Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+            // Walls stand on the 10 outer edges and the 1 or 2 closed inner sides, none on open ones.
+            var built = GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "Wall(Clone)").Select(t => t.position).ToList();
+            Assert.InRange(built.Count, 11, 12);
+            Assert.Contains(new Vector3(0, 2, 0), built);
+            Assert.Contains(new Vector3(12, -5, 0), built);
 
             // Each WallUp flag places a wall piece on the matching edge marker.
             var single = Cell();
