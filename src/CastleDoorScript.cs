@@ -52,6 +52,7 @@ public class CastleDoorScript : MonoBehaviour {
 		motorstick = stickHingeJoint.motor;
 		motorgear = gearHingeJoint.motor;
 		motor = doorSliderJoint.motor;
+		isOpen = isOpenByDefault;
 	}
 	void Update () {
 		if (closing) {
@@ -274,8 +275,8 @@ public class CastleDoorScript : MonoBehaviour {
 			}
 		}
 		
-		// This runs every frame while opening is true, so Play restarts the clip on each frame.
-		if (openSound && GetComponent<AudioSource>())
+		// This runs every frame while opening is true; the clip starts only on the first of them.
+		if (openSound && GetComponent<AudioSource>() && !isOpen)
 		{
 			PlaySound(openSound);
 		}
@@ -373,7 +374,7 @@ public class CastleDoorScript : MonoBehaviour {
 			}
 		}
 	
-		if (closeSound && GetComponent<AudioSource>())
+		if (closeSound && GetComponent<AudioSource>() && isOpen)
 		{
 			PlaySound(closeSound);
 		}

@@ -270,6 +270,8 @@ public class CogControllerScript : MonoBehaviour {
 		float startingAngleFloat = startingAngle.eulerAngles.z;
 		for (int i = 0; i < angleArray.Length; i++) {
 			float distance = ((startingAngleFloat + i * 30) % 360) - rot;
+			// Measured the short way round, so 350 is 10 from 0.
+			distance = (distance + 540) % 360 - 180;
 			if(Mathf.Abs(distance)<bestAngleDistance)
 			{
 				bestAngle = (startingAngleFloat + i * 30 % 360);

@@ -21,9 +21,9 @@ public class CogPlacementScript : MonoBehaviour {
 		hinge = GetComponent<HingeJoint2D> ();
 		aud = GetComponent<AudioSource> ();
 		particleObject = transform.parent.Find ("Bouff").gameObject;
-		// Reads only element 0, so an empty array throws here and a null entry later in the array
-		// is not skipped.
-		if (secondaryGears != null && secondaryGears [0] != null) {
+		// Reads only element 0, so an empty array is skipped but a null entry later in the array
+		// is not.
+		if (secondaryGears != null && secondaryGears.Length > 0 && secondaryGears [0] != null) {
 			for (int i = 0; i < secondaryGears.Length; i++) {
 				secondaryGears [i].GetComponent<Rigidbody2D> ().isKinematic = true;
 			}
@@ -44,7 +44,7 @@ public class CogPlacementScript : MonoBehaviour {
 				hinge.connectedAnchor = markerShadow.transform.position;
 				particleObject.GetComponent<ParticleSystem>().Emit(1000);
 				hinge.enabled = true;
-				if (secondaryGears != null && secondaryGears[0]!= null) {
+				if (secondaryGears != null && secondaryGears.Length > 0 && secondaryGears[0]!= null) {
 					for (int i = 0; i < secondaryGears.Length; i++) {
 						secondaryGears [i].GetComponent<Rigidbody2D> ().isKinematic = false;
 					}

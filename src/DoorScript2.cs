@@ -109,7 +109,7 @@ public class DoorScript2 : MonoBehaviour {
     {
         // Only slot 0 is checked. An empty list skips indicators entirely, but a later null slot
         // would throw.
-        if (indicators[0] == null) 
+        if (indicators.Length == 0 || indicators[0] == null) 
         {
             return;
         }

@@ -51,6 +51,8 @@ public class LazorScript : MonoBehaviour {
 		source1.transform.position = wayPoints1[startWaypoint].transform.position;
 		source2.transform.position = wayPoints2[startWaypoint].transform.position;
 		currentWayPointIndex = startWaypoint;
+		// A ping-pong path that starts on its last waypoint heads back first.
+		isReverse = !circularPath && startWaypoint == wayPoints1.Length - 1;
 
 
 		if (!isOnByDefault) 

@@ -28,6 +28,7 @@ public class SteamPipeScript : MonoBehaviour
     public bool autoLoadChildren = true;
 
     private bool isBlocked;
+    private bool hasSwitched;
 
     public bool useMachines;
 
@@ -70,7 +71,10 @@ public class SteamPipeScript : MonoBehaviour
         }
         
         // Particles must be fetched before Enable or Disable runs, because both read them.
-        particles = steam.GetComponent<ParticleSystem>();
+        if (steam)
+        {
+            particles = steam.GetComponent<ParticleSystem>();
+        }
 
         if (isOffByDefault)
         {
@@ -82,7 +86,10 @@ public class SteamPipeScript : MonoBehaviour
         }
 
         // Fetched after the first Enable, so the bonfire is not put out at start.
-        turnFireOff = steamForce.GetComponent<TurnOffFire>();
+        if (steamForce)
+        {
+            turnFireOff = steamForce.GetComponent<TurnOffFire>();
+        }
     }
 
     // Update is called once per frame
@@ -101,6 +108,7 @@ public class SteamPipeScript : MonoBehaviour
 
         if(triggerCount >= triggerLimit)
         {
+            hasSwitched = true;
             if (disableOnActivation)
             {
                 Disable();
@@ -249,13 +257,22 @@ public class SteamPipeScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Activate followed by Deactivate leaves the count unchanged but re-runs the switching logic,
-    /// so the pipe returns to the state its count calls for.
+    /// Activate and Deactivate leave the count unchanged but re-run the switching logic, so the
+    /// pipe returns to the state its count calls for; below the limit Deactivate runs first, so
+    /// the count never crosses the limit on the way, unless a permanent pipe has already switched.
     /// </summary>
     void Unblock()
     {
         isBlocked = false;
-        Activate();
-        Deactivate();
+        if (triggerCount < triggerLimit && !(isPermanent && hasSwitched))
+        {
+            Deactivate();
+            Activate();
+        }
+        else
+        {
+            Activate();
+            Deactivate();
+        }
     }
 }

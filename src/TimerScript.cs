@@ -6,6 +6,7 @@ using System.Collections;
 /// </summary>
 public class TimerScript : MonoBehaviour {
     bool isLoopActive = false;
+    bool isLoopRunning = false;
 
     public bool isLoopOnce = false;
     public GameObject target;
@@ -33,6 +34,7 @@ public class TimerScript : MonoBehaviour {
     IEnumerator Loop()
     {
         isLoopActive = true;
+        isLoopRunning = true;
         // Only checked between cycles, so a stopped loop still finishes its current cycle.
         while (isLoopActive)
         {
@@ -42,6 +44,7 @@ public class TimerScript : MonoBehaviour {
             target.SendMessage("Deactivate");
             yield return new WaitForSeconds(delayReactivationBySeconds);
         }
+        isLoopRunning = false;
     }
 
     IEnumerator LoopOnce()
@@ -53,7 +56,8 @@ public class TimerScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// isLoopOnce wins over isLoopingTimer; each call starts another coroutine.
+    /// isLoopOnce wins over isLoopingTimer; each call starts another coroutine, except that a
+    /// looping timer keeps its one running loop going.
     /// </summary>
     void Activate()
     {
@@ -65,7 +69,11 @@ public class TimerScript : MonoBehaviour {
         }
         if (isLoopingTimer)
         {
-            StartCoroutine(Loop());
+            isLoopActive = true;
+            if (!isLoopRunning)
+            {
+                StartCoroutine(Loop());
+            }
         }
         if (!isLoopingTimer)
         {
@@ -91,6 +99,12 @@ public class TimerScript : MonoBehaviour {
         {
             StartCoroutine(DeactivateOnce());
         }
+    }
+
+    void OnDisable()
+    {
+        // Disabling stops the loop, so the next Activate starts a new one.
+        isLoopRunning = false;
     }
 
     IEnumerator ActivateOnce()

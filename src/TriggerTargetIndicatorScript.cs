@@ -32,9 +32,10 @@ public class TriggerTargetIndicatorScript : MonoBehaviour {
 	
 	void Reset() {
 
-		// Switches emission off, snaps back to the start position and stops seeking.
+		// Switches emission off, snaps back to the start position at rest and stops seeking.
 		particles.enableEmission=false;
 		transform.position=originalPosition;
+		GetComponent<Rigidbody2D>().velocity=Vector2.zero;
 		seekTheTarget=false;
 	}
 	

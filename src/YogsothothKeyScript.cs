@@ -15,11 +15,13 @@ public class YogsothothKeyScript : MonoBehaviour {
 	private GameObject originalParent;
 	private CircleCollider2D circ;
 	private float origRadius = 2.0f;
+	private float origZ;
 
 	// Use this for initialization
 	void Start () {
 		targetList = new ArrayList (targets);
 		circ = GetComponent<CircleCollider2D>();
+		origZ = transform.position.z;
 	}
 	
 	// Update is called once per frame
@@ -38,7 +40,7 @@ public class YogsothothKeyScript : MonoBehaviour {
 			GetComponent<Rigidbody2D>().fixedAngle = false;
 			newDJ.enabled = true;
 			// Hangs the key 0.7 below the carrier and 2 units nearer on z so it draws in front.
-			transform.position = new Vector3(other.transform.position.x, other.transform.position.y - 0.7f, transform.position.z -2.0f);
+			transform.position = new Vector3(other.transform.position.x, other.transform.position.y - 0.7f, origZ -2.0f);
 			// A larger radius while carried makes the locks easier to touch; Reset puts it back to
 			// origRadius.
 			circ.radius = 2.5f;

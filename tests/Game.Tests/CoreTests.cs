@@ -21,6 +21,11 @@ namespace Game.Tests
             Assert.False(door.activeSelf);
             Engine.Run(2f);
             Assert.True(door.activeSelf);
+
+            // A repeated Activate keeps the one loop.
+            Engine.Send(timer, "Activate");
+            Engine.Run(1.1f);
+            Assert.False(door.activeSelf);
         }
     }
 }

@@ -265,6 +265,8 @@ public class SectionETests : SceneTest
         Engine.Step(0.02f);
         Assert.False(ind.GetComponent<ParticleSystem>().enableEmission);
         Assert.True(ind.transform.position.x < flown);
+        Engine.Run(0.1f);
+        Assert.Equal(0f, ind.transform.position.x, 3);
     }
     // ---------- E2 Relays and timers ----------
 
@@ -382,6 +384,11 @@ public class SectionETests : SceneTest
         Engine.Send(d.gameObject, "Deactivate");
         Assert.Equal(Color.red, lamps[1].GetComponent<SpriteRenderer>().color);
         Assert.False(leaf.GetComponent<Collider2D>().isTrigger);
+
+        var bare = Door2(s => s.indicators = new GameObject[0]);
+        Frames();
+        Engine.Send(bare.gameObject, "Activate");
+        Assert.True(bare.transform.Find("Door").GetComponent<Animation>().IsPlaying("open_door"));
     }
 
     [Fact]
@@ -409,6 +416,7 @@ public class SectionETests : SceneTest
         ds.limitState = JointLimitState2D.UpperLimit;
         Frames();
         Assert.Equal(2, c.doorPhaseID);
+        Assert.Equal(1, c.GetComponent<AudioSource>().playCount);
         Assert.False(steam.activeSelf || gh.useMotor || ds.useMotor);
         Assert.True(gear.GetComponent<Rigidbody2D>().isKinematic);
 
@@ -425,6 +433,13 @@ public class SectionETests : SceneTest
         sh.limitState = JointLimitState2D.LowerLimit;
         Frames();
         Assert.True(gear.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.Equal(2, c.GetComponent<AudioSource>().playCount);
+
+        // A door open by default closes on its first activation.
+        var c2 = Add<CastleDoorScript>(Make("Castle2"), s => { s.stick = stick; s.gear = gear; s.door = door; s.Steam = steam; s.isOpenByDefault = true; });
+        Frames();
+        Engine.Send(c2.gameObject, "Activate");
+        Assert.True(c2.closing && !c2.opening);
     }
 
     [Fact]
@@ -702,6 +717,18 @@ public class SectionETests : SceneTest
         Assert.Equal(new[] { "Activate" }, target.Got);
         Engine.Run(1f);
         Assert.InRange(gen.transform.eulerAngles.z, 60f, 64f);
+
+        // A cog with no secondary gears is still placed.
+        var mount = Make("Mount");
+        Make("Bouff", mount.transform, typeof(ParticleSystem));
+        var shield = Make("Shield", mount.transform);
+        var cog = Make("Cog", mount.transform, typeof(HingeJoint2D), typeof(AudioSource), typeof(Rigidbody2D));
+        Add<AudioLoopFadeScript>(cog, a => a.moveParticlesObject = new GameObject[0]);
+        Add<CogPlacementScript>(cog, s => { s.secondaryGears = new GameObject[0]; s.cogController = target.gameObject; s.markerShadow = Make("Shadow"); });
+        Frames();
+        cog.GetComponent<SliderJoint2D>().limitState = JointLimitState2D.UpperLimit;
+        Frames();
+        Assert.False(shield.activeSelf);
     }
 
     // ---------- E5 Steam and revolvers ----------
@@ -750,6 +777,23 @@ public class SectionETests : SceneTest
         Assert.True(force.activeSelf && aud.volume == 0);
         Engine.Run(0.5f);
         Assert.Equal(0.45f, aud.volume, 3);
+
+        // A permanent pipe never switched stays off when unblocked.
+        var p2 = Make("Pipe2", null, typeof(AudioSource));
+        var jet2 = Make("Steam", p2.transform, typeof(ParticleSystem));
+        var force2 = Make("steamforce", jet2.transform);
+        Make("impediment", jet2.transform);
+        Add<SteamPipeScript>(p2, s => { s.isPermanent = true; s.isOffByDefault = true; });
+        Frames();
+        Engine.Send(p2, "Block");
+        Engine.Send(p2, "Unblock");
+        Assert.False(force2.activeSelf);
+
+        // A pipe that loads no children still starts and plays its steam.
+        var p3 = Make("Pipe3", null, typeof(AudioSource));
+        Add<SteamPipeScript>(p3, s => { s.autoLoadChildren = false; s.steamLoopSound = Snd("hiss"); });
+        Frames();
+        Assert.Equal("hiss", p3.GetComponent<AudioSource>().lastPlayed?.name);
     }
 
     [Fact]
@@ -831,6 +875,12 @@ public class SectionETests : SceneTest
         Assert.False(src.GetComponent<LineRenderer>().enabled || coll.activeSelf);
         Engine.Send(l, "Activate");
         Assert.True(src.GetComponent<LineRenderer>().enabled && coll.activeSelf);
+
+        // Started on its last waypoint, a ping-pong laser heads back.
+        lz.startWaypoint = 1;
+        var l2 = UnityEngine.Object.Instantiate(l);
+        Engine.Run(0.2f);
+        Assert.True(l2.transform.Find("Lazor/LazorSource1").position.x < 8);
     }
 
     [Fact]
