@@ -64,9 +64,8 @@ public  class SetUIText : MonoBehaviour {
 
 		languageManager.OnChangeLanguage += new ChangeLanguageEventHandler(UpdateText);
 		
-		// Checks the system language, not the saved one; if it is unsupported, English loads
-		// whatever was saved.
-		if(languageManager.IsLanguageSupported (defLang))
+		// The saved language loads if it is supported, else English.
+		if(languageManager.IsLanguageSupported (desiredLanguage))
 		{
 			// Change language
 			languageManager.ChangeLanguage(desiredLanguage);
