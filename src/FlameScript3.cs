@@ -258,6 +258,12 @@ public class FlameScript3 : MonoBehaviour
         Arbitrate();
     }
 
+    void OnDisable()
+    {
+        // The cooldown timer stops with the object, so lighting is allowed again once it is back.
+        canBeLit = true;
+    }
+
     IEnumerator BurnTimer()
     {
         while (true)

@@ -198,6 +198,12 @@ public class FlameStickyScript : MonoBehaviour
         }
     }
 
+    void OnDisable()
+    {
+        // The cooldown timer stops with the object, so lighting is allowed again once it is back.
+        canBeLit = true;
+    }
+
     IEnumerator BurnTimer()
     {
 
