@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    /// <summary>Scene-building helpers shared by all sections: each test starts from an empty world.</summary>
+    /// <summary>Scene-building helpers shared by all test classes: each test starts from an empty world.</summary>
     public abstract class SceneTest : IDisposable
     {
         protected SceneTest()

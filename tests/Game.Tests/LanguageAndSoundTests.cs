@@ -1,4 +1,4 @@
-// Section B of JOBS.md: languages, music and sound.
+// Languages, music and sound.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -12,7 +12,7 @@ using GA = GameAnalyticsSDK;
 
 namespace Game.Tests
 {
-    public class SectionBTests : SceneTest
+    public class LanguageAndSoundTests : SceneTest
     {
         // ---- helpers ----
 
@@ -76,10 +76,10 @@ namespace Game.Tests
 
         static GA.GA_Wrapper.RecordedEvent Event(string id) { return GA.GA_Wrapper.Events.Single(e => e.EventId == id); }
 
-        // ---- B1 Language choice ----
+        // ---- Language choice ----
 
         [Fact]
-        public void SectionB_LanguageListShowsTheThreeLanguagesAndSavesTheChoice()
+        public void LanguageListShowsTheThreeLanguagesAndSavesTheChoice()
         {
             Font font = LanguageScene("fi");
             var panel = Make("Panel");
@@ -110,7 +110,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_WithNoSavedChoiceTheSupportedSystemLanguageElseEnglishIsUsed()
+        public void WithNoSavedChoiceTheSupportedSystemLanguageElseEnglishIsUsed()
         {
             CultureInfo was = CultureInfo.CurrentUICulture;
             try
@@ -141,10 +141,10 @@ namespace Game.Tests
             finally { CultureInfo.CurrentUICulture = was; }
         }
 
-        // ---- B2 Localised text ----
+        // ---- Localised text ----
 
         [Fact]
-        public void SectionB_ChosenLanguageReachesEveryLocalisedText()
+        public void ChosenLanguageReachesEveryLocalisedText()
         {
             Font font = LanguageScene("en");
             var title = Make("Title", null, typeof(Text));
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_LocalisedTextKeepsUnknownKeysAndStopsListeningWhenDisabled()
+        public void LocalisedTextKeepsUnknownKeysAndStopsListeningWhenDisabled()
         {
             LanguageScene("en");
             var title = Make("Title", null, typeof(Text));
@@ -219,10 +219,10 @@ namespace Game.Tests
             Assert.Equal("PALAPELIT", caps.GetComponent<Text>().text);
         }
 
-        // ---- B3 Music (with issue 4: MusicPlayer kept across scene loads; issue 6 item 24) ----
+        // ---- Music (MusicPlayer kept across scene loads) ----
 
         [Fact]
-        public void SectionB_LevelMusicFollowsTheSceneOnTheOneKeptMusicPlayer()
+        public void LevelMusicFollowsTheSceneOnTheOneKeptMusicPlayer()
         {
             AudioClip ui = Clip<AudioClip>("ui"), forest = Clip<AudioClip>("forest"), castle = Clip<AudioClip>("castle"), layer = Clip<AudioClip>("layer");
             AudioMixerSnapshot clean = new AudioMixerSnapshot(), reverb = new AudioMixerSnapshot();
@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_MusicMuteHalfVolumeAndSceneTableRules()
+        public void MusicMuteHalfVolumeAndSceneTableRules()
         {
             AudioClip ui = Clip<AudioClip>("ui"), forest = Clip<AudioClip>("forest"), castle = Clip<AudioClip>("castle");
             Engine.OpenScene("forest_51");
@@ -337,7 +337,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_MusicPlayerKeepsTheFirstCopyAcrossSceneLoads()
+        public void MusicPlayerKeepsTheFirstCopyAcrossSceneLoads()
         {
             Engine.AddScene("one", () => Make("Player", null, typeof(MusicPlayer)));
             Engine.AddScene("two", () => Make("Player", null, typeof(MusicPlayer)));
@@ -351,10 +351,10 @@ namespace Game.Tests
             Assert.Same(first, UnityEngine.Object.FindObjectsOfType<MusicPlayer>().Single());
         }
 
-        // ---- B4 Sound effects ----
+        // ---- Sound effects ----
 
         [Fact]
-        public void SectionB_MenuAndGallerySoundsPlayOnTheirSources()
+        public void MenuAndGallerySoundsPlayOnTheirSources()
         {
             AudioClip ok = Clip<AudioClip>("ok"), back = Clip<AudioClip>("back"), select = Clip<AudioClip>("select"), flip = Clip<AudioClip>("flip");
             var persistent = Make("OptionsSFX", null, typeof(AudioSource)).GetComponent<AudioSource>();
@@ -392,7 +392,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_AnimationEventSoundsAndSwitchMute()
+        public void AnimationEventSoundsAndSwitchMute()
         {
             AudioClip a = Clip<AudioClip>("a"), b = Clip<AudioClip>("b"), c = Clip<AudioClip>("c");
             var bouncy = Make("BouncyGoo", null, typeof(AudioSource));
@@ -431,7 +431,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_MotionSoundsLoopFadeAndPitchWithSpeed()
+        public void MotionSoundsLoopFadeAndPitchWithSpeed()
         {
             AudioClip roll = Clip<AudioClip>("roll");
             var log = Make("Log", null, typeof(AudioSource), typeof(Rigidbody2D));
@@ -476,10 +476,10 @@ namespace Game.Tests
             Assert.True(aud.isPlaying);
         }
 
-        // ---- B5 Analytics events (with issue 5: the level-clear event) ----
+        // ---- Analytics events (with the level-clear event) ----
 
         [Fact]
-        public void SectionB_ClearedLevelSendsItsDesignEventsWithTheTime()
+        public void ClearedLevelSendsItsDesignEventsWithTheTime()
         {
             Engine.OpenScene("forest_03");
             MainCamera();
@@ -502,7 +502,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionB_WorldClearRetryAndHeaderEvents()
+        public void WorldClearRetryAndHeaderEvents()
         {
             Engine.OpenScene("forest_21");
             MainCamera();

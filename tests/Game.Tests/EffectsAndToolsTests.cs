@@ -1,4 +1,4 @@
-// Section G of the jobs: effects, decor and tools.
+// Effects, decor and tools.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SectionGTests : SceneTest
+    public class EffectsAndToolsTests : SceneTest
     {
         static GameObject FireFly(int waypoints)
         {

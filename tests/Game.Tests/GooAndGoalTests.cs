@@ -1,4 +1,4 @@
-// Section D of JOBS.md: goos and goals (goo body, reactions, touch drag, level entry, the goals, the crystal).
+// Goos and goals (goo body, reactions, touch drag, level entry, the goals, the crystal).
 using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Stands in for a receiver the goals message (doors, music, Meeney): records what it got.</summary>
-    public class SectionDProbe : MonoBehaviour
+    public class GoalProbe : MonoBehaviour
     {
         public List<string> got = new List<string>();
         void Activate() { got.Add("Activate"); }
@@ -17,7 +17,7 @@ namespace Game.Tests
         void AllLightsLit() { got.Add("AllLightsLit"); }
     }
 
-    public class SectionDTests : SceneTest
+    public class GooAndGoalTests : SceneTest
     {
         static readonly string[] GooNames = { "BouncyGoo", "GooeyGoo", "StickyGoo", "SturdyGoo" };
 
@@ -97,10 +97,10 @@ namespace Game.Tests
 
         static AnimationClip Clip(string name, float length) { var c = Engine.WithLength(new AnimationClip(), length); c.name = name; return c; }
 
-        // ---- D1 goo body ----
+        // ---- goo body ----
 
         [Fact]
-        public void SectionDGooBody_BuildsJointedRingRedrawsMeshAndResetsCollapsedShape()
+        public void GooBody_BuildsJointedRingRedrawsMeshAndResetsCollapsedShape()
         {
             Physics2D.AddLayer("FormLayer");
             int wallLayer = Physics2D.AddLayer("Wall");
@@ -124,7 +124,7 @@ namespace Game.Tests
             var j0 = walls[0].GetComponents<Joint2D>();
             Assert.Same(center.GetComponent<Rigidbody2D>(), j0[0].connectedBody);
             Assert.Equal(1f, ((SpringJoint2D)j0[0]).distance, 3);
-            // Wall 0 closes the ring toward wall n-1 at their real distance (issue 6 item 11).
+            // Wall 0 closes the ring toward wall n-1 at their real distance.
             Assert.Same(walls[n - 1].GetComponent<Rigidbody2D>(), j0[1].connectedBody);
             Assert.Equal(chord, ((SpringJoint2D)j0[1]).distance, 3);
             Assert.Equal(chord * 2, ((DistanceJoint2D)j0[2]).distance, 3);
@@ -152,7 +152,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDStickyWall_HoldsStickPointStiffensAndLetsGoBeyondReach()
+        public void StickyWall_HoldsStickPointStiffensAndLetsGoBeyondReach()
         {
             var goo = Make("StickyGoo");
             var w = Make("Wall", goo.transform, typeof(Rigidbody2D), typeof(SpringJoint2D), typeof(SpringJoint2D));
@@ -173,10 +173,10 @@ namespace Game.Tests
             Assert.Equal(2f, springs[1].frequency);
         }
 
-        // ---- D2 goo reactions ----
+        // ---- goo reactions ----
 
         [Fact]
-        public void SectionDReactions_StunNudgeJumpAndGoalJump()
+        public void Reactions_StunNudgeJumpAndGoalJump()
         {
             Engine.OpenScene("castle_02");
             var goo = Goo("GooeyGoo");
@@ -228,7 +228,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDGooAudio_StartDelayCooldownAndInterrupts()
+        public void GooAudio_StartDelayCooldownAndInterrupts()
         {
             var goo = Goo("StickyGoo");
             var other = Goo("SturdyGoo", 5, 0);
@@ -251,7 +251,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDEmotions_WebHorrorOverridesUntilWebIsFarThenIdleEyes()
+        public void Emotions_WebHorrorOverridesUntilWebIsFarThenIdleEyes()
         {
             var goo = Goo("GooeyGoo");
             var web = Make("Web");
@@ -274,10 +274,10 @@ namespace Game.Tests
             Assert.StartsWith("idle", goo.GetComponent<Animation>().lastPlayed);
         }
 
-        // ---- D3 touch drag ----
+        // ---- touch drag ----
 
         [Fact]
-        public void SectionDTouch_FingerGrabsGooPullsItAndReleases()
+        public void Touch_FingerGrabsGooPullsItAndReleases()
         {
             Engine.OpenScene("forest_03");
             int handleLayer = Physics2D.AddLayer("GooHandle");
@@ -301,7 +301,7 @@ namespace Game.Tests
             Assert.Same(goo.transform.Find("AudioModule").GetComponent<GooAudioScript>().touchVoice[0], voice.lastPlayed);
             Assert.False(ms.halo.activeSelf);
             Assert.True(ms.sparks.activeSelf);
-            // The glow trigger is guarded by the glow's own animator (issue 6 item 23).
+            // The glow trigger is guarded by the glow's own animator.
             Assert.True(ms.glow.GetComponent<Animator>().GetBool("Activate"));
             Assert.True(goo.transform.Find("MoveStart/ForestParticle").GetComponent<ParticleSystem>().isPlaying);
             Assert.False(Touchable(goo));
@@ -326,7 +326,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDMouse_GrabberSpringsToBodyUnderCursorAndLetsGo()
+        public void Mouse_GrabberSpringsToBodyUnderCursorAndLetsGo()
         {
             var cam = MainCamera().GetComponent<Camera>();
             var body = Make("Body", null, typeof(Rigidbody2D));
@@ -356,7 +356,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDMoveStart_TutorialGlowAndSunOnlyWhenUntouched()
+        public void MoveStart_TutorialGlowAndSunOnlyWhenUntouched()
         {
             Engine.OpenScene("forest_01");
             var idle = Goo("BouncyGoo");
@@ -383,10 +383,10 @@ namespace Game.Tests
             NoScriptErrors();
         }
 
-        // ---- D4 level entry ----
+        // ---- level entry ----
 
         [Fact]
-        public void SectionDEntry_GooWalksInThenTakesTouchAndMoveToSteers()
+        public void Entry_GooWalksInThenTakesTouchAndMoveToSteers()
         {
             Engine.OpenScene("forest_04");
             var goo = Goo("SturdyGoo");
@@ -416,10 +416,10 @@ namespace Game.Tests
             NoScriptErrors();
         }
 
-        // ---- D5 forest goal ----
+        // ---- forest goal ----
 
         [Fact]
-        public void SectionDGoal_AllGoosInPassesLevelOnceShowsMenuAndCelebrates()
+        public void Goal_AllGoosInPassesLevelOnceShowsMenuAndCelebrates()
         {
             Engine.OpenScene("forest_05");
             MenuCamera(out GameObject menu);
@@ -429,7 +429,7 @@ namespace Game.Tests
             target.transform.position = new Vector3(1.8f, 6, 0);
             var fireworks = Make("Fireworks", goal.transform);
             fireworks.SetActive(false);
-            var door = Make("Door", null, typeof(SectionDProbe));
+            var door = Make("Door", null, typeof(GoalProbe));
             var gs = Add<GoalScript>(goal, g => { g.triggerLimit = 4; g.fireworks = fireworks; g.objectsToActivate = new[] { door }; });
             Frames(2);
 
@@ -450,7 +450,7 @@ namespace Game.Tests
             Assert.All(goos, g => Assert.Equal(g.GetComponent<GooReactionScript>().levelClearSounds[0], g.GetComponent<AudioSource>().lastPlayed));
             Assert.False(menu.activeSelf);
 
-            // A later goo entry (issue 6 item 16) does not run the clear again.
+            // A later goo entry does not run the clear again.
             Out(gs, goos[2]);
             In(gs, goos[2]);
             Engine.Run(1.1f);
@@ -460,11 +460,11 @@ namespace Game.Tests
             Engine.Run(5f);
             Assert.All(goos, g => Assert.False(g.activeSelf));
             Assert.Single(Events("Levels:LevelClear"));
-            Assert.Equal(new[] { "Activate" }, door.GetComponent<SectionDProbe>().got);
+            Assert.Equal(new[] { "Activate" }, door.GetComponent<GoalProbe>().got);
         }
 
         [Fact]
-        public void SectionDGoal_WithoutTargetShowsMenuAtOnceAndGooLeavingUncounts()
+        public void Goal_WithoutTargetShowsMenuAtOnceAndGooLeavingUncounts()
         {
             Engine.OpenScene("forest_21");
             PlayerPrefs.SetInt("forest_03_collectable", 1);
@@ -483,10 +483,10 @@ namespace Game.Tests
             NoScriptErrors();
         }
 
-        // ---- D6 castle hatch ----
+        // ---- castle hatch ----
 
         [Fact]
-        public void SectionDHatch_CyclesAtStartThenFourGoosFallAndClearLevel()
+        public void Hatch_CyclesAtStartThenFourGoosFallAndClearLevel()
         {
             Engine.OpenScene("castle_07");
             MenuCamera(out GameObject menu);
@@ -503,7 +503,7 @@ namespace Game.Tests
             var aud = hatch.GetComponents<AudioSource>();
             var hs = Add<CastleHatchScript>(hatch, h => { h.fallSound = new AudioClip(); h.openingAnimationSpeed = 2; });
             Frames(1);
-            // The opening at level start runs as a coroutine (issue 6 item 19).
+            // The opening at level start runs as a coroutine.
             Assert.False(col.isTrigger);
             Assert.True(anim.IsPlaying("castle_hatch_open"));
             Assert.Equal(5, poof.particleCount);
@@ -540,10 +540,10 @@ namespace Game.Tests
             NoScriptErrors();
         }
 
-        // ---- D7 castle teleporter ----
+        // ---- castle teleporter ----
 
         [Fact]
-        public void SectionDTeleport_LightsPowerItThenGoosClearLevel()
+        public void Teleport_LightsPowerItThenGoosClearLevel()
         {
             Engine.OpenScene("castle_21");
             MenuCamera(out GameObject menu);
@@ -574,7 +574,7 @@ namespace Game.Tests
             Add<C21EndAnimationScript>(top, c => c.animationObject = new[] { glow });
             top.GetComponent<AudioSource>().loop = true;
             top.GetComponent<AudioSource>().Play();
-            var meeney = Make("Meeney", null, typeof(SectionDProbe));
+            var meeney = Make("Meeney", null, typeof(GoalProbe));
             var fireworks = Make("Fireworks");
             fireworks.SetActive(false);
             var leftover = Make("Leftover", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -602,14 +602,14 @@ namespace Game.Tests
             Engine.Send(tp, "ActivateLight2");
             Engine.Send(tp, "ActivateLight4");
             Assert.Equal(new[] { 1, 1, 1, 1 }, presses.Select(p => p.playCount));
-            Assert.Equal(new[] { "AllLightsLit" }, meeney.GetComponent<SectionDProbe>().got);
+            Assert.Equal(new[] { "AllLightsLit" }, meeney.GetComponent<GoalProbe>().got);
             Engine.Run(5.1f);
             Assert.True(topAnim.IsPlaying("CastleTeleportActivation"));
             Assert.Equal("button_blink_with_teleport", glow.GetComponent<Animation>().lastPlayed);
             Engine.Run(2.5f);
             Assert.True(leaks.activeSelf && powering.isPlaying && standby.isPlaying);
             Assert.False(leftover.isPlaying);
-            Assert.Contains("FadeMeeney", meeney.GetComponent<SectionDProbe>().got);
+            Assert.Contains("FadeMeeney", meeney.GetComponent<GoalProbe>().got);
 
             Out(gt, goos[0]);
             In(gt, goos[0]);
@@ -628,15 +628,15 @@ namespace Game.Tests
             NoScriptErrors();
         }
 
-        // ---- D8 level-part transition ----
+        // ---- level-part transition ----
 
         [Fact]
-        public void SectionDTransition_GoosCrossToNextPartThenDoorsClose()
+        public void Transition_GoosCrossToNextPartThenDoorsClose()
         {
             Engine.OpenScene("castle_30");
             var cam = MainCamera();
             var goos = FourGoos();
-            var music = Make("Music", null, typeof(SectionDProbe));
+            var music = Make("Music", null, typeof(GoalProbe));
             var part1 = Make("Part1");
             var part2 = Make("Part2");
             part2.transform.position = new Vector3(20, 0, 0);
@@ -646,39 +646,39 @@ namespace Game.Tests
             var sparkles = Make("GlowSparkles", goal.transform);
             var end = Make("EndCollider", goal.transform, typeof(BoxCollider2D));
             Make("Target", goal.transform).transform.position = new Vector3(1.8f, 0.5f, 0);
-            var door = Make("Door", null, typeof(SectionDProbe));
-            var activator = Make("Activator", null, typeof(SectionDProbe));
+            var door = Make("Door", null, typeof(GoalProbe));
+            var activator = Make("Activator", null, typeof(GoalProbe));
             for (int i = 0; i < 4; i++) goos[i].transform.position = new Vector3(1.5f + i * 0.2f, 0, 0);
             var gts = Add<GoalTransitionScript>(goal, g => { g.triggerLimit = 4; g.nextPart = part2.transform; g.thisPart = part1.transform; g.doors = new[] { door }; g.objectsToActivateWhenTriggered = activator; });
             Frames(1);
 
             var fifth = Make("FifthGoo", null, typeof(CircleCollider2D));
             fifth.tag = "Goo";
-            // FifthGoo is not counted (issue 6 item 6).
+            // FifthGoo is not counted.
             foreach (var g in goos.Take(3)) In(gts, g);
             In(gts, fifth);
             Assert.False(part2.activeSelf);
             In(gts, goos[3]);
             Assert.True(part2.activeSelf);
-            Assert.Equal(new[] { "Activate" }, activator.GetComponent<SectionDProbe>().got);
+            Assert.Equal(new[] { "Activate" }, activator.GetComponent<GoalProbe>().got);
             Assert.False(end.activeSelf || glow.activeSelf || sparkles.activeSelf);
-            Assert.Equal(new[] { "FadeInMeeneyMusic" }, music.GetComponent<SectionDProbe>().got);
+            Assert.Equal(new[] { "FadeInMeeneyMusic" }, music.GetComponent<GoalProbe>().got);
             Assert.False(Touchable(goos[0]));
             Frames(3);
             Assert.True(cam.transform.position.x > 0);
             Engine.Run(0.6f);
             Assert.Equal(new Vector3(20, 0, -100), cam.transform.position);
             Assert.True(end.activeSelf);
-            Assert.Equal(new[] { "Activate" }, door.GetComponent<SectionDProbe>().got);
+            Assert.Equal(new[] { "Activate" }, door.GetComponent<GoalProbe>().got);
             Assert.True(Touchable(goos[0]));
             Assert.False(part1.activeSelf);
             NoScriptErrors();
         }
 
-        // ---- D9 boss goal, space goal, forest end ----
+        // ---- boss goal, space goal, forest end ----
 
         [Fact]
-        public void SectionDBossAndForestEnd_ShowMenuOnGooOrOnceCrystalTaken()
+        public void BossAndForestEnd_ShowMenuOnGooOrOnceCrystalTaken()
         {
             Engine.OpenScene("forest_boss");
             MenuCamera(out GameObject menu);
@@ -705,7 +705,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDSpaceGoal_GlowsForGooOrBoulderOnIt()
+        public void SpaceGoal_GlowsForGooOrBoulderOnIt()
         {
             var goo = Goo("GooeyGoo");
             var boulder = Make("Boulder", null, typeof(CircleCollider2D));
@@ -732,7 +732,7 @@ namespace Game.Tests
             Assert.True(anim.GetBool("Activate"));
         }
 
-        // ---- D10 collectable crystal ----
+        // ---- collectable crystal ----
 
         static GameObject CrystalScene(out CollectableScript crystal)
         {
@@ -754,7 +754,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionDCrystal_GooCollectsItPassLevelRecordsItAndMenusShowIt()
+        public void Crystal_GooCollectsItPassLevelRecordsItAndMenusShowIt()
         {
             Engine.OpenScene("forest_05");
             var cam = MenuCamera(out GameObject menu);

@@ -1,4 +1,4 @@
-// Section E of JOBS.md: switches, doors and machines (pads, relays, doors, gears, steam, conveyors, lasers, keys).
+// Switches, doors and machines (pads, relays, doors, gears, steam, conveyors, lasers, keys).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class SectionERecorder : MonoBehaviour
+public class MachineRecorder : MonoBehaviour
 {
     public List<string> Got = new List<string>();
     void Activate() { Got.Add("Activate"); }
@@ -15,7 +15,7 @@ public class SectionERecorder : MonoBehaviour
     void PlaySound(string s) { Got.Add(s); }
 }
 
-public class SectionETests : SceneTest
+public class MachineTests : SceneTest
 {
     static Collider2D Goo(string tag = "Goo", string name = "Goo")
     {
@@ -33,7 +33,7 @@ public class SectionETests : SceneTest
 
     static AudioClip Snd(string n) { return new AudioClip { name = n }; }
 
-    static SectionERecorder Rec(string name = "Target") { return Make(name).AddComponent<SectionERecorder>(); }
+    static MachineRecorder Rec(string name = "Target") { return Make(name).AddComponent<MachineRecorder>(); }
 
     static T Child<T>(GameObject parent, string path) where T : Component { return parent.transform.Find(path).GetComponent<T>(); }
 
@@ -61,10 +61,10 @@ public class SectionETests : SceneTest
         return Add<DoorScript2>(door, d => { d.openSound = Snd("open"); d.closeSound = Snd("close"); setup?.Invoke(d); });
     }
 
-    // ---------- E1 Pads and triggers ----------
+    // ---------- Pads and triggers ----------
 
     [Fact]
-    public void SectionE_TriggerScriptOpensDoorAtItsLimitAndShutsIt()
+    public void TriggerScriptOpensDoorAtItsLimitAndShutsIt()
     {
         var door = Make("Door", null, typeof(BoxCollider2D), typeof(SpriteRenderer));
         Add<DoorScript>(door, d => d.activationLimit = 2);
@@ -84,13 +84,13 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_PadOpensDoorScript2WithClipAndSound()
+    public void PadOpensDoorScript2WithClipAndSound()
     {
         var door = Door2();
         var pad = Pad<TriggerWithLeaves>(p => p.targets = new[] { door.gameObject });
         Frames();
         var goo = Goo();
-        var heard = goo.gameObject.AddComponent<SectionERecorder>();
+        var heard = goo.gameObject.AddComponent<MachineRecorder>();
         Enter(pad, goo);
 
         var leaf = door.transform.Find("Door").GetComponent<Animation>();
@@ -115,7 +115,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_PadCountsGooAndBouldersAndHoldsWhileLocked()
+    public void PadCountsGooAndBouldersAndHoldsWhileLocked()
     {
         var target = Rec();
         var pad = Pad<TriggerScript2>(p => { p.targets = new[] { target.gameObject }; p.activationLimit = 2; });
@@ -139,7 +139,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_GlowButtonGlowsTargetsAndShowsSigils()
+    public void GlowButtonGlowsTargetsAndShowsSigils()
     {
         var target = Rec();
         var sigil = Make("Sigil");
@@ -169,7 +169,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_VineButtonWorksOnceRootsBurn()
+    public void VineButtonWorksOnceRootsBurn()
     {
         var roots = Roots<FlameRoots>();
         var target = Rec();
@@ -196,7 +196,7 @@ public class SectionETests : SceneTest
     static void Clips(FreeTurningRevolverRoots r) { r.startupSound = Snd("startup"); r.shutdownSound = Snd("shutdown"); r.runningLoopSound = Snd("loop"); }
 
     [Fact]
-    public void SectionE_RootDoorButtonJamsRevolverUntilRootsBurn()
+    public void RootDoorButtonJamsRevolverUntilRootsBurn()
     {
         var rev = Revolver<FreeTurningRevolverRoots>(Clips);
         var target = Rec();
@@ -235,7 +235,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_TriggerScript3ActivatesTargetsAndIndicators()
+    public void TriggerScript3ActivatesTargetsAndIndicators()
     {
         var target = Rec();
         target.transform.position = new Vector3(10, 0, 0);
@@ -268,10 +268,10 @@ public class SectionETests : SceneTest
         Engine.Run(0.1f);
         Assert.Equal(0f, ind.transform.position.x, 3);
     }
-    // ---------- E2 Relays and timers ----------
+    // ---------- Relays and timers ----------
 
     [Fact]
-    public void SectionE_PullSwitchGateConverterTurnRevolver()
+    public void PullSwitchGateConverterTurnRevolver()
     {
         var rev = Revolver<FreeTurningRevolverScript>(r => { r.startupSound = Engine.WithLength(Snd("startup"), 0.5f); r.shutdownSound = Snd("shutdown"); r.runningLoopSound = Snd("loop"); });
         var conv = Add<ConverterScript>(Make("Converter"), c => { c.target = rev.gameObject; c.activationTo = "ActivateCW"; c.deactivationTo = "DeactivateCW"; });
@@ -304,7 +304,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_TickDrivesSequencerAndRevoDoor()
+    public void TickDrivesSequencerAndRevoDoor()
     {
         GameObject a = Make("A"), b = Make("B");
         a.SetActive(false);
@@ -331,7 +331,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_MessageScriptSendsOnFilteredEntryAndClickAndMouseTogglesTargets()
+    public void MessageScriptSendsOnFilteredEntryAndClickAndMouseTogglesTargets()
     {
         var door = Make("Door");
         door.SetActive(false);
@@ -347,7 +347,7 @@ public class SectionETests : SceneTest
 
         // With no target the first goo through becomes it; a one-shot sender then stays silent.
         var goo = Goo();
-        var heard = goo.gameObject.AddComponent<SectionERecorder>();
+        var heard = goo.gameObject.AddComponent<MachineRecorder>();
         var own = Add<MessageScript>(Make("Msg2", null, typeof(BoxCollider2D)), m => { m.requiredNameOnTriggerEnter = ""; m.requiredTagOnTriggerEnter = ""; m.message = "GlowActivate"; m.sendMessageOnActivation = true; m.disableThisAfterFirstSend = true; });
         Enter(own, goo);
         Engine.Send(own.gameObject, "Activate");
@@ -359,10 +359,10 @@ public class SectionETests : SceneTest
         Assert.True(door.activeSelf && !goo.gameObject.activeSelf && click.GetComponent<AudioSource>().playCount == 1);
     }
 
-    // ---------- E3 Doors ----------
+    // ---------- Doors ----------
 
     [Fact]
-    public void SectionE_DoorScript2LampsOpenByDefaultAndOneUse()
+    public void DoorScript2LampsOpenByDefaultAndOneUse()
     {
         var lamps = new[] { Make("L0", null, typeof(SpriteRenderer)), Make("L1", null, typeof(SpriteRenderer)), Make("L2", null, typeof(SpriteRenderer)) };
         var d = Door2(s => { s.triggerLimit = 2; s.indicators = lamps; s.onColor = Color.green; s.offColor = Color.red; s.isOpenByDefault = true; s.isOneUseOnly = true; });
@@ -392,7 +392,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_CastleDoorRunsItsPhasesOnJointLimits()
+    public void CastleDoorRunsItsPhasesOnJointLimits()
     {
         GameObject stick = Make("Stick", null, typeof(HingeJoint2D)), gear = Make("Gear", null, typeof(HingeJoint2D), typeof(Rigidbody2D));
         GameObject door = Make("Door", null, typeof(SliderJoint2D), typeof(Rigidbody2D)), steam = Make("Steam"), on = Make("On"), off = Make("Off");
@@ -443,7 +443,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_CastleDoorOpenerAnimatesEachWay()
+    public void CastleDoorOpenerAnimatesEachWay()
     {
         var anim = Make("Anim", null, typeof(Animator)).GetComponent<Animator>();
         var o = Add<CastleDoorOpener>(Make("Opener", null, typeof(AudioSource)), s => { s.anim = anim; s.openSound = Snd("open"); s.closeSound = Snd("close"); });
@@ -470,7 +470,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_CastleDoor2AndDarkDoorsRunTheirPhases()
+    public void CastleDoor2AndDarkDoorsRunTheirPhases()
     {
         var d = Castle2<CastleDoorScript2>();
         Frames();
@@ -513,7 +513,7 @@ public class SectionETests : SceneTest
         Assert.False(dark.glow.activeSelf);
     }
     [Fact]
-    public void SectionE_ForestDoorOpensAndClosesWithSprings()
+    public void ForestDoorOpensAndClosesWithSprings()
     {
         var f = Make("ForestDoor", null, typeof(AudioSource), typeof(AudioSource));
         var door = Make("Door", f.transform);
@@ -553,7 +553,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_SliderDoorGrabsAndBushHidesTentacles()
+    public void SliderDoorGrabsAndBushHidesTentacles()
     {
         var head = Make("Head", null, typeof(HingeJoint2D), typeof(Rigidbody2D));
         var poof = Make("SliderPoofEffect", head.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -597,7 +597,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_TrapdoorAndRevolvingDoor()
+    public void TrapdoorAndRevolvingDoor()
     {
         var trap = Make("Trap", null, typeof(BoxCollider2D));
         var clips = Anim(trap, "trapdoor_open", "trapdoor_close");
@@ -627,10 +627,10 @@ public class SectionETests : SceneTest
         Assert.Equal(270f, rd.transform.eulerAngles.z, 1);
     }
 
-    // ---------- E4 Gears and cogs ----------
+    // ---------- Gears and cogs ----------
 
     [Fact]
-    public void SectionE_PadDrivesCogDoorUntilItsLimit()
+    public void PadDrivesCogDoorUntilItsLimit()
     {
         var ctrl = Make("Cog", null, typeof(HingeJoint2D));
         foreach (string n in new[] { "DoorLimit1", "DoorLimit2" })
@@ -671,7 +671,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_GearDoorBridgeWheelAndGenGear()
+    public void GearDoorBridgeWheelAndGenGear()
     {
         var gd = Make("GearDoor");
         var slide = Make("Door", gd.transform, typeof(SliderJoint2D)).GetComponent<SliderJoint2D>();
@@ -731,10 +731,10 @@ public class SectionETests : SceneTest
         Assert.False(shield.activeSelf);
     }
 
-    // ---------- E5 Steam and revolvers ----------
+    // ---------- Steam and revolvers ----------
 
     [Fact]
-    public void SectionE_SteamMachineStopsAndVentsLeaks()
+    public void SteamMachineStopsAndVentsLeaks()
     {
         var m = Make("Steam", null, typeof(AudioSource));
         var sigil = Make("Sigil", m.transform);
@@ -754,7 +754,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_SteamPipeShutsFadesInAndBlocks()
+    public void SteamPipeShutsFadesInAndBlocks()
     {
         var pipe = Make("Pipe", null, typeof(AudioSource));
         pipe.tag = "Steam";
@@ -797,7 +797,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_PendulumRevolverTurnsAndStops()
+    public void PendulumRevolverTurnsAndStops()
     {
         GameObject on = Make("On"), off = Make("Off");
         var rev = Add<RevolverScript>(Make("Revolver", null, typeof(HingeJoint2D), typeof(Rigidbody2D)), r => { r.machineOn = on; r.machineOff = off; });
@@ -819,7 +819,7 @@ public class SectionETests : SceneTest
         Assert.Equal(-30f, rev.GetComponent<HingeJoint2D>().motor.motorSpeed);
     }
 
-    // ---------- E6 Conveyors, lasers, keys ----------
+    // ---------- Conveyors, lasers, keys ----------
 
     static ConveyorScript2 Belt(bool halted)
     {
@@ -831,7 +831,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_Conveyor2HaltedAtStartRunsWithForce()
+    public void Conveyor2HaltedAtStartRunsWithForce()
     {
         var conv = Belt(true);
         Frames();
@@ -851,7 +851,7 @@ public class SectionETests : SceneTest
         Assert.Equal(v, goo.GetComponent<Rigidbody2D>().velocity);
     }
     [Fact]
-    public void SectionE_LaserFollowsWaypointsAndToggles()
+    public void LaserFollowsWaypointsAndToggles()
     {
         var l = Make("Laser");
         var src = Make("Lazor", l.transform, typeof(LineRenderer)).transform;
@@ -884,7 +884,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_KeyUnlocksPhaserAndEndsKeyRounds()
+    public void KeyUnlocksPhaserAndEndsKeyRounds()
     {
         var puzzle = Make("Puzzle", null, typeof(AudioSource));
         var shutter = Make("Shutter", null, typeof(Animator));
@@ -919,7 +919,7 @@ public class SectionETests : SceneTest
     }
 
     [Fact]
-    public void SectionE_KinematicToggleAndConveyorPush()
+    public void KinematicToggleAndConveyorPush()
     {
         var body = Make("Platform", null, typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
         body.isKinematic = true;

@@ -1,4 +1,4 @@
-// Section C of JOBS.md: the puzzle gallery (crystal counter, new piece, drag/rotate/lock, finished puzzle, gallery pages).
+// The puzzle gallery (crystal counter, new piece, drag/rotate/lock, finished puzzle, gallery pages).
 using System;
 using System.Linq;
 using GameAnalyticsSDK;
@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SectionCPuzzleTests : SceneTest
+    public class PuzzleTests : SceneTest
     {
         const string Level = "forest_puzzle";
         GameObject controllerGo, generatorGo, animPieceGo, puzzle, finishedPicture, generatorRoot, restart;
@@ -167,7 +167,7 @@ namespace Game.Tests
         static void Leave() { SceneManager.LoadScene("menu"); Frames(1); }
 
         [Fact]
-        public void SectionC1_CrystalCounterCountsUpEnablesButtonsSpendsAndSavesOnDisable()
+        public void CrystalCounterCountsUpEnablesButtonsSpendsAndSavesOnDisable()
         {
             PlayerPrefs.SetInt("forest_used_collectables", 1);
             Build(collected: 3);
@@ -196,7 +196,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC1_CountIsCappedAtTwentyDevModeGivesAllAndRestartForgetsPlacedSlots()
+        public void CountIsCappedAtTwentyDevModeGivesAllAndRestartForgetsPlacedSlots()
         {
             Build(collected: 25);
             Frames(1);
@@ -222,7 +222,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC2_CrystalThroughTheGeneratorMakesARandomPieceForAFreeSlot()
+        public void CrystalThroughTheGeneratorMakesARandomPieceForAFreeSlot()
         {
             Build(collected: 2);
             Engine.Run(0.7f);
@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC2_PieceShowsItselfAfterHalfASecond()
+        public void PieceShowsItselfAfterHalfASecond()
         {
             Build(collected: 0);
             Frames(1);
@@ -288,7 +288,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC2_FilledSlotsShowAndAreNotDealtAndTheDealRunsOut()
+        public void FilledSlotsShowAndAreNotDealtAndTheDealRunsOut()
         {
             for (int i = 1; i <= 18; i++) PlayerPrefs.SetInt("PieceSlot" + i + "_forest", 1);
             Build(collected: 0);
@@ -309,7 +309,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC2_NoCrystalNoPieceAndTheLastCrystalDisablesTheButtons()
+        public void NoCrystalNoPieceAndTheLastCrystalDisablesTheButtons()
         {
             Build(collected: 1);
             Engine.Run(0.7f);
@@ -333,7 +333,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC3_TouchDragsThePieceOntoItsSlotWhereItLocks()
+        public void TouchDragsThePieceOntoItsSlotWhereItLocks()
         {
             Build(collected: 1, touch: typeof(TouchController));
             Frames(1);
@@ -378,7 +378,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC3_TapRotatesTheTopmostPieceAndATouchBringsAPieceToTheTop()
+        public void TapRotatesTheTopmostPieceAndATouchBringsAPieceToTheTop()
         {
             Build(collected: 0, touch: typeof(TouchScript));
             Frames(1);
@@ -414,7 +414,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC3_APieceLocksOnlyUprightOverItsOwnSlot()
+        public void APieceLocksOnlyUprightOverItsOwnSlot()
         {
             Build(collected: 0);
             Frames(1);
@@ -449,7 +449,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC4_LastPieceFinishesThePuzzleAndUnlocksTheGalleryPicture()
+        public void LastPieceFinishesThePuzzleAndUnlocksTheGalleryPicture()
         {
             PlayerPrefs.SetInt("forest_puzzle_pieces_left", 1);
             PlayerPrefs.SetInt("forest_used_collectables", 19);
@@ -501,7 +501,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC4_AFinishedPuzzleReopensFinishedWithoutCountOrFanfare()
+        public void AFinishedPuzzleReopensFinishedWithoutCountOrFanfare()
         {
             PlayerPrefs.SetInt("forest_puzzle_pieces_left", 0);
             PlayerPrefs.SetInt("forest_used_collectables", 18);
@@ -519,7 +519,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC4_PuzzleButtonShinesOnlyForAnUntouchedPuzzleWithCrystals()
+        public void PuzzleButtonShinesOnlyForAnUntouchedPuzzleWithCrystals()
         {
             PlayerPrefs.SetInt("forest_03_collectable", 1);
             var shine = Make("Shine");
@@ -540,9 +540,9 @@ namespace Game.Tests
             Assert.Same(unfinished, button.GetComponent<Image>().sprite);
         }
 
-        /// <summary>Issue 6 item 3: CheckLevel plays the opened-puzzle effect on the listed levels only.</summary>
+        /// <summary>CheckLevel plays the opened-puzzle effect on the listed levels only.</summary>
         [Fact]
-        public void SectionC4_PuzzleOpenedEffectPlaysOnListedLevelsThenSqueezesItsTarget()
+        public void PuzzleOpenedEffectPlaysOnListedLevelsThenSqueezesItsTarget()
         {
             Engine.OpenScene("forest_07");
             var button = Make("Next", null, typeof(Button)).GetComponent<Button>();
@@ -573,7 +573,7 @@ namespace Game.Tests
         }
     }
 
-    public class SectionCGalleryTests : SceneTest, IDisposable
+    public class GalleryTests : SceneTest, IDisposable
     {
         LockPosition pages;
         GameObject prev, next, galleryRoot, filter;
@@ -585,7 +585,7 @@ namespace Game.Tests
 
         readonly string language = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
 
-        public SectionCGalleryTests() { ImageButtonController.zoomedIn = false; }
+        public GalleryTests() { ImageButtonController.zoomedIn = false; }
 
         /// <summary>Unsubscribes the subtitle and puts the process-wide language back for other tests.</summary>
         void IDisposable.Dispose()
@@ -629,7 +629,7 @@ namespace Game.Tests
         static PointerEventData At(float x) { return new PointerEventData(null) { position = new Vector2(x, 300) }; }
 
         [Fact]
-        public void SectionC5_SwipeTurnsThePageAndATappedPictureZoomsUntilExit()
+        public void SwipeTurnsThePageAndATappedPictureZoomsUntilExit()
         {
             Build();
             ImageButtonController picture = Picture("ArtItem1", true);
@@ -670,7 +670,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionC5_PageSnapsBackShortDragsAndEmptyPicturesAreIgnored()
+        public void PageSnapsBackShortDragsAndEmptyPicturesAreIgnored()
         {
             Build();
             ImageButtonController empty = Picture("ArtItem2", false);

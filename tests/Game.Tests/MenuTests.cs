@@ -1,4 +1,4 @@
-// Section A (jobs A9-A16): main menu, options, back key, pause, dev mode, popups, cutscenes, reward chests.
+// Menus: main menu, options, back key, pause, dev mode, popups, cutscenes, reward chests.
 using System.Collections.Generic;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -9,16 +9,16 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class SectionA2Rec : MonoBehaviour
+public class MenuRecorder : MonoBehaviour
 {
     public List<string> got = new List<string>();
     void DisableTouch() { got.Add("DisableTouch"); }
     void Fall() { got.Add("Fall"); }
 }
 
-public class SectionA2Tests : SceneTest
+public class MenuTests : SceneTest
 {
-    public SectionA2Tests()
+    public MenuTests()
     {
         LevelManagerScript.currentWorldName = string.Empty;
         LoadedFromGallery.loadedFromGallery = false; LevelLoadBushAnimation.loading = false;
@@ -49,13 +49,13 @@ public class SectionA2Tests : SceneTest
 
     static GameObject Goo(string name)
     {
-        var g = Make(name, null, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(SectionA2Rec));
+        var g = Make(name, null, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(MenuRecorder));
         g.tag = "Goo"; return g;
     }
 
-    // A9 + issue 4: Play (via LevelLoadBushAnimation) and a level button lead to the cutscene first.
+    // Play (via LevelLoadBushAnimation) and a level button lead to the cutscene first.
     [Fact]
-    public void SectionA2CutsceneFirst()
+    public void CutsceneFirst()
     {
         Engine.AddScene("forest_00"); Engine.AddScene("forest_05"); Engine.OpenScene("ui_menu");
         On<PlayButtonScript>("Play").LoadCutscene(); Assert.True(LevelLoadBushAnimation.loading);
@@ -77,9 +77,9 @@ public class SectionA2Tests : SceneTest
         DataStorage.UnlockLevel("forest_02"); Level05(); Assert.Equal("forest_05", Scene);
     }
 
-    // A9 + A10 + issue 6.5: OptionsMenuScript gets ShowOptionsMenu/ShowGallery; map swipes, snaps.
+    // OptionsMenuScript gets ShowOptionsMenu/ShowGallery; map swipes, snaps.
     [Fact]
-    public void SectionA2MainMenuGalleryWorldAndMap()
+    public void MainMenuGalleryWorldAndMap()
     {
         var cam = MainCamera(); var menu = Make("menu_options", Make("OptionsMenu").transform);
         var gal = Make("Gallery", Make("Menu", menu.transform).transform);
@@ -104,9 +104,9 @@ public class SectionA2Tests : SceneTest
         Assert.True(Near(new Vector3(-275, 0, 0), content.transform.localPosition, 0.25f));
     }
 
-    // A9 + issue 6.20: the card flips to the centre and, going backwards, returns to its place.
+    // The card flips to the centre and, going backwards, returns to its place.
     [Fact]
-    public void SectionA2CardFlipAndBack()
+    public void CardFlipAndBack()
     {
         var parent = Make("Card"); parent.transform.position = new Vector3(3, 2, 0);
         var blocker = Make("Blocker");
@@ -116,9 +116,9 @@ public class SectionA2Tests : SceneTest
         Assert.Equal(Vector3.one, card.transform.localScale); Assert.False(blocker.activeSelf);
     }
 
-    // A9: LevelGridScript's buttons (the template closes), LoadLevelByName, SceneChange.
+    // LevelGridScript's buttons (the template closes), LoadLevelByName, SceneChange.
     [Fact]
-    public void SectionA2LevelGridAndSceneLoads()
+    public void LevelGridAndSceneLoads()
     {
         Engine.AddScene("L02"); Engine.AddScene("other"); Engine.AddScene("ui_menu"); var grid = Make("Grid");
         var tpl = Make("Button", grid.transform, typeof(Button)); Make("Text", tpl.transform, typeof(Text));
@@ -136,9 +136,9 @@ public class SectionA2Tests : SceneTest
         Engine.Send(sc, "LoadLevel"); Frames(); Assert.Equal("ui_menu", Scene);
     }
 
-    // A10 + issue 3: a click steps the quality level; the frame rate is set on start and on click.
+    // A click steps the quality level; the frame rate is set on start and on click.
     [Fact]
-    public void SectionA2QualityAndFramerate()
+    public void QualityAndFramerate()
     {
         var txt = On<TextMesh>("Level");
         var up = Add<SetQualityScript>(Make("Up", null, typeof(AudioSource)), q => { q.increaseQuality = true; q.textObject = txt.gameObject; });
@@ -151,9 +151,9 @@ public class SectionA2Tests : SceneTest
         Assert.Equal(60, Application.targetFrameRate);
     }
 
-    // A10: a MenuButton entering sets the time scale and toggles an object, other tags do nothing; quit.
+    // A MenuButton entering sets the time scale and toggles an object, other tags do nothing; quit.
     [Fact]
-    public void SectionA2TimeScaleAndQuit()
+    public void TimeScaleAndQuit()
     {
         var panel = Make("Panel"); var zone = Make("Zone");
         Add<SetTimeScaleOnTriggerEnter>(zone, s => s.timeScale = 0);
@@ -165,9 +165,9 @@ public class SectionA2Tests : SceneTest
         On<ApplicationClosingScript>("Quit").ApplicationQuit(); Assert.True(Application.isQuitting);
     }
 
-    // A11 + issue 4: Escape clicks the retry button (reload via LevelLoadBushAnimation), not while loading.
+    // Escape clicks the retry button (reload via LevelLoadBushAnimation), not while loading.
     [Fact]
-    public void SectionA2BackKeyRetry()
+    public void BackKeyRetry()
     {
         AndroidButtonListener parent = null, back = null;
         Engine.AddScene("forest_03", () =>
@@ -184,9 +184,9 @@ public class SectionA2Tests : SceneTest
         back.enabled = false; Assert.True(parent.enabled);
     }
 
-    // A12: a hold over 0.75 s pauses (menu, goos, music); not a short press, not while winning.
+    // A hold over 0.75 s pauses (menu, goos, music); not a short press, not while winning.
     [Fact]
-    public void SectionA2PauseOnLongHold()
+    public void PauseOnLongHold()
     {
         MainCamera(); var music = Make("Music", null, typeof(AudioSource));
         Make("SecondaryMusic", music.transform, typeof(AudioSource)); music.AddComponent<MusicControl>();
@@ -198,18 +198,18 @@ public class SectionA2Tests : SceneTest
         Assert.False(menu.activeSelf); pause.Pressed(); Run(0.8f);
         Assert.True(menu.activeSelf && blocker.activeSelf && close.enabled);
         Assert.Equal(0.5f, music.GetComponent<AudioSource>().volume);
-        Assert.Contains("DisableTouch", goo.GetComponent<SectionA2Rec>().got);
+        Assert.Contains("DisableTouch", goo.GetComponent<MenuRecorder>().got);
         Object.Destroy(gone); var late = Goo("Late"); Frames(); pause.ActivateEvent();   // a later goo freezes too
-        Assert.Contains("DisableTouch", late.GetComponent<SectionA2Rec>().got);
+        Assert.Contains("DisableTouch", late.GetComponent<MenuRecorder>().got);
 
         menu.SetActive(false); var hatch = Hatch(); Frames();
         for (int i = 0; i < 4; i++) Enter(hatch.transform, Goo("G" + i).transform);
         pause.Pressed(); Run(0.8f); Assert.False(menu.activeSelf);
     }
 
-    // A13: DevMode overlay, DisableDevMode, DevModeButtonCounter (more than 10 presses).
+    // DevMode overlay, DisableDevMode, DevModeButtonCounter (more than 10 presses).
     [Fact]
-    public void SectionA2DevMode()
+    public void DevMode()
     {
         Engine.AddScene("forest_01"); Engine.AddScene("forest_02"); Engine.OpenScene("forest_01");
         PlayerPrefs.SetInt("DevMode", 1); var hatch = Hatch(); var dev = Make("Dev", null, typeof(AudioSource));
@@ -237,9 +237,9 @@ public class SectionA2Tests : SceneTest
         ds.NextLevel(); Frames(); Assert.Equal("forest_02", Scene);
     }
 
-    // A14: credits scroll and close; the gallery exit fades, zooms a picture out, then closes.
+    // Credits scroll and close; the gallery exit fades, zooms a picture out, then closes.
     [Fact]
-    public void SectionA2CreditsAndGallery()
+    public void CreditsAndGallery()
     {
         var back = On<AndroidButtonListener>("MenuBack");
         var cred = Make("Credits"); cred.tag = "Credits"; cred.AddComponent<CloseCredits>();
@@ -272,9 +272,9 @@ public class SectionA2Tests : SceneTest
         ebc.OnButtonTap(); Frames(); Assert.Null(GameObject.Find("Gallery(Clone)"));
     }
 
-    // A15 + issues 4, 6.22: clips in order, clicks, a wait ends with its clip; the arrow fades to forest_01.
+    // Clips in order, clicks, a wait ends with its clip; the arrow fades to forest_01.
     [Fact]
-    public void SectionA2CutsceneToForest01()
+    public void CutsceneToForest01()
     {
         Engine.AddScene("forest_00"); Engine.AddScene("forest_01"); Engine.OpenScene("forest_00");
         var side = Make("SideMenu", MainCamera().transform); var sfx = On<AudioSource>("OptionsSFX");
@@ -298,9 +298,9 @@ public class SectionA2Tests : SceneTest
         Assert.Null(GameObject.Find("AutoFade"));
     }
 
-    // A15 + issue 4: each PlayNext lerps a pane (SimpleLerp), then plays its clip; past the last, forward shows.
+    // Each PlayNext lerps a pane (SimpleLerp), then plays its clip; past the last, forward shows.
     [Fact]
-    public void SectionA2LegacyChainPanes()
+    public void LegacyChainPanes()
     {
         var fwd = Make("Forward"); fwd.SetActive(false); var frames = new GameObject[2];
         for (int i = 0; i < 2; i++)
@@ -322,9 +322,9 @@ public class SectionA2Tests : SceneTest
         Assert.True(fwd.activeSelf); Assert.False(chain.GetComponent<BoxCollider2D>().enabled);
     }
 
-    // A15: a video plays, then loads the next scene; Zalrorio's logo follows the language; a key skips.
+    // A video plays, then loads the next scene; Zalrorio's logo follows the language; a key skips.
     [Fact]
-    public void SectionA2Videos()
+    public void Videos()
     {
         Engine.AddScene("ui_menu"); Engine.AddScene("ui_splash");
         VideoPlayer Video()
@@ -349,9 +349,9 @@ public class SectionA2Tests : SceneTest
         Input.SetKey(KeyCode.A, true); Frames(3); Assert.Equal("ui_splash", Scene);
     }
 
-    // A16: keys open chests (faded, random reward colour) once each; then forward and more keys show.
+    // Keys open chests (faded, random reward colour) once each; then forward and more keys show.
     [Fact]
-    public void SectionA2RewardChests()
+    public void RewardChests()
     {
         MainCamera(); var root = Make("Rewards", null, typeof(Canvas));
         var text = On<Text>("Keys", root.transform);

@@ -1,4 +1,4 @@
-// Section F, jobs F5-F8: sticky things, bouncy terrain, movers and fields, bosses.
+// Terrain and bosses: sticky things, bouncy terrain, movers and fields, bosses.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>Records the messages sent to its object.</summary>
-public class SectionF2Probe : MonoBehaviour
+public class TerrainProbe : MonoBehaviour
 {
     public System.Collections.Generic.List<string> got = new();
     void N(string m, object a = null) { got.Add(a == null ? m : m + ":" + a); }
@@ -19,7 +19,7 @@ public class SectionF2Probe : MonoBehaviour
     void FadeOutMeeneyMusic() { N("FadeOut"); }
 }
 
-public class SectionF2Tests : SceneTest
+public class TerrainAndBossTests : SceneTest
 {
     static readonly Type RB = typeof(Rigidbody2D), AS = typeof(AudioSource), SJ = typeof(SpringJoint2D), BC = typeof(BoxCollider2D), SR = typeof(SpriteRenderer), HJ = typeof(HingeJoint2D), SL = typeof(SliderJoint2D);
     static Vector3 V(float x, float y) => new Vector3(x, y, 0);
@@ -35,7 +35,7 @@ public class SectionF2Tests : SceneTest
     static Rigidbody2D B(GameObject g) => C<Rigidbody2D>(g);
     static AudioSource Aud(Component c) => c.GetComponent<AudioSource>();
     static AudioSource Aud(GameObject g) => C<AudioSource>(g);
-    static SectionF2Probe Probe(GameObject g) => g.AddComponent<SectionF2Probe>();
+    static TerrainProbe Probe(GameObject g) => g.AddComponent<TerrainProbe>();
     static void In(Component c, GameObject g) => Enter(c, g.transform);
     static void Out(Component c, GameObject g) => Exit(c, g.transform);
     static void Stay(Component c, GameObject g) => Engine.Send(c.gameObject, "OnTriggerStay2D", C<Collider2D>(g));
@@ -46,7 +46,7 @@ public class SectionF2Tests : SceneTest
     static void Near(Vector3 want, Vector3 got, float tol = 0.01f) => Assert.True((want - got).magnitude < tol);
 
     [Fact]
-    public void F5_StickyTetherHoldsStickyGooAndDrivesMushroom2()
+    public void StickyTetherHoldsStickyGooAndDrivesMushroom2()
     {
         GameObject mush = M(AS), head = M(RB, HJ), tail = M(RB, SL), grabEnd = Off(M()), goo = Goo("StickyGoo", 0.5f), baseGo = M(RB);
         Add<SimpleMoveToScript>(head, s => { s.enabled = false; s.targetObject = head; });
@@ -77,9 +77,9 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F5_TetherShroomAndMushroomGrab()
+    public void TetherShroomAndMushroomGrab()
     {
-        // TetherScript grasps a goo (issue 6 item 15) and lets go after graspTime.
+        // TetherScript grasps a goo and lets go after graspTime.
         GameObject t = M(SJ), held = Off(M()), goo = Goo("GooeyGoo", 1);
         var spring = C<SpringJoint2D>(t);
         spring.enabled = false;
@@ -88,7 +88,7 @@ public class SectionF2Tests : SceneTest
         GameObject s2 = M(SJ, AS, RB), block = M(RB), sticky = Goo("StickyGoo", 0.5f);
         B(block).isKinematic = true;
         var shroom = Add<ShroomScript>(s2, s => s.block = block);
-        // MushroomScript: pulled off, it fades its grab trigger out, not off at once (issue 6 item 25).
+        // MushroomScript: pulled off, it fades its grab trigger out, not off at once.
         var m = M(AS, typeof(Animator));
         GameObject col = Mk("Collider", m), shake = Mk("ShakeTrigger", m), trig = Mk("GrabTrigger", m, SR, typeof(CircleCollider2D), AS, SJ);
         Mk("DetachEffect", m, typeof(ParticleSystem)); Mk("MushroomPoof", m, typeof(ParticleSystem));
@@ -118,7 +118,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F6_BouncyPadsLaunchBouncyGooAlongItsRun()
+    public void BouncyPadsLaunchBouncyGooAlongItsRun()
     {
         var level = At(M(), 10, 0);
         var goo = Goo("BouncyGoo", 0, 0, level.transform);
@@ -140,7 +140,7 @@ public class SectionF2Tests : SceneTest
         Near(V(0.3f, 0.4f), body.velocity);
         T(poof.isPlaying && goo.transform.localScale == jump.newScale && P(poof) == V(13, 4));
         poof.transform.position = Vector3.zero;
-        Out(jump, goo); // the exit poof too sits at the goo's world position (issue 6 item 13)
+        Out(jump, goo); // the exit poof too sits at the goo's world position
         T(P(poof) == V(13, 4) && goo.transform.localScale == jump.originalScale);
 
         body.velocity = Z; In(door, goo);
@@ -148,14 +148,14 @@ public class SectionF2Tests : SceneTest
         body.velocity = Z; Stay(shoo, goo); R(0.25f); Stay(shoo, goo);
         Near(V(0.6f, 0.8f) * 2 * Time.fixedDeltaTime, body.velocity, 0.001f);
 
-        // SpringStuff pushes along goo minus spring (issue 6 item 14): (3,4) - (3,2) is straight up.
+        // SpringStuff pushes along goo minus spring: (3,4) - (3,2) is straight up.
         body.velocity = Z; In(spring, goo);
         Near(V(0, 4), body.velocity);
         Assert.Equal(1, Aud(spring).playCount);
     }
 
     [Fact]
-    public void F6_JumptrackSlimeAndBouncer()
+    public void JumptrackSlimeAndBouncer()
     {
         var goo = Goo("BouncyGoo");
         Collider2D col = C<Collider2D>(goo); Rigidbody2D body = B(goo);
@@ -191,7 +191,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F7_TeleportsSwappersAndWormholeMoveGoos()
+    public void TeleportsSwappersAndWormholeMoveGoos()
     {
         GameObject tp = M(), sm = M(), wh = M(AS);
         TeleportWay wa = Mk("o", tp).AddComponent<TeleportWay>(), wb = At(Mk("o", tp), 10, 0).AddComponent<TeleportWay>();
@@ -213,15 +213,15 @@ public class SectionF2Tests : SceneTest
         In(sw0, gooey); Out(sw0, sticky); In(sw1, sturdy);
         T(P(gooey) == V(0, 5) && P(sturdy) == V(0, 0));
 
-        // An object entering the wormhole's trigger is teleported (issue 6 item 2).
+        // An object entering the wormhole's trigger is teleported.
         B(gooey).velocity = V(3, 0); In(worm, gooey);
         T(P(gooey) == new Vector3(7, 5, -8) && B(gooey).velocity == Z && Aud(wh).lastPlayed == worm.teleSound);
     }
 
     [Fact]
-    public void F7_DitchesTakeInBoulders()
+    public void DitchesTakeInBoulders()
     {
-        // FillDitch kicks the boulder along boulder minus ditch (issue 6 item 12), then fills.
+        // FillDitch kicks the boulder along boulder minus ditch, then fills.
         var group = Make("Group", At(M(), 50, 0).transform);
         var boulder = Goo("Boulder", 2, 1, group.transform, "Boulder");
         B(boulder).mass = 4800.5f;
@@ -257,7 +257,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F7_FieldsPushPullAndSlowGoos()
+    public void FieldsPushPullAndSlowGoos()
     {
         var well = M<GravitywellScript>();
         var rep = M<RepulsionScript>(AS);
@@ -302,7 +302,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F7_MoversSteerAndFollow()
+    public void MoversSteerAndFollow()
     {
         GameObject target = At(M(), 0, 5), seeker = M(RB), cam = M(RB), shade = At(M(RB), 1, 0), rotor = At(M(), 2, 3), follower = M();
         GameObject door = At(M(SL, HJ, SJ), 3, 4);
@@ -324,7 +324,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F8_CastleBossHandsPunchCrashAndMoveOn()
+    public void CastleBossHandsPunchCrashAndMoveOn()
     {
         GameObject cam = MainCamera(), boss = M(), point = M(), ph0 = At(M(), 1, 0), ph1 = At(M(), 1, 2), door = M(HJ);
         door.AddComponent<AnchorAlignScript>();
@@ -354,7 +354,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F8_ShubbyTriggersLightFiresAndEndTheFight()
+    public void ShubbyTriggersLightFiresAndEndTheFight()
     {
         GameObject shubby = M(AS, HJ), tent = M(), puzzle = M(AS);
         var hinge = C<HingeJoint2D>(shubby);
@@ -392,7 +392,7 @@ public class SectionF2Tests : SceneTest
     }
 
     [Fact]
-    public void F8_MeenyGrowlsMovesAndBlinks()
+    public void MeenyGrowlsMovesAndBlinks()
     {
         AnimationClip Clip(string n) => new AnimationClip { name = n };
         var meeny = M(AS, typeof(Animation));

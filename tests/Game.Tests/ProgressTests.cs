@@ -1,4 +1,4 @@
-// Section A, jobs A1-A8: expiry gate, level names, saved progress, save patch, level-clear menu, level buttons, world map, level-state toggles.
+// Progress and levels: expiry gate, level names, saved progress, save patch, level-clear menu, level buttons, world map, level-state toggles.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SectionA1Tests : SceneTest, System.IDisposable
+    public class ProgressTests : SceneTest, System.IDisposable
     {
         // The game keeps these statics across scene loads; leave them as a fresh start finds them.
         public new void Dispose()
@@ -81,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_ExpiryGateShowsTheTextToday()
+        public void ExpiryGateShowsTheTextToday()
         {
             Engine.AddScene("ui_splash");
             Engine.OpenScene("date_lock");
@@ -94,7 +94,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_LevelNamesParseAndLeadToTheNextLevel()
+        public void LevelNamesParseAndLeadToTheNextLevel()
         {
             Assert.Equal("forest_07", LevelManagerScript.GetLevelName("forest", 7));
             LevelManagerScript.currentWorldName = string.Empty;
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_StorageKeysDefaultsAndClear()
+        public void StorageKeysDefaultsAndClear()
         {
             Assert.Equal(20, DataStorage.GetNumberOfPuzzlePiecesLeft("forest"));
             Assert.Equal(0, DataStorage.GetNumberOfUsedCollectables("forest"));
@@ -149,7 +149,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_PatchMarksUnlockedLevelsUpTo20PassedOnce()
+        public void PatchMarksUnlockedLevelsUpTo20PassedOnce()
         {
             foreach (string l in new[] { "forest_00", "forest_01", "forest_20", "forest_25", "castle_03" }) DataStorage.UnlockLevel(l);
             Make("Patch").AddComponent<PatchConversionScript>();
@@ -175,7 +175,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_GoalWithCrystalShowsClearMenuAndMapAndCounterReadItBack()
+        public void GoalWithCrystalShowsClearMenuAndMapAndCounterReadItBack()
         {
             Engine.OpenScene("forest_03");
             var goos = new[] { "BouncyGoo", "GooeyGoo", "StickyGoo", "SturdyGoo" }.Select(Goo).ToArray();
@@ -219,7 +219,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_ClearMenuCrystalShowsAnEarlierPickup()
+        public void ClearMenuCrystalShowsAnEarlierPickup()
         {
             Engine.OpenScene("forest_05");
             var menu = Make("LevelClearMenu");
@@ -236,7 +236,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_NextAndRetryButtonsLoadOnClick()
+        public void NextAndRetryButtonsLoadOnClick()
         {
             LevelManagerScript.currentWorldName = string.Empty;
             Engine.OpenScene("forest_03");
@@ -284,7 +284,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_LevelButtonsShowLockAndCrystalAndUnlockedOnesLoad()
+        public void LevelButtonsShowLockAndCrystalAndUnlockedOnesLoad()
         {
             Engine.AddScene("forest_01"); Engine.AddScene("forest_02");
             Engine.OpenScene("menu");
@@ -319,7 +319,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_MapRepairsUnlocksWalksToTheChosenLevelAndLoadsIt()
+        public void MapRepairsUnlocksWalksToTheChosenLevelAndLoadsIt()
         {
             Engine.OpenScene("forest_map");
             DataStorage.PassLevel("forest_00");
@@ -347,7 +347,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_MapMarkerDefaultsAndDirectLoads()
+        public void MapMarkerDefaultsAndDirectLoads()
         {
             // No stored level: the marker stands on <prefix>_00; choosing it loads after the select wait.
             Engine.OpenScene("castle_map");
@@ -370,7 +370,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SectionA1_LevelStateTogglesFollowStorageAndDevMode()
+        public void LevelStateTogglesFollowStorageAndDevMode()
         {
             Engine.OpenScene("forest_01");
             DataStorage.PassLevel("forest_01");

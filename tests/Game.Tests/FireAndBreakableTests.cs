@@ -1,4 +1,4 @@
-// Section F, jobs F1-F4: fire spread, fire projectiles, breakables, webs.
+// Hazards: fire spread, fire projectiles, breakables, webs.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,13 +7,13 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests;
 
-public class SectionF1Tests : SceneTest
+public class FireAndBreakableTests : SceneTest
 {
     static readonly Type Circle = typeof(CircleCollider2D), Box = typeof(BoxCollider2D);
     static readonly Type Sys = typeof(ParticleSystem), Sound = typeof(AudioSource);
     readonly GameObject flame, smoke;
 
-    public SectionF1Tests()
+    public FireAndBreakableTests()
     {
         flame = Make("Flame", null, Sys);
         Kid(flame, "LocalFire", Sys);
@@ -50,7 +50,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF1_BonfireSpreadsFire_GooeyDousesIt_NoLightWithoutFlame()
+    public void BonfireSpreadsFire_GooeyDousesIt_NoLightWithoutFlame()
     {
         GameObject fireGo = Fire("ForestBonfire"), bushGo = Fire("Bush");
         var fire = fireGo.AddComponent<BonfireWthLight>();
@@ -91,7 +91,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF1_SparkIgniterLightsFlameForItsBurnTime()
+    public void SparkIgniterLightsFlameForItsBurnTime()
     {
         var torch = Make("Torch", null, Circle, Sound);
         var ps = Ps(Kid(torch, "Fx", Sys));
@@ -115,7 +115,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF1_IgniterLightsBrazierAndStickyFlame_SteamDousesFires()
+    public void IgniterLightsBrazierAndStickyFlame_SteamDousesFires()
     {
         GameObject brazierGo = Fire("Brazier"), sticky = Goo("StickyGoo"), sfGo = Fire("StickyFlame"), bonfireGo = Fire("ForestBonfire");
         var ig = Make("Torch", null, typeof(IgniterScript2)).GetComponent<IgniterScript2>();
@@ -159,7 +159,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF1_GooLightsForestBonfire_GooeyDousesIt_ItSmouldersBack()
+    public void GooLightsForestBonfire_GooeyDousesIt_ItSmouldersBack()
     {
         var bon = Fire("ForestBonfire");
         Kid(bon, "FlamePos"); Kid(bon, "SmokePos");
@@ -195,7 +195,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF1_BurntRootsFreeDoorAndEveryHeldButtonTurnsIt()
+    public void BurntRootsFreeDoorAndEveryHeldButtonTurnsIt()
     {
         GameObject rootsGo = Fire("Roots"), vinesGo = Fire("Vines");
         var door = Make("Door", null, typeof(HingeJoint2D), typeof(Rigidbody2D), Sound);
@@ -230,7 +230,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF2_FlameThrowerFiresBurstsAtTarget()
+    public void FlameThrowerFiresBurstsAtTarget()
     {
         var proj = Make("Fireball", null, typeof(Rigidbody2D));
         var ps = proj.AddComponent<ProjectileScript>(); ps.forceMultiplier = 60; ps.lifetime = 1;
@@ -246,7 +246,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF2_FireballsAndFireRingMeetGoo()
+    public void FireballsAndFireRingMeetGoo()
     {
         var fb = Make("Fireball", null, typeof(Rigidbody2D), Circle).AddComponent<Fireballscript>();
         fb.firemove = true; fb.pos = new Vector3(0, -1, 0); fb.forceMultiplayer = 10;
@@ -266,7 +266,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF2_BossFireballLightsFlammableBush()
+    public void BossFireballLightsFlammableBush()
     {
         var bush = Fire("BossBush"); bush.tag = "Bush";
         Kid(bush, "FlamePos");
@@ -322,7 +322,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF3_SturdyCracksThenBreaks_FifthGooBreaksAtOnce()
+    public void SturdyCracksThenBreaks_FifthGooBreaksAtOnce()
     {
         var cam = MainCamera(); At(cam, 0, 0, -10); cam.AddComponent<ShakeParentScript>();
         GameObject[] s = Breakable("Branch"), w = Breakable("Wall");
@@ -351,7 +351,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF3_PipeEndTracksGooey_BrokenLogReleasesIt()
+    public void PipeEndTracksGooey_BrokenLogReleasesIt()
     {
         Goo("GooeyGoo");
         var l = Breakable("Log");
@@ -389,7 +389,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF3_TwoStageBreakerDentsOnFastHitThenBreaks()
+    public void TwoStageBreakerDentsOnFastHitThenBreaks()
     {
         MainCamera().AddComponent<ShakeParentScript>();
         var rocks = Make("Rocks");
@@ -416,7 +416,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF3_BarrelLeaksThenExplodes_SetsOffBomb()
+    public void BarrelLeaksThenExplodes_SetsOffBomb()
     {
         var barrel = Make("Barrel", null, typeof(SpriteRenderer), Sound, Circle);
         barrel.tag = "Explosive";
@@ -450,7 +450,7 @@ public class SectionF1Tests : SceneTest
     }
 
     [Fact]
-    public void SectionF4_SpiderRestoresBrokenWeb_BouncyBurstsIt_HitsShow()
+    public void SpiderRestoresBrokenWeb_BouncyBurstsIt_HitsShow()
     {
         var net = Make("StickyWeb", null, Sys, Sound, Box);
         var hits = net.AddComponent<WebHitIndicationScript>();
