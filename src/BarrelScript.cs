@@ -62,7 +62,7 @@ public class BarrelScript : MonoBehaviour {
 			if(t.name == "Leak"){
 				
 				GameObject tmpObj;
-				tmpObj = (GameObject)Instantiate(leakEffect, t.position, t.rotation);
+				tmpObj = Instantiate(leakEffect, t.position, t.rotation);
 				tmpObj.transform.parent = gameObject.transform;
 				
 			}
@@ -122,7 +122,7 @@ public class BarrelScript : MonoBehaviour {
 		GameObject tmpFireObject = null;
 		if(fireObject && generateFire) {
 			
-			tmpFireObject = (GameObject)Instantiate(fireObject, transform.position, Quaternion.Euler(Vector3.zero));
+			tmpFireObject = Instantiate(fireObject, transform.position, Quaternion.Euler(Vector3.zero));
 		}
 		
 		if(tmpFireObject)
@@ -133,7 +133,7 @@ public class BarrelScript : MonoBehaviour {
 		CheckOtherExplosions();
 
 		Destroy(repulsionObject, repulsionLifetime);
-        GameObject tmpObj = (GameObject) Instantiate(debrisObject, transform.Find("ExplosionPos").gameObject.transform.position, transform.rotation);
+        GameObject tmpObj = Instantiate(debrisObject, transform.Find("ExplosionPos").gameObject.transform.position, transform.rotation);
         Destroy (tmpObj, debrisLifetime);
 		
 	    // The sound lives on its own object, so the clip keeps playing after the barrel is gone
