@@ -47,7 +47,7 @@ public class AnimateMapToCenter : MonoBehaviour {
 		
 		
 		// A 1920x1080 screen gives 325 * 0.5625 / 2 = 91.4.
-		mapWidth = mapWidth * ((float)Screen.height / (float)Screen.width) / 2f;
+		mapWidth = mapWidth * ((float)Screen.height / Screen.width) / 2f;
 	}
 	
 	public void EnableSnapping() {

@@ -29,7 +29,7 @@ public class BackgroundBatcher : MonoBehaviour {
 		renderTexture.name = "forestBackground";
 		backgroundCamera.targetTexture = renderTexture;
 		
-		sendMessageObject = backgroundCamera.gameObject.AddComponent<SendMessageOnPostRender>() as SendMessageOnPostRender;
+		sendMessageObject = backgroundCamera.gameObject.AddComponent<SendMessageOnPostRender>();
 		sendMessageObject.target = gameObject;
 	}
 	
@@ -48,7 +48,7 @@ public class BackgroundBatcher : MonoBehaviour {
 		
 		// Scales the mesh to the screen's aspect ratio
 		if (firstRender)
-			backgroundRenderer.transform.localScale = new Vector3((float)Screen.width / (float)Screen.height * 2, 1, 2); 
+			backgroundRenderer.transform.localScale = new Vector3((float)Screen.width / Screen.height * 2, 1, 2); 
 		
 		firstRender = false;
 		
