@@ -23,7 +23,7 @@ public class ConveyorScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		animator = GetComponent<Animator> ();
-		dir = (Vector2)(endPoint.transform.position - startPoint.transform.position);
+		dir = endPoint.transform.position - startPoint.transform.position;
 		if (isReverse) {
 			// With isReverse set, the negative sign is stored in origForce, so Run brings back the
 			// reversed force.

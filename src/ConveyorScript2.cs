@@ -27,7 +27,7 @@ public class ConveyorScript2 : MonoBehaviour {
 		beltScript.SetStepsize (beltSpeed);
 		// Configures the belt before any Flip or Halt so those act on the set step size.
 		beltScript.SetTilingDivisor (tilingSize);
-		dir = (Vector2)(endPoint.transform.position - startPoint.transform.position);
+		dir = endPoint.transform.position - startPoint.transform.position;
 		if (isReverse) {
 			moveForceMultiplier = -moveForceMultiplier;
 			beltScript.Flip();

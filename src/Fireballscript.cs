@@ -52,7 +52,7 @@ public class Fireballscript : MonoBehaviour {
 	/// </summary>
 	void Update(){
 		if(firemove && gameObject != null){
-			gameObject.GetComponent<Rigidbody2D>().AddForce((Vector2)pos.normalized * forceMultiplayer);
+			gameObject.GetComponent<Rigidbody2D>().AddForce(pos.normalized * forceMultiplayer);
 		}
 	}
 
