@@ -323,8 +323,7 @@ public class CogControllerScript : MonoBehaviour {
 	IEnumerator TranslateGooCollider()
 	{
 		yield return new WaitForSeconds(0.5f);
-		Vector2 velocity = doorBody.velocity;
-		theDirection = (Vector2)(Quaternion.Inverse(doorBody.transform.rotation) * (Vector3)velocity);
+		theDirection = Quaternion.Inverse(doorBody.transform.rotation) * (Vector3)doorBody.velocity;
 		if(theDirection != Vector2.zero)
 		{
 			if(theDirection.x < 0)
