@@ -100,19 +100,19 @@ public class CreatePuzzlePieceList : MonoBehaviour
     }
 
     /// <summary>
-    /// Fisher–Yates: each step swaps position rand with a random position from 0 to rand, so every
+    /// Fisher–Yates: each step swaps position last with a random position from 0 to last, so every
     /// order is equally likely. Lists of zero or one item come back unchanged.
     /// </summary>
     public List<int> Shuffle(List<int> list)
     { 
-        int rand = list.Count;
-        while (rand > 1)
+        int last = list.Count;
+        while (last > 1)
         {
-            rand--;
-            int shuffle = UnityEngine.Random.Range(0, rand + 1);
-            int tmp = list[shuffle];
-            list[shuffle] = list[rand];
-            list[rand] = tmp;
+            last--;
+            int pick = UnityEngine.Random.Range(0, last + 1);
+            int tmp = list[pick];
+            list[pick] = list[last];
+            list[last] = tmp;
         }
         return list;
     }
