@@ -66,12 +66,12 @@ public class FlameScript3 : MonoBehaviour
         aud = GetComponent<AudioSource>();
         aud.spatialBlend = 0f;
 
-        flameObject = Instantiate(flameEffectPrefab, transform.position, transform.rotation) as GameObject;
+        flameObject = Instantiate(flameEffectPrefab, transform.position, transform.rotation);
         flameObject.transform.SetParent(transform);
         flameObject.transform.localPosition = flamePositionOffset;
         flameObject.transform.rotation = Quaternion.Euler(flameRotation);
 
-        smokeObject = Instantiate(smokeEffectPrefab) as GameObject;
+        smokeObject = Instantiate(smokeEffectPrefab);
         smokeObject.transform.SetParent(transform);
         smokeObject.transform.localPosition = smokePositionOffset;
 

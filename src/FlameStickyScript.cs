@@ -63,7 +63,7 @@ public class FlameStickyScript : MonoBehaviour
             aud.clip = burningLoopSound;
         }
 
-        flameObject = Instantiate(flameEffectPrefab, transform.position, transform.rotation) as GameObject;
+        flameObject = Instantiate(flameEffectPrefab, transform.position, transform.rotation);
         // Looked up before reparenting; the child "LocalFire" system is scaled alongside the main
         // one during burn-down.
         flamePsysLocal = flameObject.transform.Find("LocalFire").GetComponent<ParticleSystem>();
@@ -71,7 +71,7 @@ public class FlameStickyScript : MonoBehaviour
         flameObject.transform.localPosition = flamePositionOffset;
         flameObject.transform.rotation = Quaternion.Euler(flameRotation);
 
-        smokeObject = Instantiate(smokeEffectPrefab) as GameObject;
+        smokeObject = Instantiate(smokeEffectPrefab);
         smokeObject.transform.SetParent(transform);
         smokeObject.transform.localPosition = smokePositionOffset;
 

@@ -38,9 +38,9 @@ public class FlameThrowerScript : MonoBehaviour {
 		Firing = true;
 
 		for (int i = 0; i < burstLength; i++){
-			GameObject projectile = Instantiate(originalProjectile,sp.transform.position,sp.transform.rotation) as GameObject;
+			GameObject projectile = Instantiate(originalProjectile,sp.transform.position,sp.transform.rotation);
 			ProjectileScript ps = projectile.GetComponent<ProjectileScript>();
-			pos = (Vector2)target.transform.position;
+			pos = target.transform.position;
 			ps.Fire(pos);
 			yield return new WaitForSeconds(burstInterval);
 		}

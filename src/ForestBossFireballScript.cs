@@ -51,7 +51,7 @@ public class ForestBossFireballScript : MonoBehaviour
         if (other.gameObject.name == "GooeyGoo") //огонь столкнулся с гуи
         {
             // z = -5 draws the smoke in front of the scene.
-            smoke = Instantiate(smokeEffect, new Vector3(smokeTrans.position.x, smokeTrans.position.y , -5),other.gameObject.transform.rotation) as GameObject;  //создаём эффект дыма
+            smoke = Instantiate(smokeEffect, new Vector3(smokeTrans.position.x, smokeTrans.position.y , -5),other.gameObject.transform.rotation);  //создаём эффект дыма
             smoke.transform.parent = null;  //делаем независимым, чтобы уничтожить можно было в дальнейшем
             Destroy(gameObject);    //уничтожаем огненный шар
         }

@@ -27,7 +27,7 @@ public class GearDoorBuildScript : MonoBehaviour {
 		for(int i = 0; i < toothCount; i++){
 			// Teeth are spaced magicNumber apart in x from the template. With toothCount 3 the
 			// offsets are 0, 0.558 and 1.116.
-			GameObject copy = (GameObject)GameObject.Instantiate (mid, mid.transform.position + new Vector3 (magicNumber * i, 0, 0), mid.transform.localRotation);	
+			GameObject copy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (magicNumber * i, 0, 0), mid.transform.localRotation);	
 			copy.transform.Find("Tooth").GetComponent<SpriteRenderer>().sprite = toothSprites[Random.Range(0, toothSprites.Length)];
 			copy.transform.Find("Plate").GetComponent<SpriteRenderer>().sprite = plateSprites[Random.Range(0, plateSprites.Length)];
 			// Range(0,10) yields 0 to 9, so 6 to 9 mirror the tooth, a 40% chance.
@@ -42,7 +42,7 @@ public class GearDoorBuildScript : MonoBehaviour {
 		}
 		mid = transform.Find ("midwall").gameObject;
 		for(int i = 0; i < wallLength; i++){
-			GameObject copy = (GameObject)GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * i, 0, 0), mid.transform.localRotation);
+			GameObject copy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * i, 0, 0), mid.transform.localRotation);
 			copy.transform.parent = wall.transform;
 			copy.transform.localScale = mid.transform.localScale;
 			copy.gameObject.SetActive (true);
@@ -51,13 +51,13 @@ public class GearDoorBuildScript : MonoBehaviour {
 
 		// The far end wall sits past the last mid piece. With wallLength 3 it is at 2.91 + 0.95 =
 		// 3.86, and it is turned 180° so it faces back.
-		GameObject endCopy = (GameObject)GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * wallLength + endDist, 0, 0), mid.transform.localRotation);
+		GameObject endCopy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * wallLength + endDist, 0, 0), mid.transform.localRotation);
 		endCopy.transform.Rotate (new Vector3 (0, 0, 180));	
 		endCopy.transform.parent = wall.transform;
 		endCopy.transform.localScale = mid.transform.localScale;
 		endCopy.gameObject.SetActive (true);
 
-		endCopy = (GameObject)GameObject.Instantiate (mid, mid.transform.position, mid.transform.rotation);	
+		endCopy = GameObject.Instantiate (mid, mid.transform.position, mid.transform.rotation);	
 		endCopy.transform.parent = wall.transform;
 		endCopy.transform.localScale = mid.transform.localScale;
 		endCopy.gameObject.SetActive (true);
@@ -69,21 +69,21 @@ public class GearDoorBuildScript : MonoBehaviour {
 		railMidpiece = railParent.Find("RailMid").gameObject;
 		//Generate clean copies of the rail
 		for(int i = 0; i < railLength; i++){
-			GameObject copy = (GameObject)GameObject.Instantiate (railMidpiece, railMidpiece.transform.position + new Vector3 (railDelta * i, 0, 0), railMidpiece.transform.localRotation);
+			GameObject copy = GameObject.Instantiate (railMidpiece, railMidpiece.transform.position + new Vector3 (railDelta * i, 0, 0), railMidpiece.transform.localRotation);
 			copy.transform.SetParent(rail.transform);	
 			copy.SetActive(true);
 			// The end piece goes one railDelta past the last mid piece. With railLength 0 no mid
 			// or end piece is made.
 			if(i == railLength - 1){
 				GameObject ender = transform.Find("Rail").transform.Find("RailEnd").gameObject;
-				GameObject end = (GameObject)GameObject.Instantiate (ender, copy.transform.position + new Vector3 (railDelta, 0, 0), ender.transform.rotation);	
+				GameObject end = GameObject.Instantiate (ender, copy.transform.position + new Vector3 (railDelta, 0, 0), ender.transform.rotation);	
 				end.transform.SetParent(rail.transform);	
 				end.SetActive(true);
 			}
 		}
 		
 		GameObject startr = railParent.transform.Find("RailStart").gameObject;
-		GameObject startCopy = (GameObject)GameObject.Instantiate (startr, startr.transform.position, startr.transform.rotation);	
+		GameObject startCopy = GameObject.Instantiate (startr, startr.transform.position, startr.transform.rotation);	
 		startCopy.transform.SetParent(rail.transform);	
 		startCopy.SetActive(true);
 	}
