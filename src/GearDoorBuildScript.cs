@@ -8,7 +8,7 @@ public class GearDoorBuildScript : MonoBehaviour {
 	public int wallLength = 3;
 	public int railLength = 3;
 	GameObject railMidpiece; 
-	float magicNumber = 0.557997f;
+	float toothSpacing = 0.557997f;
 	float wallDist = 0.97f;
 	float endDist = 0.95f;
 	public float railDelta = 0.6f;
@@ -23,11 +23,11 @@ public class GearDoorBuildScript : MonoBehaviour {
 		GameObject toothHost = transform.Find ("ToothHost").gameObject;
 		GameObject rail = transform.Find ("RailHost").gameObject;
 
-		GameObject mid = transform.Find ("ToothUnit").gameObject;
+		GameObject template = transform.Find ("ToothUnit").gameObject;
 		for(int i = 0; i < toothCount; i++){
-			// Teeth are spaced magicNumber apart in x from the template. With toothCount 3 the
+			// Teeth are spaced toothSpacing apart in x from the template. With toothCount 3 the
 			// offsets are 0, 0.558 and 1.116.
-			GameObject copy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (magicNumber * i, 0, 0), mid.transform.localRotation);	
+			GameObject copy = GameObject.Instantiate (template, template.transform.position + new Vector3 (toothSpacing * i, 0, 0), template.transform.localRotation);	
 			copy.transform.Find("Tooth").GetComponent<SpriteRenderer>().sprite = toothSprites[Random.Range(0, toothSprites.Length)];
 			copy.transform.Find("Plate").GetComponent<SpriteRenderer>().sprite = plateSprites[Random.Range(0, plateSprites.Length)];
 			// Range(0,10) yields 0 to 9, so 6 to 9 mirror the tooth, a 40% chance.
@@ -37,29 +37,29 @@ public class GearDoorBuildScript : MonoBehaviour {
 			// The copy keeps its world position when reparented, and then gets the template's
 			// local scale.
 			copy.transform.parent = toothHost.transform;
-			copy.transform.localScale = mid.transform.localScale;
+			copy.transform.localScale = template.transform.localScale;
 			copy.gameObject.SetActive (true);
 		}
-		mid = transform.Find ("midwall").gameObject;
+		template = transform.Find ("midwall").gameObject;
 		for(int i = 0; i < wallLength; i++){
-			GameObject copy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * i, 0, 0), mid.transform.localRotation);
+			GameObject copy = GameObject.Instantiate (template, template.transform.position + new Vector3 (wallDist * i, 0, 0), template.transform.localRotation);
 			copy.transform.parent = wall.transform;
-			copy.transform.localScale = mid.transform.localScale;
+			copy.transform.localScale = template.transform.localScale;
 			copy.gameObject.SetActive (true);
 		}
-		mid = transform.Find ("endwall").gameObject;
+		template = transform.Find ("endwall").gameObject;
 
 		// The far end wall sits past the last mid piece. With wallLength 3 it is at 2.91 + 0.95 =
 		// 3.86, and it is turned 180° so it faces back.
-		GameObject endCopy = GameObject.Instantiate (mid, mid.transform.position + new Vector3 (wallDist * wallLength + endDist, 0, 0), mid.transform.localRotation);
+		GameObject endCopy = GameObject.Instantiate (template, template.transform.position + new Vector3 (wallDist * wallLength + endDist, 0, 0), template.transform.localRotation);
 		endCopy.transform.Rotate (new Vector3 (0, 0, 180));	
 		endCopy.transform.parent = wall.transform;
-		endCopy.transform.localScale = mid.transform.localScale;
+		endCopy.transform.localScale = template.transform.localScale;
 		endCopy.gameObject.SetActive (true);
 
-		endCopy = GameObject.Instantiate (mid, mid.transform.position, mid.transform.rotation);	
+		endCopy = GameObject.Instantiate (template, template.transform.position, template.transform.rotation);	
 		endCopy.transform.parent = wall.transform;
-		endCopy.transform.localScale = mid.transform.localScale;
+		endCopy.transform.localScale = template.transform.localScale;
 		endCopy.gameObject.SetActive (true);
 		
 		wall.transform.position = wall.transform.position + wallOffset;
@@ -82,8 +82,8 @@ public class GearDoorBuildScript : MonoBehaviour {
 			}
 		}
 		
-		GameObject startr = railParent.transform.Find("RailStart").gameObject;
-		GameObject startCopy = GameObject.Instantiate (startr, startr.transform.position, startr.transform.rotation);	
+		GameObject railStart = railParent.transform.Find("RailStart").gameObject;
+		GameObject startCopy = GameObject.Instantiate (railStart, railStart.transform.position, railStart.transform.rotation);	
 		startCopy.transform.SetParent(rail.transform);	
 		startCopy.SetActive(true);
 	}
