@@ -35,7 +35,7 @@ public class FlameScript2 : MonoBehaviour
     private bool markedForDestruction;  //Отмечен ли объект для уничтожения
     public bool activateParentOnActivation; //Активировать ли родителя при активации
     private bool smoulderOut;   //Окончилось ли тление
-    private float psNormilizedMaxSize, psNormilizedLifetime, psNormilizedRate;
+    private float psNormilizedMaxSize, psNormilizedLifetime, psNormilizedSpeed;
     private AudioSource aud;
     public Vector3 flamePositionOffset, flameRotation;  //Ориентации для объекта
 
@@ -46,7 +46,7 @@ public class FlameScript2 : MonoBehaviour
         // The original lifetime and speed are kept so a weakened sticky flame can be put back to
         // full strength in LightOn.
         psNormilizedLifetime = flameEffect.GetComponent<ParticleSystem>().startLifetime;
-        psNormilizedRate = flameEffect.GetComponent<ParticleSystem>().startSpeed;
+        psNormilizedSpeed = flameEffect.GetComponent<ParticleSystem>().startSpeed;
         flamePos = transform.Find("FlamePos").gameObject;
         smoulder = transform.Find("Smoulder").gameObject;
         impediment = transform.Find("Impediment").gameObject;
@@ -130,7 +130,7 @@ public class FlameScript2 : MonoBehaviour
             // lifetime back.
             if (onSticky && flame != null)
             {
-                flame.GetComponent<ParticleSystem>().startSpeed = psNormilizedRate;
+                flame.GetComponent<ParticleSystem>().startSpeed = psNormilizedSpeed;
                 flame.GetComponent<ParticleSystem>().startLifetime = psNormilizedLifetime;
             }
             return; //если костер загорен выходим, либо зажечь нельзя тоже выходим
