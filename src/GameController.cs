@@ -118,7 +118,7 @@ public class GameController : MonoBehaviour {
         // Analytics are sent at 1, 5, 10, 15 and 20 pieces placed; the value is 20 - piecesLeft.
         if(piecesLeft == 19 || piecesLeft == 15 || piecesLeft == 10 || piecesLeft == 5 || piecesLeft == 0)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Puzzles:PiecesPlaced:" + Application.loadedLevelName, 20 - piecesLeft);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Puzzles:PiecesPlaced:" + Application.loadedLevelName, defaultPuzzlePieceAmount - piecesLeft);
         }
         if(piecesLeft == 0) 
         {
@@ -126,9 +126,9 @@ public class GameController : MonoBehaviour {
         }
     }
 
-    public void SetPiecesLeft(int num)
+    public void SetPiecesLeft(int pieces)
     {
-        piecesLeft = num;
+        piecesLeft = pieces;
     }
 
     public void ResetCrystalsUsed()
