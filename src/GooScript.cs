@@ -271,7 +271,7 @@ public class GooScript : MonoBehaviour
 
 			if (!borderTransforms[m])
 			{
-				next = (GameObject)Instantiate(wall);
+				next = Instantiate(wall);
 				next.gameObject.SetActive(true);
 				next.transform.parent = transform;
 				borderTransforms[m] = next.transform.GetComponent<WallScript>();

@@ -23,15 +23,15 @@ public class LevelButtonScript : MenuScript {
 	/// </summary>
 	void Awake () {
 		if (!loadingIndicator) {
-			loadingIndicator = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/LoadingIndicator")) as GameObject;
+			loadingIndicator = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/LoadingIndicator"));
 			loadingIndicator.SetActive(false);
 		}
 		if (!levelLock) {
-			levelLock = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/LevelLock")) as GameObject;
+			levelLock = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/LevelLock"));
 			levelLock.SetActive(false);
 		}
 		if (!collectable) {
-			collectable = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/CollectableMenu")) as GameObject;
+			collectable = MonoBehaviour.Instantiate (Resources.Load<GameObject>("00_gui_prefabs/CollectableMenu"));
 			collectable.SetActive(false);
 		}
 	}
@@ -51,7 +51,7 @@ public class LevelButtonScript : MenuScript {
 			GetComponent<Collider2D>().enabled = true;
 		}
 		else {
-			lockIcon = MonoBehaviour.Instantiate(levelLock) as GameObject; 
+			lockIcon = MonoBehaviour.Instantiate(levelLock); 
 			lockIcon.SetActive(true);
 			lockIcon.transform.parent = transform;
 			lockIcon.transform.position = transform.position;
@@ -63,7 +63,7 @@ public class LevelButtonScript : MenuScript {
 		}
 		// Checked for locked and unlocked levels alike.
 		if (DataStorage.IsCollectableCollected(lvlToLoad)) {
-			collectableItem = MonoBehaviour.Instantiate (collectable) as GameObject;
+			collectableItem = MonoBehaviour.Instantiate (collectable);
 			collectableItem.SetActive(true);
 			collectableItem.transform.parent = transform;
 			collectableItem.transform.position = transform.position;
