@@ -140,8 +140,7 @@ public class GooScript : MonoBehaviour
 
 	private WallScript[] FindGooWalls()
 	{
-		WallScript[] goowalls = gameObject.GetComponentsInChildren<WallScript>();
-		return goowalls;
+		return gameObject.GetComponentsInChildren<WallScript>();
 	}
 
 	/// <summary>

@@ -63,12 +63,10 @@ public class LevelClearCrystalScript : MonoBehaviour {
 		if (beenPickedUpBefore) {
 			staticCrystal.SetActive(true);
 			// Alpha 0.5 dims the animated crystal so the earlier pickup reads as already owned.
-			Color c = new Color(1.0f, 1.0f, 1.0f, 0.5f);
-			animatedCrystal.GetComponent<Image>().color = c;
+			animatedCrystal.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
 		} else {
 			staticCrystal.SetActive(false);
-			Color c = new Color(1.0f, 1.0f, 1.0f, 1);
-			animatedCrystal.GetComponent<Image>().color = c;
+			animatedCrystal.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1);
 		}
 	}
 
