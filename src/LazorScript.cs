@@ -148,12 +148,12 @@ public class LazorScript : MonoBehaviour {
 		// give a 2 by 4 box.
 		box.size = new Vector2(colliderWidth, dir3.magnitude * colliderLengthMultiplier);
 		coll.transform.position = source1.transform.position + (dir3 * 0.5f);
-		Quaternion qq = new Quaternion();
-		qq = Quaternion.LookRotation(dir3);
+		Quaternion rotation = new Quaternion();
+		rotation = Quaternion.LookRotation(dir3);
 		// LookRotation aims the z axis along the beam; the extra rotation turns the box's y axis
 		// onto it.
-		qq = qq * Quaternion.Euler(0, 90, 90);
-		coll.transform.rotation = qq;
+		rotation = rotation * Quaternion.Euler(0, 90, 90);
+		coll.transform.rotation = rotation;
 
 	}
 	
