@@ -16,7 +16,7 @@ public class LevelGridScript : MonoBehaviour {
 		button = transform.Find("Button").gameObject;
 		Vector3 lastScale = Vector3.zero;
 		for (int i = 0; i < numberOfLevels; i++) {
-			GameObject levelButton = Instantiate(button) as GameObject;
+			GameObject levelButton = Instantiate(button);
 			// D2 pads to two digits, so level 3 with prefix "L" becomes "L03", which is also the
 			// scene name LoadLevel loads.
 			levelButton.name = levelPrefix + (i+1).ToString("D2");

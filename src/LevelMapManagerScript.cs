@@ -292,7 +292,7 @@ public class LevelMapManagerScript : MonoBehaviour {
 		buttons = new GameObject[levelCount];
 		protoButton.SetActive (true);
 		for (int i = 0; i < levelCount; i++) {
-			GameObject newLevelButton = Instantiate (protoButton, protoButton.transform.position + new Vector3(40 * i, 0.0f, 0.0f), protoButton.transform.rotation) as GameObject;
+			GameObject newLevelButton = Instantiate (protoButton, protoButton.transform.position + new Vector3(40 * i, 0.0f, 0.0f), protoButton.transform.rotation);
 			newLevelButton.transform.parent = protoButton.transform.parent;
 			newLevelButton.transform.localScale = Vector3.one;
 			newLevelButton.name = worldPrefix + "_" + i.ToString("D2");
@@ -340,7 +340,7 @@ public class LevelMapManagerScript : MonoBehaviour {
 				Vector3 dotShortEnd = buttonPos + (followerPos - buttonPos) * 0.8f;
 
 				for (int k = 0; k < dotCount; k++) {
-					GameObject dot = Instantiate(protoDot, protoDot.transform.position, protoDot.transform.rotation) as GameObject;
+					GameObject dot = Instantiate(protoDot, protoDot.transform.position, protoDot.transform.rotation);
 					dot.transform.parent = protoDot.transform.parent;
 					dot.transform.localScale = Vector3.one;
 					// Spaces dotCount dots evenly inside that span, never at its ends; with 3 dots

@@ -66,7 +66,7 @@ public class ListIterator : MonoBehaviour
 		foreach (var language in languageManager.GetSupportedLanguages()) 
 		{
 			// instantiate a copy of list item
-			GameObject cop = (GameObject)Instantiate(listItem);
+			GameObject cop = Instantiate(listItem);
             Text text = cop.GetComponentInChildren<Text>();
 
             // Chinese names use the built-in Arial font instead of the menu default font.

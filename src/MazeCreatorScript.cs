@@ -38,7 +38,7 @@ public class MazeCreatorScript : MonoBehaviour {
 				} else {
 					// Keys are "row_column"; cells go right by delta per column and down by delta
 					// per row.
-					dic.Add (y.ToString () + "_" + x.ToString (), (GameObject)Instantiate (cellTemplate, cellTemplate.transform.position + new Vector3 (delta * x, -delta * y), cellTemplate.transform.rotation));
+					dic.Add (y.ToString () + "_" + x.ToString (), Instantiate (cellTemplate, cellTemplate.transform.position + new Vector3 (delta * x, -delta * y), cellTemplate.transform.rotation));
 				}
 			}
 		}

@@ -81,7 +81,7 @@ public class MazeScript : MonoBehaviour {
 				if (i==0 && j==0)
 					continue;
 				else {
-					objectGrid[j,i] = Instantiate(cellObject, new Vector3(cellObject.transform.position.x + i*delta, cellObject.transform.position.y - j*delta), cellObject.transform.rotation) as GameObject;
+					objectGrid[j,i] = Instantiate(cellObject, new Vector3(cellObject.transform.position.x + i*delta, cellObject.transform.position.y - j*delta), cellObject.transform.rotation);
 				}
 			}
 		}
