@@ -8,7 +8,7 @@ public class MechanicalSwapperManager : MonoBehaviour
     public Transform GooParent;
 
     private bool _startMove = false;
-    private int rotation;
+    private int rotationSteps;
     private GameObject[] currentGoons = new GameObject[2];
 
     private void FixedUpdate()
@@ -18,8 +18,8 @@ public class MechanicalSwapperManager : MonoBehaviour
             // 4 degrees per physics step for 45 steps makes 180 degrees, so the two goos trade
             // sides. At a 0.02 s step that takes 0.9 s.
             caruselPivot.Rotate(new Vector3(   0 ,0 ,4 ));
-            rotation++;
-            if (rotation == 45)
+            rotationSteps++;
+            if (rotationSteps == 45)
             {
                 _startMove = false;
                 for (int i = 0; i < currentGoons.Length; i++)
@@ -27,7 +27,7 @@ public class MechanicalSwapperManager : MonoBehaviour
                     // Moving the goos off the pivot stops later turns from carrying them.
                     currentGoons[i].transform.SetParent(GooParent);
                 }
-                rotation = 0;
+                rotationSteps = 0;
             }
         }
     }
@@ -65,10 +65,10 @@ public class MechanicalSwapperManager : MonoBehaviour
                 currentGoons[i] = swappers[i].target; 
             }
 
-            foreach (var VARIABLE in swappers)
+            foreach (var swapper in swappers)
             {
                 // Parenting to the pivot makes the goos ride the rotation.
-                VARIABLE.target.transform.SetParent(caruselPivot);
+                swapper.target.transform.SetParent(caruselPivot);
             }
             _startMove = true;
             recentlyTransported = true;
