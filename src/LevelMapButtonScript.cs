@@ -226,15 +226,15 @@ public class LevelMapButtonScript : MonoBehaviour {
 		//in sequence the dots of each path are lighted up in the same tempo. The last one lights up the next level.
 
 		float duration = 0.5f;
-		float maxDelay = 0.30f;
+		float dotDelay = 0.30f;
 		// Dots are split evenly among followers; with 6 dots and 2 followers each path has 3, lit
 		// at 0, 0.3 and 0.6 s, and followers open at 1.2 s.
-		Invoke("OpenFollowers", (dots.Length / followingLevels.Length + 1) * maxDelay);
+		Invoke("OpenFollowers", (dots.Length / followingLevels.Length + 1) * dotDelay);
 		for (int i = 0; i < dots.Length / followingLevels.Length; i++) {
 			for (int j = 0; j < followingLevels.Length; j++) {
 				// Dots are stored follower by follower, so dot i of follower j sits at i + j *
 				// perPath.
-				StartCoroutine(FadeOpen(dots[i + j * (dots.Length/followingLevels.Length)], duration, i * maxDelay));
+				StartCoroutine(FadeOpen(dots[i + j * (dots.Length/followingLevels.Length)], duration, i * dotDelay));
 			}
 		}
 	}

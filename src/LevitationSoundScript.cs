@@ -14,7 +14,7 @@ public class LevitationSoundScript : MonoBehaviour {
 	void Update () {
 		// Speed 7 maps to pitch 1, capped at 1.5 from 10.5 upward; pitch eases 4% toward it each
 		// frame to avoid jumps.
-		float curVelMag = Mathf.Clamp(body.velocity.magnitude / 7.0f, 0f, 1.5f);
-		aud.pitch = Mathf.Lerp(aud.pitch, curVelMag, 0.04f);
+		float targetPitch = Mathf.Clamp(body.velocity.magnitude / 7.0f, 0f, 1.5f);
+		aud.pitch = Mathf.Lerp(aud.pitch, targetPitch, 0.04f);
 	}
 }

@@ -82,18 +82,18 @@ public class LockPosition : MonoBehaviour
     public void StopDrag(BaseEventData data)
     {
         PointerEventData ped = data as PointerEventData;
-        Vector2 stopPos = pointerStartPos - ped.position;
+        Vector2 dragDelta = pointerStartPos - ped.position;
 
         breakMovement = false;
 
         // Needs a drag of more than 35 pixels; dragging left (start minus end positive) turns to
         // the second page.
-        if(stopPos.x > 35)
+        if(dragDelta.x > 35)
         {
             MoveRight();
             soundScript.PlayPageFlipSound();
         }
-        else if (stopPos.x < -35)
+        else if (dragDelta.x < -35)
         {
             MoveLeft();
             soundScript.PlayPageFlipSound();

@@ -38,9 +38,9 @@ public class MoveToScript : MonoBehaviour {
 		colliders = gameObject.GetComponentsInChildren<Collider2D>();
 		// Only colliders enabled at start are later switched by DisableColliders and
 		// EnableColliders.
-		List<Collider2D> toRemove = new List<Collider2D>(colliders);
-		toRemove.RemoveAll(c => !c.enabled);
-		colliders = toRemove.ToArray();
+		List<Collider2D> enabledColliders = new List<Collider2D>(colliders);
+		enabledColliders.RemoveAll(c => !c.enabled);
+		colliders = enabledColliders.ToArray();
 		if (startOutside)
 		{
 			this.targetPos = this.transform.position;
