@@ -43,7 +43,7 @@ public class TriggerTargetIndicatorParentScript : MonoBehaviour {
 		targets = trgs;
 		indicators = new GameObject[targets.Length];
 		for(int i=0; i<indicators.Length; i++) {
-			GameObject temp = Instantiate(proto, proto.transform.position, proto.transform.rotation) as GameObject;
+			GameObject temp = Instantiate(proto, proto.transform.position, proto.transform.rotation);
 			temp.SendMessage("SetTarget", targets[i]);
 			temp.transform.parent = transform;
 			indicators[i] = temp;

@@ -145,7 +145,7 @@ public class WallBreakerScript2 : MonoBehaviour {
 			if(explosionEffect) {
 				// Spawned at the template's own position and rotation, not this object's. The copy
 				// is activated because the template may be inactive.
-				GameObject expEff = (GameObject)Instantiate(explosionEffect, explosionEffect.transform.position, explosionEffect.transform.rotation);
+				GameObject expEff = Instantiate(explosionEffect, explosionEffect.transform.position, explosionEffect.transform.rotation);
 				expEff.SetActive(true);
 			}
 					
