@@ -45,7 +45,7 @@ public class TouchController : MonoBehaviour
 		{
 			touchTimer = 0;
             
-            colliders = Physics2D.OverlapCircleAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), touchRadius, allowTouch);
+            colliders = Physics2D.OverlapCircleAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), touchRadius, allowTouch);
             if (colliders.Length > 0)
             {
                 //orderd colliders by topmost dragged, and also replaces the current colider list with this version to keep the draw list present.
@@ -93,7 +93,7 @@ public class TouchController : MonoBehaviour
 				case TouchPhase.Began:
 					touchTimer = 0;
 
-                    colliders = Physics2D.OverlapCircleAll((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position), touchRadius, allowTouch);
+                    colliders = Physics2D.OverlapCircleAll(Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position), touchRadius, allowTouch);
                     if (colliders.Length > 0)
                     {
                         //orderd colliders by topmost dragged, and also replaces the current colider list with this version to keep the draw list present.

@@ -51,7 +51,7 @@ public class TouchScript : MonoBehaviour
 
                         // Collects every touchable collider within the radius around the finger's
                         // world position.
-                        colliders = Physics2D.OverlapCircleAll((Vector2)Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position), touchRadius, allowTouch);
+                        colliders = Physics2D.OverlapCircleAll(Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position), touchRadius, allowTouch);
                         if (colliders.Length > 0)
                         {
                             //orderd colliders by topmost dragged, and also replaces the current colider list with this version to keep the draw list present.
