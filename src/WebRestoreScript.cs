@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class WebRestoreScript : MonoBehaviour {
 	
-	GameObject bg;
+	GameObject bouncyGoo;
 	//x The target that this restore will, well, restore
 	public GameObject targetWeb;
 	float webAngle;
@@ -27,10 +27,10 @@ public class WebRestoreScript : MonoBehaviour {
 			// If a restore happened at 10.0 s, the next one is possible only after 12.0 s.
 			if(Time.time-lastRestore>2) {
 				
-				if(bg==null)
-					bg = GameObject.Find("BouncyGoo");
+				if(bouncyGoo==null)
+					bouncyGoo = GameObject.Find("BouncyGoo");
 				//x If the bouncy goo is within 2.5 units of the web restore, it will stun the bouncy goo instead of restoring the web
-				if(((Vector2)(bg.transform.position-transform.position)).magnitude < 2.5f) {
+				if(((Vector2)(bouncyGoo.transform.position-transform.position)).magnitude < 2.5f) {
 					
 					// Stun is sent once per approach. The flag is re-armed only when a spider
 					// stays while the goo is 2.5 units or farther away, which also restores the
@@ -38,9 +38,9 @@ public class WebRestoreScript : MonoBehaviour {
 					if(bouncyWasAway){
 						//x Convert the stun angle into a vector
 						webAngle = targetWeb.transform.rotation.eulerAngles.z;
-						Vector2 a = new Vector2(Mathf.Sin((-webAngle+90)*Mathf.Deg2Rad), Mathf.Cos((-webAngle + 90)*Mathf.Deg2Rad));
+						Vector2 stunDirection = new Vector2(Mathf.Sin((-webAngle+90)*Mathf.Deg2Rad), Mathf.Cos((-webAngle + 90)*Mathf.Deg2Rad));
 						bouncyWasAway=false;
-						bg.SendMessage("Stun", a);
+						bouncyGoo.SendMessage("Stun", stunDirection);
 					}
 				}
 				else {
