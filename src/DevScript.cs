@@ -14,7 +14,7 @@ public class DevScript : MonoBehaviour {
     /// <summary>
     /// Mirrors whether the panel is shown; Update does nothing while false.
     /// </summary>
-    bool enabled;
+    bool panelShown;
 
     bool playGoalSound = true;
 
@@ -56,7 +56,7 @@ public class DevScript : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if (!enabled)
+        if (!panelShown)
         {
             return;
         }
@@ -167,7 +167,7 @@ public class DevScript : MonoBehaviour {
         {
             return;
         }
-        enabled = false;
+        panelShown = false;
         foreach(Transform t in transform)
         {
             t.gameObject.SetActive(false);
@@ -182,7 +182,7 @@ public class DevScript : MonoBehaviour {
 
     void TurnOn()
     {
-        enabled = true;
+        panelShown = true;
         if (panel.activeSelf)
         {
             return;
