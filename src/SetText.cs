@@ -61,7 +61,7 @@ public  class SetText : MonoBehaviour {
 		if (textMesh.text.Length > maxCharCount)
 		{
 			// Only x shrinks: with a budget of 7 and a 14-character text, x scale is halved.
-			tmpVector.Set(origScale.x * ((float)maxCharCount/(float)textMesh.text.Length), origScale.y, origScale.z);
+			tmpVector.Set(origScale.x * ((float)maxCharCount/textMesh.text.Length), origScale.y, origScale.z);
 			transform.localScale = tmpVector;
 		}
 		else

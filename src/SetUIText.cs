@@ -109,7 +109,7 @@ public  class SetUIText : MonoBehaviour {
 			text.text = languageManager.GetTextValue(textKey);
 		if (text.text.Length > maxCharCount)
 		{
-			tmpVector.Set(origScale.x * ((float)maxCharCount/(float)text.text.Length), origScale.y, origScale.z);
+			tmpVector.Set(origScale.x * ((float)maxCharCount/text.text.Length), origScale.y, origScale.z);
 			transform.localScale = tmpVector;
 		}
 		else{

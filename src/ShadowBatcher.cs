@@ -72,7 +72,7 @@ public class ShadowBatcher : MonoBehaviour {
 				MeshRenderer plane = GetComponentInChildren<MeshRenderer>();
 				
 				//stretch over screen
-				plane.transform.localScale = new Vector3(((float)Screen.width / (float)Screen.height) * 2f, 1, 2);
+				plane.transform.localScale = new Vector3(((float)Screen.width / Screen.height) * 2f, 1, 2);
 
 				//set filter just for fun
 				texture.filterMode = UnityEngine.FilterMode.Bilinear;

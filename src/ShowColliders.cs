@@ -5,9 +5,9 @@ public class ShowColliders : MonoBehaviour {
 	void OnDrawGizmos() {
 
 		// Called on every editor redraw; draws nothing in builds.
-		EdgeCollider2D edgeCollider = GetComponent<EdgeCollider2D>() as EdgeCollider2D;
-		BoxCollider2D boxCollider = GetComponent<BoxCollider2D>() as BoxCollider2D;
-		Transform transform = GetComponent<Transform>() as Transform;
+		EdgeCollider2D edgeCollider = GetComponent<EdgeCollider2D>();
+		BoxCollider2D boxCollider = GetComponent<BoxCollider2D>();
+		Transform transform = GetComponent<Transform>();
 			
 		if (edgeCollider != null) {
 			int i = 0;
