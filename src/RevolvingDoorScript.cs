@@ -8,7 +8,7 @@ public class RevolvingDoorScript : MonoBehaviour {
     HingeJoint2D axis;
     bool isRotating;
     bool lastWasClockwise = false;
-    bool lol;
+    bool rotationStarted;
     public float stepAngle = 90f;
     float curr;
     public float rotationSpeed = 1000;
@@ -22,7 +22,7 @@ public class RevolvingDoorScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        if (lol)
+        if (rotationStarted)
         {
             // Time.time grows without bound, so the lerp factor soon exceeds 1 and the rotation
             // effectively snaps to the target.
@@ -40,13 +40,13 @@ public class RevolvingDoorScript : MonoBehaviour {
 
     void RotateClockwise() 
     {
-        lol = true;
+        rotationStarted = true;
         curr += stepAngle;
     }
 
     void RotateCounterClockwise()
     {
-        lol = true;
+        rotationStarted = true;
         curr -= stepAngle;
     }
 

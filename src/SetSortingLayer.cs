@@ -10,7 +10,7 @@ public class SetSortingLayer : MonoBehaviour {
     public string sortingLayerName = "Default";
 
 
-    bool fistTime = true;
+    bool firstTime = true;
 
     // Use this for initialization
     void Awake () {
@@ -24,13 +24,13 @@ public class SetSortingLayer : MonoBehaviour {
             GetComponent<Renderer>().sortingLayerName = sortingLayerName;
             GetComponent<Renderer>().sortingOrder = orderInLayer;
         }
-        // The copy runs once per instance; fistTime is private and not serialized, so it resets on
+        // The copy runs once per instance; firstTime is private and not serialized, so it resets on
         // each load.
-        if (fistTime)
+        if (firstTime)
         {
             if (layerObject)
             {
-                fistTime = false;
+                firstTime = false;
                 if (GetComponent<Renderer>() && layerObject.GetComponent<Renderer>())
                 {
                     // Layer ID, layer name and order are all copied from layerObject's renderer.

@@ -4,7 +4,7 @@ public class ShadowScript : MonoBehaviour
 {
     public GameObject Sun;
     private Vector3 position;
-    private Vector3 sunPositoin;
+    private Vector3 sunPosition;
     private Vector3 direction;
     public int moveSpeed = 10;
     public GameObject goo;
@@ -27,8 +27,8 @@ public class ShadowScript : MonoBehaviour
     void MoveShadow()
     {
         position = transform.position;
-        sunPositoin = Sun.transform.position;
-        direction = position - sunPositoin;
+        sunPosition = Sun.transform.position;
+        direction = position - sunPosition;
         GetComponent<Rigidbody2D>().AddForce(moveSpeed * direction * Time.deltaTime);
     }
 }
