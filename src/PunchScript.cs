@@ -68,15 +68,15 @@ public class PunchScript : MonoBehaviour {
 			Hand.GetComponent<SliderJoint2D>().motor = motor;
 		}
 		if (Hand.GetComponent<SliderJoint2D>().limitState == JointLimitState2D.UpperLimit) { //Hand has stopped going up
-			JointMotor2D motor2 = Hand.GetComponent<SliderJoint2D>().motor;
-			motor2.motorSpeed = this.rewindSpeed;
-			Hand.GetComponent<SliderJoint2D>().motor = motor2;
+			JointMotor2D motor = Hand.GetComponent<SliderJoint2D>().motor;
+			motor.motorSpeed = this.rewindSpeed;
+			Hand.GetComponent<SliderJoint2D>().motor = motor;
 		}
 		// Reaching the lower limit sends the hand up again at punchSpeed.
 		if (Hand.GetComponent<SliderJoint2D>().limitState == JointLimitState2D.LowerLimit) {
-			JointMotor2D motor3 = Hand.GetComponent<SliderJoint2D>().motor;
-			motor3.motorSpeed = this.punchSpeed;
-			Hand.GetComponent<SliderJoint2D>().motor = motor3;
+			JointMotor2D motor = Hand.GetComponent<SliderJoint2D>().motor;
+			motor.motorSpeed = this.punchSpeed;
+			Hand.GetComponent<SliderJoint2D>().motor = motor;
 		}
 
 		yield return new WaitForSeconds(offsetTime);

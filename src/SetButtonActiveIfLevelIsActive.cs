@@ -27,13 +27,13 @@ public class SetButtonActiveIfLevelIsActive : MonoBehaviour
 	public void ActivateIfLevelIsActive()
 	{
 		// forceInactive overrides both unlock progress and DevMode.
-		bool test = !forceInactive && (DataStorage.IsLevelUnlocked(levelName) || PlayerPrefs.GetInt("DevMode", 0) == 1);
+		bool levelActive = !forceInactive && (DataStorage.IsLevelUnlocked(levelName) || PlayerPrefs.GetInt("DevMode", 0) == 1);
 		if (!button) 
 		{
 			button = GetComponent<Button> ();
 		}
-		button.interactable = test;
-		if (!test) 
+		button.interactable = levelActive;
+		if (!levelActive) 
 		{
 			// Every child Image except "LockImage" turns grey, and so does every child Text.
 			Image[] imgs = GetComponentsInChildren<Image> ();

@@ -62,24 +62,24 @@ public class SetImageByLanguage : MonoBehaviour
 	public void UpdateImage(LanguageManager manager)
 	{
 		// Requires an Image on this object.
-		Image sprite = GetComponent<Image>();
+		Image image = GetComponent<Image>();
 			
 		string currentCultureSuffix = languageManager.CurrentlyLoadedCulture.languageCode; //use either LanguageCode, CountryCode or CultureCode
 			
 		if(currentCultureSuffix == "fi")
         {
-            sprite.enabled = true;
-            sprite.sprite = fiImage; //assign the Finnish Sprite
+            image.enabled = true;
+            image.sprite = fiImage; //assign the Finnish Sprite
         }
         else if (currentCultureSuffix == "sv")
         {
-			sprite.enabled = true;
-            sprite.sprite = svImage; //assign the Swedish Sprite
+			image.enabled = true;
+            image.sprite = svImage; //assign the Swedish Sprite
 		}
         else //hide the image if the chosen language is neither Finnish nor Swedish
         {
             // Any other language hides the Image instead of showing a default sprite.
-            sprite.enabled = false;
+            image.enabled = false;
         }
 	}
 }
