@@ -90,8 +90,7 @@ public class MazeScript : MonoBehaviour {
 	void RefreshObjects () {
 		for (int i=0; i<gridWidth; i++) {
 			for (int j=0; j<gridHeight; j++) {
-				// grid marks open sides true, WallUp puts walls on true flags
-				objectGrid[j,i].SendMessage("WallUp", System.Array.ConvertAll(grid[j,i], open => !open));
+				objectGrid[j,i].SendMessage("WallUp", grid[j,i]);
 			}
 		}
 	}

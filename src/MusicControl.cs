@@ -74,6 +74,7 @@ public class MusicControl : MonoBehaviour
 		// Both fades of a source are stopped before one starts, so an in and an out never fight
 		// over the volume.
 		if (aud == primaryAud) {
+			StopCoroutine ("FadeOutAndIn");
 			StopCoroutine ("FadePrimaryIn");
 			StopCoroutine ("FadePrimaryOut");
 			StartCoroutine ("FadePrimaryOut");
@@ -90,6 +91,7 @@ public class MusicControl : MonoBehaviour
 		if (aud.clip == null)
 			return;
 		if (aud == primaryAud) {
+			StopCoroutine ("FadeOutAndIn");
 			StopCoroutine ("FadePrimaryIn");
 			StopCoroutine ("FadePrimaryOut");
 			StartCoroutine ("FadePrimaryIn");
@@ -137,6 +139,7 @@ public class MusicControl : MonoBehaviour
 	public void OptionsMute()
 	{
 		int isMuted = PlayerPrefs.GetInt("musicMuted",0);
+		StopCoroutine ("FadeOutAndIn");
 		if (isMuted == 0) {
 			StopCoroutine("OptionsFadeMusicIn");
 			StopCoroutine ("OptionsFadeMusicOut");
@@ -244,7 +247,8 @@ public class MusicControl : MonoBehaviour
 				FadeInUtil (primaryAud);
 			} else if (primaryClip != null) {
 				if (primaryAud.clip.name != primaryClip.name) {
-					StartCoroutine (FadeOutAndIn (primaryAud, primaryClip));
+					StopCoroutine ("FadeOutAndIn");
+					StartCoroutine ("FadeOutAndIn", primaryClip);
 				}
 			}
 		}
@@ -264,8 +268,9 @@ public class MusicControl : MonoBehaviour
 		}
 	}
 
-	IEnumerator FadeOutAndIn(AudioSource aud, AudioClip nextClip)
+	IEnumerator FadeOutAndIn(AudioClip nextClip)
 	{
+		AudioSource aud = primaryAud;
 		// Fades out in 0.03 steps every 0.1 s, swaps the clip, then fades back in to
 		// primaryfullVolume; from 1.0 each way takes about 3 s.
 		while (aud.volume > 0.05f) {

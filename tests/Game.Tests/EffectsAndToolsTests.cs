@@ -616,36 +616,52 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MazeLaysOutItsGridAndEveryCellPutsUpTheWallsItIsTold()
+        public void MazeWallsItsBorderAndTheAskedPassagesAndKeepsEveryCellReachable()
+        {
+            var template = Make("Cell");
+            foreach (string side in new[] { "Top", "Right", "Bottom", "Left" }) Make(side, template.transform);
+            template.AddComponent<CellScript>();
+            Add<MazeScript>(Make("Maze"), m => { m.cellObject = template; m.gridWidth = 4; m.gridHeight = 3; m.numberOfWalls = 3; m.delta = 5f; });
+            Frames(2);
+
+            // cells[row, column] stand delta apart, rightwards and downwards from the template.
+            var cells = new CellScript[3, 4];
+            foreach (var c in Object.FindObjectsOfType<CellScript>())
+                cells[Mathf.RoundToInt(-c.transform.position.y / 5f), Mathf.RoundToInt(c.transform.position.x / 5f)] = c;
+            Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+            for (int i = 0; i < 4; i++) Assert.True(cells[0, i].top.activeSelf && cells[2, i].bottom.activeSelf);
+            for (int j = 0; j < 3; j++) Assert.True(cells[j, 0].left.activeSelf && cells[j, 3].right.activeSelf);
+            // A passage is walled when a wall shows on either side of it.
+            System.Func<int, int, bool> right = (j, i) => cells[j, i].right.activeSelf || cells[j, i + 1].left.activeSelf;
+            System.Func<int, int, bool> down = (j, i) => cells[j, i].bottom.activeSelf || cells[j + 1, i].top.activeSelf;
+            int walled = 0;
+            for (int j = 0; j < 3; j++)
+                for (int i = 0; i < 4; i++)
+                    walled += (i < 3 && right(j, i) ? 1 : 0) + (j < 2 && down(j, i) ? 1 : 0);
+            Assert.Equal(3, walled);
+            var reached = new System.Collections.Generic.HashSet<(int, int)> { (0, 0) };
+            var todo = new System.Collections.Generic.Stack<(int, int)>(reached);
+            while (todo.Count > 0)
+            {
+                var (j, i) = todo.Pop();
+                foreach (var (next, open) in new[] { ((j, i + 1), i < 3 && !right(j, i)), ((j, i - 1), i > 0 && !right(j, i - 1)), ((j + 1, i), j < 2 && !down(j, i)), ((j - 1, i), j > 0 && !down(j - 1, i)) })
+                    if (open && reached.Add(next)) todo.Push(next);
+            }
+            Assert.Equal(12, reached.Count);
+        }
+
+        [Fact]
+        public void MazeCellPutsAWallPieceOnEachEdgeItsFlagSelects()
         {
             var wall = Engine.AsPrefab(Make("Wall"));
             var cell = Cell();
             Add<MazeCellScript>(cell, c => c.wallPiece = wall);
-            var maze = Make("Maze");
-            Add<MazeScript>(maze, m => { m.cellObject = cell; m.gridWidth = 3; m.gridHeight = 2; m.numberOfWalls = 2; m.delta = 5f; });
-            Frames(2);
-
-            var cells = Object.FindObjectsOfType<MazeCellScript>();
-            Assert.Equal(6, cells.Length);
-            Assert.Contains(cells, c => c.transform.position == new Vector3(10, -5, 0));
-            Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
-            // Walls stand on the 10 outer edges and the 1 or 2 closed inner sides, none on open ones.
-            var built = GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "Wall(Clone)").Select(t => t.position).ToList();
-            Assert.InRange(built.Count, 11, 12);
-            Assert.Contains(new Vector3(0, 2, 0), built);
-            Assert.Contains(new Vector3(12, -5, 0), built);
-
-            // Each WallUp flag places a wall piece on the matching edge marker.
-            var single = Cell();
-            single.transform.position = new Vector3(100, 0, 0);
-            Add<MazeCellScript>(single, c => c.wallPiece = wall);
             Frames();
-            int before = GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "Wall(Clone)");
-            Engine.Send(single, "WallUp", new[] { true, false, true, false });
+            Engine.Send(cell, "WallUp", new[] { true, false, true, false });
             var placed = GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "Wall(Clone)").Select(t => t.position).ToList();
-            Assert.Equal(before + 2, placed.Count);
-            Assert.Contains(new Vector3(100, 2, 0), placed);
-            Assert.Contains(new Vector3(100, -2, 0), placed);
+            Assert.Equal(2, placed.Count);
+            Assert.Contains(new Vector3(0, 2, 0), placed);
+            Assert.Contains(new Vector3(0, -2, 0), placed);
         }
 
         [Fact]

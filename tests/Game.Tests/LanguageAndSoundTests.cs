@@ -272,6 +272,21 @@ namespace Game.Tests
             Assert.Same(castle, primary.clip);
             Assert.Same(reverb, AudioMixerSnapshot.current);
             Assert.Null(second.clip);
+
+            // Quick loads while the castle music fades in: the latest load's crossfade takes over,
+            // and a mute from the options then stops the music.
+            SceneManager.LoadScene("forest_51");
+            Frames(2);
+            Engine.Run(3f);
+            SceneManager.LoadScene("castle_05");
+            Frames(2);
+            Engine.Run(6f);
+            Assert.Same(castle, primary.clip);
+            Assert.Equal(0.8f, primary.volume);
+            PlayerPrefs.SetInt("musicMuted", 1);
+            music.OptionsMute();
+            Engine.Run(1f);
+            Assert.False(primary.isPlaying);
         }
 
         [Fact]
